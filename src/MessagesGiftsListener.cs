@@ -1,0 +1,137 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+using Parse;
+
+public class MessagesGiftsListener : Singleton<MessagesGiftsListener> 
+{
+    public List<MessagesRequest> messagesRequests;
+
+	private MessagesGiftsListener () {}
+
+    public void Init()
+    {
+        messagesRequests = new List<MessagesRequest>();
+    }
+
+
+    public void UpdateMessagesRequests(string requestToAdd = null, string requestToRemove = null)
+    {
+        messagesRequests = new List<MessagesRequest>();
+
+        if (!MultiUserPlayerPrefs.HasKey("PendingMessagesRequests")) 
+        {
+            MultiUserPlayerPrefs.SetString("PendingMessagesRequests", string.Empty);
+        }
+
+        string requestsString = MultiUserPlayerPrefs.GetString("PendingMessagesRequests");
+
+        string[] requestsArray = requestsString.Split(',');
+
+        foreach (string request in requestsArray)
+        {
+            // don't add it if the ID is empty or if it's the one to be deleted
+            if (request.Length > 0 && request != requestToAdd && request != requestToRemove)
+            {
+                messagesRequests.Add(new MessagesRequest(request));
+            }
+        }
+
+        if (requestToAdd != null)
+        {
+            messagesRequests.Add(new MessagesRequest(requestToAdd));
+        }
+
+        SerializeMessagesRequests();
+    }
+
+	public override void OnDestroy()
+	{
+		base.OnDestroy();
+
+	}
+
+    // ideally, we would register for the OpenGameByURLEvent when entering and exit when leaving...
+    void OnGameOpenedByURL(string url)
+    {
+        Uri uri = new Uri(url);
+        if (uri != null && uri.Query.Length > 0)
+        {
+            string host = uri.Host;
+
+            if (host == "sendgift")
+            {
+                Dictionary<string, string> dictionary = UriHelper.DecodeQueryParameters(uri);
+
+                if (dictionary.ContainsKey("gift"))
+                {
+                    int amount = dictionary.ContainsKey("amount") ? Convert.ToInt32(dictionary["amount"]) : 1;
+                    string type = dictionary.ContainsKey("type") ? dictionary["type"] : null;
+                    string id = dictionary.ContainsKey("id") ? dictionary["id"] : null;
+
+                    Gift(dictionary["gift"], amount, type, id);
+                }
+            }
+        }
+    }
+
+	void Gift(string gift, int amount, string type, string id)
+	{
+		if (gift == "life") 
+		{
+			for(int i = 0; i < amount; i++)
+			{
+				if (Singleton<LivesManager>.Instance.livesAvailable >= LivesManager.maxLives)
+				{
+                    string idUsed = amount == 1 ? id : i + id; // if we only got one gift, then we use that id (for compatibility), otherwise we use the generated id (i + id)
+                    UpdateMessagesRequests(idUsed, null);
+					Messenger.Broadcast("UserRequestsUpdated");
+				}
+				else
+				{
+					Singleton<LivesManager>.Instance.AddLive();
+					Messenger.Broadcast<int, string>("SocialLivesAdded",amount, "iMessage");
+					
+				}
+			}
+		}
+		else if (gift == "powerup")
+		{
+			PowerUpType powerUpType = (PowerUpType)Enum.Parse(typeof(PowerUpType), type, true);
+			
+			// GIFTING 1 EXTRA LETTER = GIFT 3 EXTRA LETTERS (WITH VOWELS)
+			if (powerUpType == PowerUpType.EXTRA_LETTERS)
+			{
+				List<string> list = new List<string>(Letter.letterScores.Keys);
+				list.Shuffle();
+				
+				for (var i = 0; i < amount; i++) 
+				{
+					Singleton<PowerUpsManager>.Instance.AddExtraLetter(list.Count > i ? list[i] : "A", 1, "gift", "iMessage");
+				}
+			}
+			else
+			{
+				Singleton<PowerUpsManager>.Instance.AddPowerUps(powerUpType, amount, "gift", "iMessage");
+			}
+		}
+	}
+
+    private void SerializeMessagesRequests()
+    {
+        string requestsString = string.Empty;
+        foreach (MessagesRequest request in messagesRequests)
+        {
+            requestsString += request.messageUUID + ",";
+        }
+
+        // remove the trailing comma, if necessary
+        if (requestsString.Length > 0)
+        {
+            requestsString = requestsString.Remove(requestsString.Length - 1);
+        }
+
+        MultiUserPlayerPrefs.SetString("PendingMessagesRequests", requestsString);
+    }
+}

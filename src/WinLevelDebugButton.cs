@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class WinLevelDebugButton : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+		GetComponent<DefaultButton>().EvtOnPressUp += HandleEvtOnPressUp;
+	}
+
+	void OnDestroy () {
+		GetComponent<DefaultButton>().EvtOnPressUp -= HandleEvtOnPressUp;
+	}
+	
+	private void HandleEvtOnPressUp (DefaultButton button)
+	{
+		// currentUserLevel is used directly as the index into levels.
+		LevelData level = Singleton<LevelsManager>.Instance.levels[Singleton<LevelsManager>.Instance.currentUserLevel];
+		level.maxScore = 512;
+		level.stars = 3;
+		MapManagerEvent temp = FindObjectOfType<MapManagerEvent>();
+		// If an event map is present, the event save path is used and the map is refreshed. The
+		// level counter is left alone there.
+		if(temp != null)
+		{
+			Singleton<LevelsManager>.Instance.SaveLevelEvent(level);
+			temp.UpdateMapInExe();
+		}
+		else
+		{
+			Singleton<LevelsManager>.Instance.SaveLevel(level);
+			Singleton<LevelsManager>.Instance.currentUserLevel++;
+		}
+	}
+}
