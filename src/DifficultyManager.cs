@@ -144,7 +144,7 @@ public class DifficultyManager : Singleton<DifficultyManager>
 		return Mathf.Clamp01(((float)num - (float)num2) / ((float)num3 - (float)num2));
 	}
 
-	public Dictionary<string, float> LettersFrequency(int row, int column, int difficulty)
+	public Dictionary<string, float> LettersFrequency(int row = 0, int column = 0, int difficulty = -1)
 	{
 		// These return the stored dictionary itself, so a caller's edits change later lookups.
 		return GetData(DataParameterType.LETTERS_FREQUENCY, row, column, difficulty) as Dictionary<string, float>;
@@ -155,12 +155,12 @@ public class DifficultyManager : Singleton<DifficultyManager>
 		return GetData(DataParameterType.BLOCKING_LETTERS_FREQUENCY, row, column, difficulty) as Dictionary<string, float>;
 	}
 
-	public Dictionary<string, float> VocalsFrequency(int row, int column, int difficulty)
+	public Dictionary<string, float> VocalsFrequency(int row = 0, int column = 0, int difficulty = -1)
 	{
 		return GetData(DataParameterType.VOCALS_FREQUENCY, row, column, difficulty) as Dictionary<string, float>;
 	}
 
-	public Dictionary<string, float> ConsonantsFrequency(int row, int column, int difficulty)
+	public Dictionary<string, float> ConsonantsFrequency(int row = 0, int column = 0, int difficulty = -1)
 	{
 		return GetData(DataParameterType.CONSONANTS_FREQUENCY, row, column, difficulty) as Dictionary<string, float>;
 	}

@@ -102,7 +102,7 @@ public class FacebookManager : Singleton<FacebookManager> {
 	}
 
 	
-	public bool UpdateFriendsInvitations (List<string> friendsIds)
+	public bool UpdateFriendsInvitations (List<string> friendsIds = null)
 	{
 		bool updated = false;
 		if (FB.IsLoggedIn && ParseUser.CurrentUser != null) {

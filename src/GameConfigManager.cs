@@ -192,6 +192,27 @@ public class GameConfigManager : Singleton<GameConfigManager>
 		return max;
 	}
 
+	/// <summary>
+	/// The "SpecialOffer" block of the user's segment, or null when there is none.
+	/// </summary>
+	public SpecialOfferInfo CurrentSpecialOfferInfo()
+	{
+		SpecialOfferInfo info = null;
+
+		Dictionary<string, object> data = GetConfigData();
+
+		if (data.ContainsKey("SpecialOffer"))
+		{
+			Dictionary<string, object> offer = data["SpecialOffer"] as Dictionary<string, object>;
+			if (offer != null)
+			{
+				info = new SpecialOfferInfo(offer);
+			}
+		}
+
+		return info;
+	}
+
 	public bool ShouldShowAd(string adID)
 	{
 		bool allow = false;

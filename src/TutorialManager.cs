@@ -370,7 +370,7 @@ public class TutorialManager : MonoBehaviour
 	private void SetMessageContainerPosition(Tutorial tutorial)
 	{
 		var messageContainerPosition = messageContainer.transform.localPosition;
-		messageContainer.transform.localPosition = new Vector3(messageContainerPosition.x, tutorial.messageContainerPosY, messageContainerPosition.z);
+		messageContainer.transform.localPosition = new Vector3(messageContainerPosition.x, (float)tutorial.messageContainerPosY, messageContainerPosition.z);
 
 		var gradientPosition = this.gradient.transform.localPosition;
 		var gradientScale = this.gradient.transform.localScale;

@@ -140,15 +140,15 @@ public class UserProfilePopover : Popover {
 		// indices stay valid inside the loop.
 		for (int i = 0; i < Mathf.Min(10, Mathf.Max(fullList.Count, rankingContainer.childCount)); ++i)
 		{
-			WordHighScore wordHighScore = null;
+			BestWordScore wordHighScore = null;
 			if (i < rankingContainer.childCount) {
 				if (i >= fullList.Count) {
 					Destroy (rankingContainer.GetChild (i).gameObject);
 				} else {
-					wordHighScore = rankingContainer.GetChild (i).GetComponent<WordHighScore> ();
+					wordHighScore = rankingContainer.GetChild (i).GetComponent<BestWordScore> ();
 				}
 			} else {
-				wordHighScore = ((GameObject)Instantiate (highScorePrefab)).GetComponent<WordHighScore> ();
+				wordHighScore = ((GameObject)Instantiate (highScorePrefab)).GetComponent<BestWordScore> ();
 				wordHighScore.transform.SetParent (rankingContainer);
 				wordHighScore.transform.localScale = Vector3.one;
 			}

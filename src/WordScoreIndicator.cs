@@ -36,7 +36,7 @@ public class WordScoreIndicator : MonoBehaviour {
 			transform.localPosition = new Vector3 (Mathf.Min (maxX, transform.localPosition.x), transform.localPosition.y, transform.localPosition.z);
 			
 			List<Letter> letters = new List<Letter> ();
-			Score wordScore = Singleton<ScoreManager>.Instance.CalculateWordScore (Singleton<WordsManager>.Instance.letters, ref letters);
+			Score wordScore = Singleton<ScoreManager>.Instance.CalculateWordScore (Singleton<WordsManager>.Instance.letters, out letters);
 			
 			int score = scoreContainer.score + wordScore.Total();
 			// Integer division happens unless maxScore is a float. The fill is capped at 1.

@@ -1,0 +1,33 @@
+// The Unity player's part: registers the scenes, loads "Home", then plays typed commands from standard input.
+using System;
+
+namespace Host
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			Session session = Session.Start("Home");
+			bool echo = Console.IsInputRedirected;
+			string line;
+			while (!session.Done && (line = Console.ReadLine()) != null)
+			{
+				line = line.Trim();
+				if (line.Length == 0 || line.StartsWith("#"))
+				{
+					continue;
+				}
+				if (echo)
+				{
+					Console.WriteLine("> " + line);
+				}
+				string answer = session.Execute(line);
+				if (answer.Length > 0)
+				{
+					Console.WriteLine(answer);
+				}
+			}
+			return 0;
+		}
+	}
+}

@@ -1,0 +1,5 @@
+// What the friends list popover is for.
+public enum FacebookRequestsPopoverType
+{
+	INVITE, LIVES, ASK_FOR_LIVES
+}

@@ -1,0 +1,5 @@
+// Which letters a golden letter may be; numbers come from the level data.
+public enum GoldenLetterType
+{
+	VOWEL, CONSONANT, ANY
+}

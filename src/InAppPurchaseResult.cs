@@ -1,0 +1,5 @@
+// Outcome of an in-app purchase.
+public enum InAppPurchaseResult
+{
+	SUCCESS, DEFERRED, FAILED, CANCELLED
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// Base of a letter shown on screen: the grid's letters and the word's copies.
+public class LetterBase : MonoBehaviour
+{
+	public TMPro.TextMeshPro text;
+}

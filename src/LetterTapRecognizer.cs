@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Turns taps on the grid's letters into "LetterTapped".
+public class LetterTapRecognizer : MonoBehaviour
+{
+}

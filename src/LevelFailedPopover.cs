@@ -1,0 +1,4 @@
+// The level-lost popup.
+public class LevelFailedPopover : Popover
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+// One sprite moved by Parallax, with its factor.
+public class ParallaxLayer
+{
+	public Transform transform;
+	public float factor;
+}

@@ -1,0 +1,4 @@
+// The popup asking to rate the app.
+public class RateAppPopover : Popover
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+// The shuffle power-up: rearranges a grid's letters.
+public class Shuffle : MonoBehaviour
+{
+	public void ShuffleSpawner(LettersSpawner spawner)
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+// Swaps a chest part to its last-event-level look.
+public class SpriteChanger : MonoBehaviour
+{
+	public void ChangeSprite()
+	{
+	}
+}

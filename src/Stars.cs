@@ -1,0 +1,9 @@
+using UnityEngine;
+
+// A level button's stars.
+public class Stars : MonoBehaviour
+{
+	public void EnableStars(int stars)
+	{
+	}
+}

@@ -1,0 +1,5 @@
+// State of a store transaction.
+public enum StoreTransactionState
+{
+	Purchasing, Purchased, Failed, Refunded
+}

@@ -1,0 +1,75 @@
+// Stand-in for Unity's UnityEvent, UnityEvent<T0> and UnityAction: listeners added in code, called in order by Invoke.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	public class UnityEvent
+	{
+		readonly List<UnityAction> _listeners = new List<UnityAction>();
+
+		public void AddListener(UnityAction call)
+		{
+			_listeners.Add(call);
+		}
+
+		public void RemoveListener(UnityAction call)
+		{
+			_listeners.Remove(call);
+		}
+
+		public void RemoveAllListeners()
+		{
+			_listeners.Clear();
+		}
+
+		internal void AddListenersOf(UnityEvent other)
+		{
+			_listeners.AddRange(other._listeners);
+		}
+
+		public void Invoke()
+		{
+			foreach (UnityAction call in _listeners.ToArray())
+			{
+				call();
+			}
+		}
+	}
+
+	public class UnityEvent<T0>
+	{
+		readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
+
+		public void AddListener(UnityAction<T0> call)
+		{
+			_listeners.Add(call);
+		}
+
+		public void RemoveListener(UnityAction<T0> call)
+		{
+			_listeners.Remove(call);
+		}
+
+		public void RemoveAllListeners()
+		{
+			_listeners.Clear();
+		}
+
+		internal void AddListenersOf(UnityEvent<T0> other)
+		{
+			_listeners.AddRange(other._listeners);
+		}
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (UnityAction<T0> call in _listeners.ToArray())
+			{
+				call(arg0);
+			}
+		}
+	}
+}

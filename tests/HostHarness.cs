@@ -1,0 +1,53 @@
+// Test helper: a fresh data folder for the stand-ins, a reset player, the host's scenes and a command session.
+using System;
+using System.IO;
+using Host;
+using StandIn;
+
+public sealed class HostHarness : IDisposable
+{
+	public readonly string Folder;
+
+	public Session Session { get; private set; }
+
+	public HostHarness()
+	{
+		Folder = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Folder);
+		Settings.PersistentDataPath = Folder;
+		Settings.FacebookFile = Path.Combine(Folder, "facebook.json");
+		Settings.ParseFile = Path.Combine(Folder, "parse.json");
+		Reset();
+	}
+
+	// The engine, the services and the game's event bus are global: each test starts from none.
+	static void Reset()
+	{
+		Player.Reset();
+		Services.Reset();
+		Messenger.Cleanup();
+	}
+
+	public Session Start(string scene = "Home")
+	{
+		Session = Session.Start(scene);
+		return Session;
+	}
+
+	public string Run(string line)
+	{
+		return Session.Execute(line);
+	}
+
+	public void Dispose()
+	{
+		Reset();
+		try
+		{
+			Directory.Delete(Folder, true);
+		}
+		catch (IOException)
+		{
+		}
+	}
+}
