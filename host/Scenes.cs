@@ -9,7 +9,7 @@ namespace Host
 		{
 			Player.RegisterScene("Home", Home);
 			Player.RegisterScene("Map", Empty);
-			Player.RegisterScene("Game", Empty);
+			Player.RegisterScene("Game", Game);
 			Player.RegisterScene("MapEvent", Empty);
 			Player.RegisterScene("FacebookGifts", Empty);
 			Player.RegisterScene("LevelEditor", Empty);

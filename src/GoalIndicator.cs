@@ -44,9 +44,9 @@ public class GoalIndicator : MonoBehaviour
     private Dictionary<string, int> _remainingByGrid;
 
     // Use this for initialization
-    void Start ()
+    void Awake ()
     {
-        // Dictionaries are built in Start, so AddGoal and RemoveGoal must not run before Start.
+        // Dictionaries are built in Awake, before any Start (GameManager.Start calls AddGoal).
         _totals = new Dictionary<LetterType, int>();
         _remaining = new Dictionary<LetterType, int>();
         _remainingByGrid = new Dictionary<string, int>();

@@ -4,4 +4,10 @@ using UnityEngine;
 public class LetterBase : MonoBehaviour
 {
 	public TMPro.TextMeshPro text;
+
+	// Event at the end of the "Hide" clip.
+	public void HideFinished()
+	{
+		Messenger.Broadcast<LetterBase>("LetterFinishedHiding", this);
+	}
 }

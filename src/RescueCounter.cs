@@ -14,9 +14,11 @@ public class RescueCounter : MonoBehaviour
 
 	public void Show()
 	{
+		gameObject.SetActive(true);
 	}
 
 	public void Hide()
 	{
+		gameObject.SetActive(false);
 	}
 }

@@ -18,6 +18,8 @@ public class WordsManager : Singleton<WordsManager>
 
 	public void Reset()
 	{
+		letters.Clear();
+		_orderedLetters.Clear();
 	}
 
 	public bool IsInitialized()
@@ -25,29 +27,111 @@ public class WordsManager : Singleton<WordsManager>
 		return false;
 	}
 
+	// The word's letters in order: grid letters (Letter) and extra letters (ExtraLetter).
+	List<Object> _orderedLetters = new List<Object>();
+
+	// A valid word goes out in "WordSubmitted" (grid letters, all letters in order, counted as a word)
+	// and the word empties (its list before, so the letters leaving the grid meanwhile find it empty);
+	// an invalid one stays.
 	public bool SubmitWord()
 	{
-		return false;
+		bool valid = IsValid(Word());
+		if (valid)
+		{
+			List<Letter> submitted = new List<Letter>(letters);
+			List<Object> ordered = new List<Object>(_orderedLetters);
+			Reset();
+			Messenger.Broadcast<List<Letter>, List<Object>, bool>("WordSubmitted", submitted, ordered, true);
+			wordContainer.Clear(true);
+			UpdateWord();
+			foreach (Object letter in ordered)
+			{
+				if (letter is ExtraLetter)
+				{
+					Destroy(((ExtraLetter)letter).gameObject);
+				}
+			}
+		}
+		return valid;
 	}
 
-	public void LetterSelected(ExtraLetter letter)
+	public void LetterSelected(Object letter)
 	{
+		if (letter is Letter)
+		{
+			letters.Add((Letter)letter);
+		}
+		_orderedLetters.Add(letter);
+		wordContainer.AddLetter(letter);
+		UpdateWord();
 	}
 
-	public void LetterUnselected(ExtraLetter letter)
+	// A letter not in the word is left alone; an extra letter's copy goes away.
+	public void LetterUnselected(Object letter)
 	{
+		int index = _orderedLetters.IndexOf(letter);
+		if (index < 0)
+		{
+			return;
+		}
+		_orderedLetters.RemoveAt(index);
+		letters.Remove(letter as Letter);
+		if (letter is ExtraLetter)
+		{
+			Destroy(((ExtraLetter)letter).gameObject);
+		}
+		wordContainer.RemoveLetter(index, false);
+		UpdateWord();
 	}
 
 	public void RemoveLetter()
 	{
+		if (_orderedLetters.Count > 0)
+		{
+			Unselect(_orderedLetters[_orderedLetters.Count - 1]);
+		}
 	}
 
 	public void RemoveAllLetters()
 	{
+		for (int i = _orderedLetters.Count - 1; i >= 0; i--)
+		{
+			Unselect(_orderedLetters[i]);
+		}
 	}
 
+	// A grid letter is unselected by its own Select, so it shows as unselected too.
+	void Unselect(Object letter)
+	{
+		if (letter is Letter)
+		{
+			((Letter)letter).Select();
+		}
+		else
+		{
+			LetterUnselected(letter);
+		}
+	}
+
+	// Letters and words compare without case.
 	public bool IsValid(string word)
 	{
-		return false;
+		return words != null && words.ContainsKey(word.ToLower());
+	}
+
+	string Word()
+	{
+		string word = string.Empty;
+		foreach (Object letter in _orderedLetters)
+		{
+			word += letter is Letter ? ((Letter)letter).letter : ((ExtraLetter)letter).letter;
+		}
+		return word.ToUpper();
+	}
+
+	void UpdateWord()
+	{
+		wordContainer.word = Word();
+		wordContainer.isValid = IsValid(wordContainer.word);
 	}
 }

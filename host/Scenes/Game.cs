@@ -1,0 +1,223 @@
+// The "Game" scene: GameManager and what the inspector joins to it, built area by area (grid, HUD, word and buttons, popovers, tutorial).
+using System;
+using StandIn;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		static readonly LevelType[] levelTypes = (LevelType[])Enum.GetValues(typeof(LevelType));
+
+		static void Game()
+		{
+			GameObject root = Build.Obj("Game");
+			Camera camera = Build.Add<Camera>(Build.Obj("MainCamera"));
+			camera.tag = "MainCamera";
+			camera.transform.position = new Vector3(0, 0, -10);
+			GameManager game = Build.Add<GameManager>(Build.Obj("GameManager", root.transform));
+			game.scheduler = Build.Add<Scheduler>(game.gameObject);
+			GameGrid(game, root.transform);
+			GameHud(game, root.transform);
+			GameWord(game, root.transform);
+			GamePopovers(game, root.transform);
+			GameTutorial(game, root.transform, camera);
+		}
+
+		// The grid: letters fall into 1-unit cells above the spawner; bonus letters carry their type's object.
+		static void GameGrid(GameManager game, Transform root)
+		{
+			LettersSpawner grid = Build.Add<LettersSpawner>(Build.Obj("Grid", root));
+			grid.transform.position = new Vector3(0, -3, 0);
+			grid.letterPrefab = LetterTemplate("Letter", 0).GetComponent<Letter>();
+			LetterType[] bonuses = { LetterType.DOUBLE, LetterType.TRIPLE, LetterType.DOUBLEWORD, LetterType.VERTICAL, LetterType.BOMB, LetterType.CROSS };
+			grid.typePrefabs = Array.ConvertAll(bonuses, t => new BreakableLetterData { type = t, prefab = Effect(t.ToString(), false) });
+			game.letterSpawners = new[] { grid };
+			game.letterTapRecognizer = Build.Add<LetterTapRecognizer>(grid.gameObject);
+			game.shuffle = Build.Add<Shuffle>(grid.gameObject);
+		}
+
+		// The HUD: score and bar (with the word's preview), words or time left, the level's goal, and the bonus effects.
+		static void GameHud(GameManager game, Transform root)
+		{
+			Transform hud = Build.Obj("Hud", root).transform;
+			ScoreContainer score = Build.Add<ScoreContainer>(Build.Obj("Score", hud));
+			score.transform.position = new Vector3(-2, 4.5f, 0);
+			score.text = Build.Add<TextMeshPro>(score.gameObject);
+			score.scoreBar = Build.Add<ScoreBar>(Build.Obj("ScoreBar", score.transform));
+			score.pointer = Build.Obj("Pointer", score.scoreBar.transform).transform;
+			score.pointer.localPosition = Vector3.right;
+			game.scoreContainer = score;
+			WordScoreIndicator indicator = Build.Add<WordScoreIndicator>(Build.Obj("WordScore", hud));
+			indicator.scoreContainer = score;
+			indicator.scoreBar = Build.Add<ScoreBar>(Build.Obj("PreviewBar", score.transform));
+			indicator.scoreBar.width = 0;
+			indicator.wordScoreText = Text("WordScoreText", indicator.transform, false);
+			indicator.bonusText = Text("BonusText", indicator.transform, false);
+			indicator.maxX = 2;
+			game.limitContainer = Build.Add<LimitContainer>(Build.Obj("Limit", hud));
+			game.limitContainer.text = Build.Add<TextMeshPro>(game.limitContainer.gameObject);
+			game.fiveWordsLeft = Build.Obj("FiveWordsLeft", hud);
+			Build.Add<Animator>(game.fiveWordsLeft).AddClip("tequedan5", 1);
+			GoalIndicator goal = Build.Add<GoalIndicator>(Build.Obj("Goal", hud));
+			goal.effects = Build.Add<GoalIndicatorEffects>(goal.gameObject);
+			goal.effects.configurations = new GoalIndicatorEffectsConfig[0];
+			goal.containerSingle = Build.Obj("Single", goal.transform);
+			goal.containerDouble = Build.Obj("Double", goal.transform);
+			goal.singleIconPosition = goal.containerSingle.transform;
+			goal.firstIconPosition = Build.Obj("First", goal.containerDouble.transform).transform;
+			goal.secondIconPosition = Build.Obj("Second", goal.containerDouble.transform).transform;
+			goal.textSingle = Text("Text", goal.containerSingle.transform, true);
+			goal.textDouble1 = Text("Text1", goal.containerDouble.transform, true);
+			goal.textDouble2 = Text("Text2", goal.containerDouble.transform, true);
+			goal.checkSingle = Inactive("Check", goal.containerSingle.transform);
+			goal.checkDouble1 = Inactive("Check1", goal.containerDouble.transform);
+			goal.checkDouble2 = Inactive("Check2", goal.containerDouble.transform);
+			goal.iconsSingle = new[] { new GoalIcon { icon = Inactive("ScoreIcon", goal.containerSingle.transform), type = LevelType.Score } };
+			goal.iconsDouble = new GoalIcon[0];
+			game.goalIndicator = goal;
+			game.rescueCounter = Build.Add<RescueCounter>(Build.Obj("RescueCounter", hud));
+			game.gold = Build.Obj("Gold", hud);
+			BonusAnimations effects = Build.Add<BonusAnimations>(Build.Obj("BonusAnimations", root));
+			effects.x2 = Effect("x2", true);
+			effects.x3 = Effect("x3", true);
+			effects.ink = Effect("Ink", true);
+			effects.doubleWord = Effect("DoubleWord", true);
+			effects.jellyParticlesHorizontal = Effect("JellyHorizontal", true);
+			effects.jellyParticlesVertical = Effect("JellyVertical", true);
+			effects.particles = Effect("Particles", true);
+			effects.scoreParticles = Effect("ScoreParticles", true);
+			effects.iceParticles = Effect("IceParticles", true);
+			effects.starObtained = Player.Prefab("Star");
+			Build.Add<TravelParticle>(effects.starObtained);
+			effects.star1 = Build.Obj("Star1", score.scoreBar.transform).transform;
+			effects.star2 = Build.Obj("Star2", score.scoreBar.transform).transform;
+			effects.star3 = Build.Obj("Star3", score.scoreBar.transform).transform;
+			effects.scoreParticlesDestination = score.transform;
+			effects.rescueParticlesDestination = game.rescueCounter.transform;
+			effects.sceneParent = root;
+		}
+
+		// The word above the grid (its letters from the pool, out of the grid's rays), the confirm and delete buttons.
+		static void GameWord(GameManager game, Transform root)
+		{
+			WordContainer word = Build.Add<WordContainer>(Build.Obj("Word", root));
+			word.transform.position = new Vector3(0, 3, 0);
+			word.text = Build.Add<TextMesh>(word.gameObject);
+			word.lettersContainer = Build.Obj("Letters", word.transform).transform;
+			word.letterPrefab = LetterTemplate("WordLetter", 2);
+			word.validWordMaterial = new Material((Shader)null) { name = "Valid" };
+			word.invalidWordMaterial = new Material((Shader)null) { name = "Invalid" };
+			word.defaultWordMaterial = new Material((Shader)null) { name = "Default" };
+			Build.Add<LettersPool>(Build.Obj("LettersPool", root)).letterPrefab = word.letterPrefab;
+			GameObject confirm = Build.Obj("ConfirmButton", root);
+			Build.Add<DefaultButton>(confirm);
+			Build.Add<Animator>(confirm);
+			Popover suggest = Build.Add<Popover>(Inactive("SuggestWordPopover", root));
+			Build.UIButton("CloseButton", "Close", suggest.transform, suggest.OnClickCloseButton);
+			Build.Add<ConfirmButton>(confirm).suggestWordPopover = suggest;
+			OkTapRecognizer buttons = Build.Add<OkTapRecognizer>(Build.Obj("Buttons", root));
+			buttons.okButton = confirm;
+			buttons.deleteButton = Build.Obj("DeleteButton", buttons.transform);
+			buttons.deleteAllButton = Build.Obj("DeleteAllButton", buttons.transform);
+		}
+
+		// The goal panel (click hides it; its hide clip sends "GoalHidden"), the goal and praise banners, the end popovers.
+		static void GamePopovers(GameManager game, Transform root)
+		{
+			GoalContainer panel = Build.Add<GoalContainer>(Inactive("GoalPanel", root));
+			panel.text = Build.Add<TextMeshPro>(panel.gameObject);
+			panel.goals = Array.ConvertAll(levelTypes, t => new Goal { type = t, sprite = Build.Obj(t.ToString(), panel.transform) });
+			Build.Add<AnimationEvents>(panel.gameObject);
+			Animator animator = Build.Add<Animator>(panel.gameObject);
+			animator.AddClip("Show", 0.5f);
+			animator.AddClip("Hide", 0.5f, Event("Broadcast", 0.45f, "GoalHidden"), Event("Deactivate", 0.5f, ""));
+			Build.Add<Button>(panel.gameObject).onClick.AddListener(panel.OnUserClicked);
+			game.goalContainer = panel;
+			GoalAccomplished done = Build.Add<GoalAccomplished>(Build.Obj("GoalAccomplished", root));
+			done.message = Build.Add<TextMeshPro>(done.gameObject);
+			done.icons = Array.ConvertAll(levelTypes, t => new GoalAccomplishedIcon { type = t, icon = Build.Obj(t.ToString(), done.transform) });
+			done.animator = Build.Add<Animator>(done.gameObject);
+			done.animator.AddClip("GoalAccomplished", 2);
+			game.goalAccomplished = done;
+			RewardPhrases phrases = Build.Add<RewardPhrases>(Inactive("RewardPhrase", root));
+			phrases.text = Build.Add<TextMeshPro>(phrases.gameObject);
+			phrases.scores = new[] { 50, 80, 120 };
+			phrases.phrases = new[] { "Great!", "Amazing!", "Fantastic!" };
+			Build.Add<AnimationEvents>(phrases.gameObject);
+			Build.Add<Animator>(phrases.gameObject).AddClip("Show", 1, Event("Broadcast", 0.95f, "RewardPhraseAnimationFinished"), Event("Deactivate", 1, ""));
+			game.rewardPhrases = phrases;
+			game.levelFinishedPopOut = Build.Add<LevelFinishedPopOut>(Build.Obj("LevelFinishedPopOut", root));
+			game.levelFailedPopover = Build.Add<LevelFailedPopover>(Inactive("LevelFailedPopover", root));
+			game.retryPopover = Build.Add<RetryPopover>(Inactive("RetryPopover", root));
+			game.levelWindowEvent = Build.Add<LevelWindowEvent>(Inactive("LevelWindowEvent", root));
+			game.uIBlocker = Inactive("UIBlocker", root);
+		}
+
+		// The tutorial: hidden when the level has none.
+		static void GameTutorial(GameManager game, Transform root, Camera camera)
+		{
+			TutorialManager tutorial = Build.Add<TutorialManager>(Build.Obj("Tutorial", root));
+			tutorial.gameCamera = camera;
+			tutorial.hintsPatch = Build.Obj("HintsPatch", root).transform;
+			tutorial.hintsPatch.gameObject.layer = 2;
+			Build.Add<BoxCollider2D>(tutorial.hintsPatch.gameObject);
+			game.tutorialManager = tutorial;
+		}
+
+		// A letter: its text on the object itself, its score on a child; "Hide" ends in HideFinished.
+		static GameObject LetterTemplate(string name, int layer)
+		{
+			GameObject go = Player.Prefab(name);
+			go.layer = layer;
+			Letter letter = Build.Add<Letter>(go);
+			letter.text = Build.Add<TextMeshPro>(go);
+			letter.scoreText = Build.Add<TextMeshPro>(Build.Obj("Score", go.transform));
+			Build.Add<SpriteRenderer>(go);
+			letter.background = go;
+			Build.Add<BoxCollider2D>(go).size = new Vector2(0.9f, 0.9f);
+			Animator animator = Build.Add<Animator>(go);
+			animator.AddClip("Show", 0.2f);
+			animator.AddClip("Hide", 0.2f, Event("HideFinished", 0.2f, ""));
+			return go;
+		}
+
+		// An effect or bonus object whose "Play" clip removes it at its end; played at once, or by BonusLetter.
+		static GameObject Effect(string name, bool playAtOnce)
+		{
+			GameObject go = Player.Prefab(name);
+			Build.Add<AnimationEvents>(go);
+			Animator animator = Build.Add<Animator>(go);
+			animator.AddClip("Play", 0.5f, Event("RemoveObject", 0.5f, ""));
+			animator.defaultState = playAtOnce ? "Play" : null;
+			if (!playAtOnce)
+			{
+				BonusLetter bonus = Build.Add<BonusLetter>(go);
+				bonus.animationsToPlay = new[] { new BonusLetterAnimation { animator = animator, animation = "Play" } };
+				bonus.animationsToPlayPerType = bonus.animationsToPlayWhenSelected = bonus.animationsToPlayWhenDeselected = new BonusLetterAnimation[0];
+			}
+			return go;
+		}
+
+		static TextMeshPro Text(string name, Transform parent, bool active)
+		{
+			TextMeshPro text = Build.Add<TextMeshPro>(Build.Obj(name, parent));
+			text.gameObject.SetActive(active);
+			return text;
+		}
+
+		static GameObject Inactive(string name, Transform parent)
+		{
+			GameObject go = Build.Obj(name, parent);
+			go.SetActive(false);
+			return go;
+		}
+
+		static AnimationEvent Event(string function, float time, string parameter)
+		{
+			return new AnimationEvent { functionName = function, time = time, stringParameter = parameter };
+		}
+	}
+}
