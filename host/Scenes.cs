@@ -8,7 +8,7 @@ namespace Host
 		public static void Register()
 		{
 			Player.RegisterScene("Home", Home);
-			Player.RegisterScene("Map", Empty);
+			Player.RegisterScene("Map", Map);
 			Player.RegisterScene("Game", Empty);
 			Player.RegisterScene("MapEvent", Empty);
 			Player.RegisterScene("FacebookGifts", Empty);

@@ -43,8 +43,8 @@ public class LevelButtonEvent : MonoBehaviour {
 		chest.SetActive(data.treasure != null && data.maxScore <= 0);
 
 		this.data = data;
-		// Numbers above 5 are shown one lower. For example, level 7 shows "6".
-		levelNumber.text = data.number > 5 ? (data.number - 1).ToString() : data.number.ToString();
+		// On the event map numbers above 5 are shown one lower. For example, level 7 shows "6".
+		levelNumber.text = data.isEvent && data.number > 5 ? (data.number - 1).ToString() : data.number.ToString();
 		ConfigureIcon(data.type, data.maxScore > 0, data.isHardLevel);
 
 		chestAnimator = chest.GetComponentInChildren<Animator>();

@@ -85,7 +85,7 @@ public class LevelData{
 			if(tokens.Length > 19){
 				data.collectiblesConfig = CollectiblesConfig.Serialize(tokens[19]);
 			}	
-			if(tokens.Length > 20){
+			if(tokens.Length > 20 && tokens[20] != "0"){
 				data.goldenLettersConfig = GoldenLettersConfig.Serialize(tokens[20]);
 			}
         }catch(Exception e){

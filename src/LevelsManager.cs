@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 // The levels of the map and of the current event, with the player's progress.
@@ -14,8 +15,29 @@ public class LevelsManager : Singleton<LevelsManager>
 	{
 	}
 
+	// One LevelData line a level ("levelsConfig"), with the player's saved stars and best score; currentUserLevel is the first level not won.
+	void Awake()
+	{
+		StringReader reader = new StringReader(Singleton<ConfigFilesManager>.Instance.GetConfig("levelsConfig"));
+		for (string line = reader.ReadLine(); line != null; line = reader.ReadLine())
+		{
+			if (line.Trim().Length > 0)
+			{
+				LevelData level = LevelData.Deserialize(line.Trim());
+				level.UpdateWithLocalData();
+				levels.Add(level);
+			}
+		}
+		while (currentUserLevel < levels.Count && levels[currentUserLevel].maxScore > 0)
+		{
+			currentUserLevel++;
+		}
+	}
+
 	public void SaveLevel(LevelData level)
 	{
+		level.SaveLocally();
+		StartCoroutine(Singleton<FacebookManager>.Instance.SaveUserScore(level));
 	}
 
 	public void SaveLevelEvent(LevelData level)
@@ -28,6 +50,11 @@ public class LevelsManager : Singleton<LevelsManager>
 
 	public int GetNumStars()
 	{
-		return 0;
+		int stars = 0;
+		foreach (LevelData level in levels)
+		{
+			stars += level.stars;
+		}
+		return stars;
 	}
 }

@@ -1,13 +1,30 @@
+using System;
 using UnityEngine;
 
 // Owner of the platform's local notifications.
 public class LocalNotificationsManager : Singleton<LocalNotificationsManager>
 {
+	ILocalNotifications _notifications;
+
 	protected LocalNotificationsManager()
 	{
 	}
 
 	public void Init()
 	{
+		_notifications = Application.platform == RuntimePlatform.Android ? (ILocalNotifications)new LocalNotificationsAndroid() : new LocalNotificationsDummy();
+	}
+
+	// The lives-full reminder: set for the time lives are full again while some are missing, cancelled once they are full.
+	public void UpdateLivesNotification(bool full, DateTime fullDate)
+	{
+		if (full)
+		{
+			_notifications.CancelLivesNotification();
+		}
+		else
+		{
+			_notifications.ScheduleLivesNotification(fullDate, string.Empty, Singleton<LocalizationManager>.Instance.GetText("LIVES_FULL_NOTIFICATION"));
+		}
 	}
 }

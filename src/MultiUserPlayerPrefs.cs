@@ -58,6 +58,7 @@ public static class MultiUserPlayerPrefs
     public static void DeleteKey(string key)
     {
         _data.Remove(Key(key));
+        Save(); // actualizar el json en disco
     }
 
     public static float GetFloat(string key)

@@ -60,6 +60,16 @@ public class Popover : MonoBehaviour
 		Messenger.Broadcast("PopoverHidden");
 	}
 
+	// A popover deactivated otherwise (its scene unloaded) no longer counts as visible.
+	void OnDisable()
+	{
+		if (_shown)
+		{
+			_shown = false;
+			popoversVisibleNow--;
+		}
+	}
+
 	public bool IsShown()
 	{
 		return _shown;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The player's power-ups and extra letters.
+// The player's power-ups and extra letters: a stock per power-up and per letter (any case), saved per player.
 public class PowerUpsManager : Singleton<PowerUpsManager>
 {
 	protected PowerUpsManager()
@@ -9,20 +9,24 @@ public class PowerUpsManager : Singleton<PowerUpsManager>
 
 	public int ExtraLetterAvailable(string letter)
 	{
-		return 0;
+		return MultiUserPlayerPrefs.GetInt("ExtraLetter" + letter.ToUpper(), 0);
 	}
 
 	public void AddExtraLetter(string letter, int amount, string source, string id)
 	{
+		MultiUserPlayerPrefs.SetInt("ExtraLetter" + letter.ToUpper(), ExtraLetterAvailable(letter) + amount);
+		Messenger.Broadcast<PowerUpType, int, string>("PowerUpsAdded", PowerUpType.EXTRA_LETTERS, amount, source + "-" + id);
 	}
 
 	public void AddPowerUps(PowerUpType type, int amount, string source, string id)
 	{
+		MultiUserPlayerPrefs.SetInt("PowerUps" + type, PowerUpsAvailable(type) + amount);
+		Messenger.Broadcast<PowerUpType, int, string>("PowerUpsAdded", type, amount, source + "-" + id);
 	}
 
 	public int PowerUpsAvailable(PowerUpType type)
 	{
-		return 0;
+		return MultiUserPlayerPrefs.GetInt("PowerUps" + type, 0);
 	}
 
 	public void UnlockPowerUpsIfNecessary(int level)

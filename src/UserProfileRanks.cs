@@ -13,13 +13,22 @@ public class UserProfileRanks : MonoBehaviour
 		Instance = this;
 	}
 
+	// The rank of the level the player is on (the first not won); the first rank before any.
 	public UserProfileRank Current()
 	{
-		return null;
+		UserProfileRank current = ranks[0];
+		foreach (UserProfileRank rank in ranks)
+		{
+			if (rank.minLevel <= Singleton<LevelsManager>.Instance.currentUserLevel + 1)
+			{
+				current = rank;
+			}
+		}
+		return current;
 	}
 
 	public bool IsFirstLevel(int levelNumber)
 	{
-		return false;
+		return ranks.Exists(rank => rank.minLevel == levelNumber);
 	}
 }

@@ -1,0 +1,142 @@
+// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover, the scroll and its parallax, the ranks.
+using System;
+using System.Linq;
+using StandIn;
+using TMPro;
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		static void Map()
+		{
+			GameObject root = Build.Obj("Map");
+			Build.Add<Camera>(Build.Obj("MainCamera", root.transform));
+			Build.Add<AndroidPermissions>(Build.Obj("AndroidPermissions", root.transform));
+			UserProfileRanks ranks = Build.Add<UserProfileRanks>(Build.Obj("UserProfileRanks", root.transform));
+			ranks.ranks.Add(new UserProfileRank { minLevel = 1, maxLevel = 9, rankName = "RANK_1", image = Placeholder("Rank1") });
+			ranks.ranks.Add(new UserProfileRank { minLevel = 10, maxLevel = 19, rankName = "RANK_2", image = Placeholder("Rank2") });
+
+			GameObject scrollObject = Build.Obj("Scroll", root.transform);
+			Build.Add<BoxCollider2D>(scrollObject).size = new Vector2(6f, 10f);
+			VScroll scroll = Build.Add<VScroll>(scrollObject);
+			scroll.calculateBoundsAutomatically = false;
+			scroll.minY = -14f;
+			scroll.container = Build.Obj("Levels", scrollObject.transform).transform;
+			GameObject marker = Build.Obj("Marker", scroll.container);
+			Build.Add<SpriteRenderer>(marker).sprite = Placeholder("Marker");
+			Parallax parallax = Build.Add<Parallax>(Build.Obj("Background", root.transform));
+			parallax.scroll = scroll;
+			Build.Add<SpriteRenderer>(Build.Obj("Cloud1", parallax.transform)).sprite = Placeholder("Cloud1");
+			Build.Add<SpriteRenderer>(Build.Obj("Cloud2", parallax.transform)).sprite = Placeholder("Cloud2");
+
+			GameObject ui = Build.Obj("MapUI", root.transform);
+			MapUIManager mapUI = Build.Add<MapUIManager>(ui);
+			MapManager manager = Build.Add<MapManager>(ui);
+			manager.map = scroll.container;
+			manager.arrow = marker;
+			manager.mapUIManager = mapUI;
+			manager.levelButtonPrefab = LevelButtonTemplate();
+			mapUI.rankSpriteTarget = Build.Obj("RankTarget", ui.transform).transform;
+			mapUI.levelWindow = LevelWindowPopover(ui.transform, mapUI);
+			mapUI.noLivesPopover = Build.Add<NoLivesPopover>(Build.Obj("NoLivesPopover", ui.transform));
+			mapUI.noLivesPopover.gameObject.SetActive(false);
+			mapUI.settingsPopover = Build.Add<Popover>(Build.Obj("SettingsPopover", ui.transform));
+			Build.UIButton("ResetButton", "Reset", mapUI.settingsPopover.transform, mapUI.OnClickResetButton);
+			Build.UIButton("ContactButton", "Contact", mapUI.settingsPopover.transform, mapUI.OnContactButtonClick);
+			Build.UIButton("FAQButton", "FAQ", mapUI.settingsPopover.transform, mapUI.OnFAQButtonClick);
+			Build.UIButton("CloseButton", "Close", mapUI.settingsPopover.transform, mapUI.settingsPopover.OnClickCloseButton);
+			mapUI.settingsPopover.gameObject.SetActive(false);
+			Build.UIButton("SettingsButton", "Settings", ui.transform, mapUI.OnSettingsButtonClick);
+		}
+
+		static LevelWindow LevelWindowPopover(Transform parent, MapUIManager mapUI)
+		{
+			LevelWindow window = Build.Add<LevelWindow>(Build.Obj("LevelWindow", parent));
+			window.levelNumber = Build.Add<TextMeshPro>(Build.Obj("Number", window.transform));
+			window.description = Build.Add<TextMeshPro>(Build.Obj("Description", window.transform));
+			window.stars = StarsOf(window.transform);
+			Build.UIButton("PlayButton", "Play", window.transform, mapUI.OnClickPlayButton);
+			Build.UIButton("CloseButton", "Close", window.transform, mapUI.OnClickCloseButton);
+			window.gameObject.SetActive(false);
+			return window;
+		}
+
+		// A level button: number, type icon, stars, chest with its banner, and the chest's gift (its "Show" clip ends with "CollectGift").
+		static GameObject LevelButtonTemplate()
+		{
+			GameObject go = Player.Prefab("LevelButton");
+			Build.Add<SpriteRenderer>(go);
+			Build.Add<BoxCollider2D>(go);
+			Build.Add<DefaultButton>(go);
+			LevelButtonEvent button = Build.Add<LevelButtonEvent>(go);
+			button.showInfo = true;
+			button.bubble = Build.Obj("Bubble", go.transform);
+			button.bubbleShadow = Build.Obj("BubbleShadow", go.transform);
+			button.levelNumber = Build.Add<TextMeshPro>(Build.Obj("Number", go.transform));
+			button.iconRenderer = Build.Add<SpriteRenderer>(Build.Obj("Icon", go.transform));
+			button.icons = Enum.GetValues(typeof(LevelType)).Cast<LevelType>().Select(type => new LevelButtonIcon
+				{ type = type, defaultSprite = Placeholder(type + "Icon"), wonSprite = Placeholder(type + "WonIcon"), hardLevelSprite = Placeholder(type + "HardIcon") }).ToArray();
+			button.stars = StarsOf(go.transform);
+			button.chest = Build.Obj("Chest", go.transform);
+			Animator chest = Build.Add<Animator>(button.chest);
+			chest.AddClip("chest_open", 0.5f);
+			chest.AddClip("chest_hidden", 0.1f);
+			button.bannerText = Build.Add<TextMeshPro>(Build.Obj("Banner", button.chest.transform));
+			button.rankChestPosition = Build.Obj("RankChestPosition", go.transform).transform;
+
+			GameObject holder = Build.Obj("GiftHolder", go.transform);
+			TravelParticle travel = Build.Add<TravelParticle>(holder);
+			travel.particleInfo = "Gift";
+			travel.timeToDie = -1;
+			GiftFromChest gift = button.gift = Build.Add<GiftFromChest>(Build.Obj("Gift", holder.transform));
+			Build.Add<AnimationEvents>(gift.gameObject);
+			Animator animator = Build.Add<Animator>(gift.gameObject);
+			animator.AddClip("Show", 2f, new AnimationEvent { functionName = "Broadcast", stringParameter = "CollectGift", time = 2f });
+			animator.AddClip("Hide", 0.5f, new AnimationEvent { functionName = "Deactivate", time = 0.5f });
+			animator.defaultState = "Show";
+			gift.powerUp1 = Content("PowerUp1", gift.transform);
+			gift.powerUp2 = Content("PowerUp2", gift.transform);
+			gift.powerUp3 = Content("PowerUp3", gift.transform);
+			gift.gold = Content("Gold", gift.transform);
+			gift.rankVisual = Content("Rank", gift.transform);
+			gift.rankVisual.rankSprite = Build.Add<SpriteRenderer>(Build.Obj("RankSprite", gift.rankVisual.transform));
+			Build.Add<TravelParticle>(gift.rankVisual.gameObject).particleInfo = "Rank";
+			gift.placeHoldersX2 = Enumerable.Range(1, 2).Select(i => Build.Obj("PlaceX2_" + i, gift.transform).transform).ToList();
+			gift.placeHoldersX3 = Enumerable.Range(1, 3).Select(i => Build.Obj("PlaceX3_" + i, gift.transform).transform).ToList();
+			gift.background = Build.Obj("Background", gift.transform);
+			gift.background.SetActive(false);
+			gift.subT = Build.Add<TextMeshPro>(Build.Obj("Subtitle", gift.transform));
+			gift.bannerText = Build.Add<TextMeshPro>(Build.Obj("Banner", gift.transform));
+			gift.spriteChangers = new SpriteChanger[0];
+			gift.gameObject.SetActive(false);
+			return go;
+		}
+
+		static VisualTreasureContent Content(string name, Transform parent)
+		{
+			VisualTreasureContent content = Build.Add<VisualTreasureContent>(Build.Obj(name, parent));
+			content.amountContainer = Build.Obj("AmountContainer", content.transform);
+			content.amountText = Build.Add<TextMeshPro>(Build.Obj("Amount", content.amountContainer.transform));
+			content.amountContainer.SetActive(false);
+			content.gameObject.SetActive(false);
+			return content;
+		}
+
+		static Stars StarsOf(Transform parent)
+		{
+			Stars stars = Build.Add<Stars>(Build.Obj("Stars", parent));
+			stars.stars = Enumerable.Range(1, 3).Select(i => Build.Obj("Star" + i, stars.transform)).ToArray();
+			Array.ForEach(stars.stars, star => star.SetActive(false));
+			return stars;
+		}
+
+		static Sprite Placeholder(string name)
+		{
+			Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+			sprite.name = name;
+			return sprite;
+		}
+	}
+}
