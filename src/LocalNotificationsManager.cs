@@ -30,4 +30,17 @@ public class LocalNotificationsManager : Singleton<LocalNotificationsManager>
 			_notifications.ScheduleEventComingNotification(date, string.Empty, Singleton<LocalizationManager>.Instance.GetText("EVENT_COMING_NOTIFICATION"));
 		}
 	}
+
+	// The lives-full reminder: set for the time lives are full again while some are missing, cancelled once they are full.
+	public void UpdateLivesNotification(bool full, DateTime fullDate)
+	{
+		if (full)
+		{
+			_notifications.CancelLivesNotification();
+		}
+		else
+		{
+			_notifications.ScheduleLivesNotification(fullDate, string.Empty, Singleton<LocalizationManager>.Instance.GetText("LIVES_FULL_NOTIFICATION"));
+		}
+	}
 }
