@@ -17,6 +17,11 @@ public sealed class HostHarness : IDisposable
 		Settings.PersistentDataPath = Folder;
 		Settings.FacebookFile = Path.Combine(Folder, "facebook.json");
 		Settings.ParseFile = Path.Combine(Folder, "parse.json");
+		// No network: the scripts' hosts lead to a closed loopback port (a test's own server may take their place).
+		foreach (string host in new[] { "game-config.example", "freegeoip.net", "graph.facebook.com" })
+		{
+			Settings.HostMap[host] = "127.0.0.1:1";
+		}
 		Reset();
 	}
 
