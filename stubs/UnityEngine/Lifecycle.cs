@@ -288,7 +288,8 @@ namespace UnityEngine
 			}
 		}
 
-		static void DestroyComponent(Component c)
+		// mark false: the object's other components stay reachable until all of them had OnDestroy, as in Unity.
+		static void DestroyComponent(Component c, bool mark = true)
 		{
 			if (c.destroyed)
 			{
@@ -309,14 +310,19 @@ namespace UnityEngine
 					Message(mb, "OnDestroy");
 				}
 			}
-			c.destroyed = true;
+			c.destroyed |= mark;
 		}
 
 		static void DestroyTree(GameObject go)
 		{
-			foreach (Component c in go.components.ToArray())
+			Component[] components = go.components.ToArray();
+			foreach (Component c in components)
 			{
-				DestroyComponent(c);
+				DestroyComponent(c, false);
+			}
+			foreach (Component c in components)
+			{
+				c.destroyed = true;
 			}
 			foreach (Transform child in go.transform.children.ToArray())
 			{
