@@ -133,6 +133,10 @@ namespace Host
 			}
 			else if (go.GetComponent<DefaultButton>() != null)
 			{
+				if (!Pickable(go))
+				{
+					return "not tappable";
+				}
 				go.SendMessage("OnFingerDown", new FingerDownEvent { Selection = go });
 				go.SendMessage("OnFingerUp", new FingerUpEvent { Selection = go });
 				return Tap(go);
@@ -147,6 +151,10 @@ namespace Host
 
 		string Tap(GameObject go)
 		{
+			if (!Pickable(go))
+			{
+				return "not tappable";
+			}
 			TapGesture gesture = new TapGesture { Selection = go };
 			go.SendMessage("OnTap", gesture);
 			foreach (GameObject other in Player.AllObjects.ToList())
@@ -167,6 +175,13 @@ namespace Host
 			go.SendMessage("OnDrag", new DragGesture { Selection = go, DeltaMove = Vector2.zero, Phase = ContinuousGesturePhase.Ended });
 			Player.Frame();
 			return "ok";
+		}
+
+		// The plugin picks its selection by a ray against colliders: an object whose colliders are all off is not picked.
+		static bool Pickable(GameObject go)
+		{
+			Collider2D[] colliders = go.GetComponents<Collider2D>();
+			return colliders.Length == 0 || colliders.Any(c => c.enabled);
 		}
 
 		static bool HasOnTap(Type type)
