@@ -8,17 +8,17 @@ using Xunit;
 public class GameTests
 {
 	// Rows from the bottom: CATEE / DOGRI / BUNSL / MPHKY / FWVXZ.
-	const string Grid = "cateedogribunslmphkyfwvxz";
+	internal const string Grid = "cateedogribunslmphkyfwvxz";
 
 	// Level 1 of a type with its star scores at goal, goal+50, goal+100; all 19 letter types on but those given.
-	static string Level(int type = 0, int goal = 100, int words = 10, int time = 0, string special = "0", params int[] off)
+	internal static string Level(int type = 0, int goal = 100, int words = 10, int time = 0, string special = "0", params int[] off)
 	{
 		string types = string.Join("-", Enumerable.Range(0, 19).Select(i => off.Contains(i) ? "0" : "1"));
 		return string.Join(",", 1, 0, 0, type, goal, goal + 50, goal + 100, words, time, 0, special, 0, types, 5, 1, 0, 1, 0);
 	}
 
 	// The test's part until the map and the start-up lead here: the selected level, the language, the words.
-	static Session Play(string level, string grid = Grid, float wait = 1, params string[] words)
+	internal static Session Play(string level, string grid = Grid, float wait = 1, params string[] words)
 	{
 		MultiUserPlayerPrefs.Init();
 		LocalizationManager.Instance.language = "EN";
@@ -33,12 +33,12 @@ public class GameTests
 		return session;
 	}
 
-	static string[] Letters(Session s)
+	internal static string[] Letters(Session s)
 	{
 		return s.Execute("list Grid/Letter").Split('\n').Where(l => l.Contains("Letter \"")).ToArray();
 	}
 
-	static void Tap(Session s, string word)
+	internal static void Tap(Session s, string word)
 	{
 		List<string> letters = Letters(s).ToList();
 		foreach (char c in word)
@@ -50,13 +50,13 @@ public class GameTests
 	}
 
 	// The text shown by Game/PATH; null when that object is not active.
-	static string Shown(Session s, string path)
+	internal static string Shown(Session s, string path)
 	{
 		string line = s.Execute("list " + path).Split('\n').FirstOrDefault(l => l.Split(' ').Length > 1 && l.Split(' ')[1] == "Game/" + path);
 		return line == null ? null : line.Contains("\"") ? line.Split('"')[1] : "";
 	}
 
-	static string Submit(Session s, string word)
+	internal static string Submit(Session s, string word)
 	{
 		Tap(s, word);
 		s.Execute("click ConfirmButton");

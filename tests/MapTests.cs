@@ -14,7 +14,7 @@ public class MapTests
 	const string Button = "Map/Scroll/Levels/LevelButton(Clone)";
 
 	// Home, the saved progress GameManager leaves after wins (and the animation mark), then Play to the map.
-	static HostHarness OpenMap(int won, bool animate = false)
+	internal static HostHarness OpenMap(int won, bool animate = false)
 	{
 		HostHarness h = new HostHarness();
 		h.Start();
@@ -29,7 +29,7 @@ public class MapTests
 		return h;
 	}
 
-	static void Win(int won)
+	internal static void Win(int won)
 	{
 		for (int n = 1; n <= won; n++)
 		{
@@ -44,7 +44,7 @@ public class MapTests
 	}
 
 	// Level n's button id, as a player reads it from "list".
-	static string IdOf(HostHarness h, int n)
+	internal static string IdOf(HostHarness h, int n)
 	{
 		return h.Run("list " + Button).Split('\n').Where(l => l.EndsWith(" " + Button)).ElementAt(n - 1).Split(' ')[0];
 	}
