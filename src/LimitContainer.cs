@@ -1,13 +1,31 @@
 using UnityEngine;
 
 // Shows the level's remaining words or, on a Countdown level, its remaining time; the timer sends
-// "LimitReached" at zero.
+// "LimitReached" at zero, stops when the level ends and leaves the time left in its statistics.
 public class LimitContainer : MonoBehaviour
 {
 	public TMPro.TextMeshPro text;
 
 	bool _running;
 	float _timeLeft;
+
+	void Awake()
+	{
+		Messenger.AddListener<GameStatistics>("GameWon", OnLevelEnded);
+		Messenger.AddListener<GameStatistics>("GameFailed", OnLevelEnded);
+	}
+
+	void OnDestroy()
+	{
+		Messenger.RemoveListener<GameStatistics>("GameWon", OnLevelEnded);
+		Messenger.RemoveListener<GameStatistics>("GameFailed", OnLevelEnded);
+	}
+
+	void OnLevelEnded(GameStatistics statistics)
+	{
+		StopTimer();
+		statistics.remainingTime = _timeLeft;
+	}
 
 	public void SetLimitForLevel(LevelData level)
 	{

@@ -1,4 +1,4 @@
-// The "Game" scene: GameManager and what the inspector joins to it, built area by area (grid, HUD, word and buttons, popovers, tutorial).
+// The "Game" scene: GameManager and what the inspector joins to it, built area by area (grid, HUD, word and buttons, popovers, tutorial, end).
 using System;
 using StandIn;
 using TMPro;
@@ -24,6 +24,7 @@ namespace Host
 			GameWord(game, root.transform);
 			GamePopovers(game, root.transform);
 			GameTutorial(game, root.transform, camera);
+			GameEnd(game, root.transform);
 		}
 
 		// The grid: letters fall into 1-unit cells above the spawner; bonus letters carry their type's object.
@@ -124,7 +125,7 @@ namespace Host
 			buttons.deleteAllButton = Build.Obj("DeleteAllButton", buttons.transform);
 		}
 
-		// The goal panel (click hides it; its hide clip sends "GoalHidden"), the goal and praise banners, the end popovers.
+		// The goal panel (click hides it; its hide clip sends "GoalHidden"), the goal banner (its clip ends in OnHide) and the praise banner.
 		static void GamePopovers(GameManager game, Transform root)
 		{
 			GoalContainer panel = Build.Add<GoalContainer>(Inactive("GoalPanel", root));
@@ -140,7 +141,7 @@ namespace Host
 			done.message = Build.Add<TextMeshPro>(done.gameObject);
 			done.icons = Array.ConvertAll(levelTypes, t => new GoalAccomplishedIcon { type = t, icon = Build.Obj(t.ToString(), done.transform) });
 			done.animator = Build.Add<Animator>(done.gameObject);
-			done.animator.AddClip("GoalAccomplished", 2);
+			done.animator.AddClip("GoalAccomplished", 2, Event("OnHide", 2, ""));
 			game.goalAccomplished = done;
 			RewardPhrases phrases = Build.Add<RewardPhrases>(Inactive("RewardPhrase", root));
 			phrases.text = Build.Add<TextMeshPro>(phrases.gameObject);
@@ -149,9 +150,6 @@ namespace Host
 			Build.Add<AnimationEvents>(phrases.gameObject);
 			Build.Add<Animator>(phrases.gameObject).AddClip("Show", 1, Event("Broadcast", 0.95f, "RewardPhraseAnimationFinished"), Event("Deactivate", 1, ""));
 			game.rewardPhrases = phrases;
-			game.levelFinishedPopOut = Build.Add<LevelFinishedPopOut>(Build.Obj("LevelFinishedPopOut", root));
-			game.levelFailedPopover = Build.Add<LevelFailedPopover>(Inactive("LevelFailedPopover", root));
-			game.retryPopover = Build.Add<RetryPopover>(Inactive("RetryPopover", root));
 			game.levelWindowEvent = Build.Add<LevelWindowEvent>(Inactive("LevelWindowEvent", root));
 			game.uIBlocker = Inactive("UIBlocker", root);
 		}
@@ -165,6 +163,51 @@ namespace Host
 			tutorial.hintsPatch.gameObject.layer = 2;
 			Build.Add<BoxCollider2D>(tutorial.hintsPatch.gameObject);
 			game.tutorialManager = tutorial;
+		}
+
+		// The level's end: the bonus sequence, the won panel (score, stars, longest word), the lost and retry popups with
+		// the gold store and no-lives popups they open, pause (button and back key) and the exit popup.
+		static void GameEnd(GameManager game, Transform root)
+		{
+			Build.Add<LevelFinishedAnimations>(game.gameObject);
+			LevelFinishedPopOut won = game.levelFinishedPopOut = Build.Add<LevelFinishedPopOut>(Build.Obj("LevelFinishedPopOut", root));
+			won.levelNumber = Build.Add<TextMeshPro>(Build.Obj("Number", won.transform));
+			won.score = Build.Add<TextMeshPro>(Build.Obj("Score", won.transform));
+			won.stars = StarsOf(won.transform);
+			BestWordScore best = Build.Add<BestWordScore>(Build.Obj("BestWord", won.transform));
+			best.gameObject.layer = 2;
+			best.thisSpriteRenderer = Build.Add<SpriteRenderer>(best.gameObject);
+			Build.Add<BoxCollider2D>(best.gameObject).size = new Vector2(5, 1);
+			best.lettersContainer = Build.Obj("Letters", best.transform).transform;
+			best.letterPrefab = UnityEngine.Object.FindObjectOfType<LettersPool>().letterPrefab;
+			best.words = Build.Add<TextMeshPro>(Build.Obj("Length", best.transform));
+			best.bestRecord = Inactive("Record", best.transform);
+			best.gapBetweenLetters = 0.1f;
+			Build.UIButton("ContinueButton", "Continue", won.transform, won.OnClickContinue);
+
+			GoldStorePopover store = Build.Add<GoldStorePopover>(Inactive("GoldStorePopover", root));
+			LevelFailedPopover failed = game.levelFailedPopover = Build.Add<LevelFailedPopover>(Inactive("LevelFailedPopover", root));
+			failed.description = Build.Add<TextMeshPro>(Build.Obj("Description", failed.transform));
+			failed.goldStore = store;
+			Build.UIButton("ContinueButton", "Continue", failed.transform, failed.OnClickContinue);
+			Build.UIButton("NoThanksButton", "No thanks", failed.transform, failed.OnClickCloseButton).onClick.AddListener(game.OnContinueExit);
+			RetryPopover retry = game.retryPopover = Build.Add<RetryPopover>(Inactive("RetryPopover", root));
+			retry.levelNumber = Build.Add<TextMeshPro>(Build.Obj("Number", retry.transform));
+			retry.score = Build.Add<TextMeshPro>(Build.Obj("Score", retry.transform));
+			retry.noLivesPopover = Build.Add<NoLivesPopover>(Inactive("NoLivesPopover", root));
+			retry.noLivesPopover.goldStore = store;
+			Build.UIButton("RetryButton", "Retry", retry.transform, retry.OnClickRetry);
+			Build.UIButton("ExitButton", "Exit", retry.transform, game.OnExit);
+
+			ExitPopover exit = Build.Add<ExitPopover>(Inactive("ExitPopover", root));
+			Build.UIButton("ExitButton", "Exit", exit.transform, game.OnExit);
+			Build.UIButton("CloseButton", "Close", exit.transform, exit.OnClickCloseButton);
+			PausePopover pause = Build.Add<PausePopover>(Inactive("PausePopover", root));
+			Build.UIButton("ContinueButton", "Continue", pause.transform, pause.OnClickCloseButton);
+			Build.UIButton("ContactButton", "Contact", pause.transform, pause.OnContactButtonClick);
+			Build.UIButton("FAQButton", "FAQ", pause.transform, pause.OnFAQButtonClick);
+			Build.UIButton("ExitButton", "Exit", pause.transform, exit.Show);
+			Build.Add<PauseButton>(Build.UIButton("PauseButton", "Pause", root, pause.Show).gameObject).pausePopover = pause;
 		}
 
 		// A letter: its text on the object itself, its score on a child; "Hide" ends in HideFinished.
