@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Facebook.MiniJSON;
 using UnityEngine;
 
 // The in-app store: products, prices and purchases.
@@ -66,13 +67,44 @@ public class InAppsManager : Singleton<InAppsManager>
 		}
 	}
 
+	// Buys a product through the platform's store (false: no store to ask). The callback runs once, with the final answer;
+	// a bought product is broadcast as "InAppPurchased" first.
 	public bool Purchase(string productId, string origin, Action<InAppPurchaseResult, string> callback)
 	{
-		return false;
+		if (_store == null)
+		{
+			return false;
+		}
+		bool answered = false;
+		_store.Purchase(productId, (state, transaction, message) =>
+		{
+			if (state == StoreTransactionState.Purchasing || answered)
+			{
+				return;
+			}
+			answered = true;
+			if (state == StoreTransactionState.Purchased)
+			{
+				InApp inApp = inApps.Find(i => i.id == productId);
+				Purchase purchase = new Purchase();
+				purchase.inAppId = productId;
+				purchase.cartType = origin;
+				purchase.receipt = Json.Serialize(new Dictionary<string, object> { { "json", transaction.originalJson }, { "signature", transaction.signature } });
+				if (inApp != null)
+				{
+					float.TryParse(inApp.price, out purchase.amount);
+					purchase.currencyIsoCode = inApp.currency;
+				}
+				Messenger.Broadcast<Purchase>("InAppPurchased", purchase);
+			}
+			callback(state == StoreTransactionState.Purchased ? InAppPurchaseResult.SUCCESS : InAppPurchaseResult.FAILED, message);
+		});
+		return true;
 	}
 
 	public string GetLocalizedPrice(string productId)
 	{
-		return null;
+		InApp inApp = inApps.Find(i => i.id == productId);
+		return inApp != null ? inApp.formattedPrice : null;
 	}
 }

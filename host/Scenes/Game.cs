@@ -1,4 +1,4 @@
-// The "Game" scene: GameManager and what the inspector joins to it, built area by area (grid, HUD, word and buttons, popovers, tutorial).
+// The "Game" scene: GameManager and what the inspector joins to it, built area by area (grid, HUD, word and buttons, popovers, tutorial, gold store).
 using System;
 using StandIn;
 using TMPro;
@@ -24,6 +24,13 @@ namespace Host
 			GameWord(game, root.transform);
 			GamePopovers(game, root.transform);
 			GameTutorial(game, root.transform, camera);
+			GameStore(root.transform);
+		}
+
+		// The gold store, opened when gold runs short in a level.
+		static void GameStore(Transform root)
+		{
+			GoldStore(root);
 		}
 
 		// The grid: letters fall into 1-unit cells above the spawner; bonus letters carry their type's object.

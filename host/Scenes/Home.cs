@@ -1,4 +1,4 @@
-// The "Home" scene: the HomeUI root with HomeUIManager and its Play and Reset buttons.
+// The "Home" scene: the HomeUI root with HomeUIManager and its Play and Reset buttons; the AudioManager, kept across scenes.
 using UnityEngine;
 
 namespace Host
@@ -11,6 +11,7 @@ namespace Host
 			HomeUIManager manager = Build.Add<HomeUIManager>(ui);
 			Build.UIButton("PlayButton", "Play", ui.transform, manager.OnClickPlayButton);
 			Build.UIButton("ResetButton", "Reset", ui.transform, manager.OnClickResetButton);
+			Build.Add<AudioManager>(Build.Obj("AudioManager"));
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover, the scroll and its parallax, the ranks.
+// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover, the scroll and its parallax, the ranks, the store.
 using System;
 using System.Linq;
 using StandIn;
@@ -49,6 +49,54 @@ namespace Host
 			Build.UIButton("CloseButton", "Close", mapUI.settingsPopover.transform, mapUI.settingsPopover.OnClickCloseButton);
 			mapUI.settingsPopover.gameObject.SetActive(false);
 			Build.UIButton("SettingsButton", "Settings", ui.transform, mapUI.OnSettingsButtonClick);
+			MapStore(mapUI, ui.transform);
+		}
+
+		// The store's part of the map: the gold store, the no-lives popover's buttons, the special offer and its button.
+		static void MapStore(MapUIManager mapUI, Transform ui)
+		{
+			GoldStorePopover store = GoldStore(ui);
+			NoLivesPopover noLives = mapUI.noLivesPopover;
+			noLives.goldStore = store;
+			noLives.loading = store.storeLoading;
+			noLives.errorPopover = store.errorPopover;
+			Build.UIButton("RefillButton", "Refill: 3 gold", noLives.transform, noLives.OnClickBuyRefill);
+			Build.UIButton("MoreLivesButton", "More lives: 24 gold", noLives.transform, noLives.OnClickBuyMoreLives);
+			noLives.videoAdsButton = Build.Obj("VideoButton", noLives.transform);
+			Build.Add<BoxCollider2D>(noLives.videoAdsButton);
+			Build.Add<TextMeshPro>(noLives.videoAdsButton).text = "Watch a video: 1 life";
+			Build.Add<DefaultButton>(noLives.videoAdsButton).EvtOnPressUp += button => noLives.OnClickWatchVideo();
+			Build.UIButton("AskFriendsButton", "Ask friends", noLives.transform, noLives.OnClickAskFriends);
+			Build.UIButton("CloseButton", "Close", noLives.transform, noLives.OnClickCloseButton);
+
+			SpecialOfferPopover offer = Build.Add<SpecialOfferPopover>(Inactive("SpecialOfferPopover", ui));
+			offer.storeLoading = store.storeLoading;
+			offer.errorPopover = store.errorPopover;
+			GameObject content = Inactive("Offer", offer.transform);
+			offer.specialOfferView = new SpecialOfferView { objectToActivate = content, countDown = Text("CountDown", content.transform, true),
+				discount = Text("Discount", content.transform, true), goldAmount = Text("Gold", content.transform, true),
+				price = Text("Price", content.transform, true), oldPrice = Text("OldPrice", content.transform, true) };
+			Build.UIButton("BuyButton", "Buy", content.transform, offer.OnClickBuy);
+			Build.UIButton("CloseButton", "Close", offer.transform, offer.OnClickCloseButton);
+			Build.UIButton("SpecialOfferButton", "Special offer", ui, offer.Show);
+		}
+
+		// The gold store (a pack row template: gold and price), with the loading and message popovers it shows.
+		static GoldStorePopover GoldStore(Transform parent)
+		{
+			GoldStorePopover store = Build.Add<GoldStorePopover>(Inactive("GoldStorePopover", parent));
+			store.balance = Text("Balance", store.transform, true);
+			GameObject pack = Inactive("Pack", Build.Obj("Packs", store.transform).transform);
+			Build.Add<BoxCollider2D>(pack);
+			store.packTemplate = Build.Add<DefaultButton>(pack);
+			Text("Gold", pack.transform, true);
+			Text("Price", pack.transform, true);
+			Build.UIButton("CloseButton", "Close", store.transform, store.OnClickCloseButton);
+			store.storeLoading = Build.Add<Popover>(Inactive("StoreLoading", parent));
+			store.errorPopover = Build.Add<ErrorPopover>(Inactive("ErrorPopover", parent));
+			store.errorPopover.text = Text("Text", store.errorPopover.transform, true);
+			Build.UIButton("CloseButton", "OK", store.errorPopover.transform, store.errorPopover.OnClickCloseButton);
+			return store;
 		}
 
 		static LevelWindow LevelWindowPopover(Transform parent, MapUIManager mapUI)

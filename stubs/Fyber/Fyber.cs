@@ -51,6 +51,7 @@ namespace FyberPlugin
 		internal static void ResetState()
 		{
 			_started = false;
+			FyberCallback.Clear();
 		}
 	}
 
@@ -67,6 +68,8 @@ namespace FyberPlugin
 		internal static void OnRequestFail(RequestError error) { RequestFail?.Invoke(error); }
 		internal static void OnAdStarted(Ad ad) { AdStarted?.Invoke(ad); }
 		internal static void OnAdFinished(AdResult result) { AdFinished?.Invoke(result); }
+		// Tests: subscribers of forgotten objects go with them.
+		internal static void Clear() { NativeError = null; AdAvailable = null; AdNotAvailable = null; RequestFail = null; AdStarted = null; AdFinished = null; }
 	}
 
 	public class Ad

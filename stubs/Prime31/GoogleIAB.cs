@@ -89,6 +89,7 @@ namespace Prime31
 		{
 			Owned.Clear();
 			_nextPurchaseSucceeds = false;
+			GoogleIABManager.Clear();
 		}
 	}
 
@@ -109,5 +110,11 @@ namespace Prime31
 		internal static void PurchaseFailed(string error, int response) { purchaseFailedEvent?.Invoke(error, response); }
 		internal static void ConsumePurchaseSucceeded(GooglePurchase purchase) { consumePurchaseSucceededEvent?.Invoke(purchase); }
 		internal static void ConsumePurchaseFailed(string error) { consumePurchaseFailedEvent?.Invoke(error); }
+		// Tests: subscribers of forgotten objects go with them.
+		internal static void Clear()
+		{
+			billingSupportedEvent = null; billingNotSupportedEvent = null; queryInventorySucceededEvent = null; queryInventoryFailedEvent = null;
+			purchaseSucceededEvent = null; purchaseFailedEvent = null; consumePurchaseSucceededEvent = null; consumePurchaseFailedEvent = null;
+		}
 	}
 }
