@@ -1,4 +1,4 @@
-// The "Game" scene: GameManager and what the inspector joins to it, built area by area (grid, HUD, word and buttons, popovers, tutorial, end).
+// The "Game" scene: GameManager and what the inspector joins to it, built area by area (grid, HUD, word and buttons, popovers, tutorial, gold store, end).
 using System;
 using StandIn;
 using TMPro;
@@ -24,7 +24,7 @@ namespace Host
 			GameWord(game, root.transform);
 			GamePopovers(game, root.transform);
 			GameTutorial(game, root.transform, camera);
-			GameEnd(game, root.transform);
+			GameEnd(game, root.transform, GoldStore(root.transform));
 		}
 
 		// The grid: letters fall into 1-unit cells above the spawner; bonus letters carry their type's object.
@@ -167,7 +167,7 @@ namespace Host
 
 		// The level's end: the bonus sequence, the won panel (score, stars, longest word), the lost and retry popups with
 		// the gold store and no-lives popups they open, pause (button and back key) and the exit popup.
-		static void GameEnd(GameManager game, Transform root)
+		static void GameEnd(GameManager game, Transform root, GoldStorePopover store)
 		{
 			Build.Add<LevelFinishedAnimations>(game.gameObject);
 			LevelFinishedPopOut won = game.levelFinishedPopOut = Build.Add<LevelFinishedPopOut>(Build.Obj("LevelFinishedPopOut", root));
@@ -185,7 +185,6 @@ namespace Host
 			best.gapBetweenLetters = 0.1f;
 			Build.UIButton("ContinueButton", "Continue", won.transform, won.OnClickContinue);
 
-			GoldStorePopover store = Build.Add<GoldStorePopover>(Inactive("GoldStorePopover", root));
 			LevelFailedPopover failed = game.levelFailedPopover = Build.Add<LevelFailedPopover>(Inactive("LevelFailedPopover", root));
 			failed.description = Build.Add<TextMeshPro>(Build.Obj("Description", failed.transform));
 			failed.goldStore = store;
@@ -195,7 +194,7 @@ namespace Host
 			retry.levelNumber = Build.Add<TextMeshPro>(Build.Obj("Number", retry.transform));
 			retry.score = Build.Add<TextMeshPro>(Build.Obj("Score", retry.transform));
 			retry.noLivesPopover = Build.Add<NoLivesPopover>(Inactive("NoLivesPopover", root));
-			retry.noLivesPopover.goldStore = store;
+			NoLivesButtons(retry.noLivesPopover, store);
 			Build.UIButton("RetryButton", "Retry", retry.transform, retry.OnClickRetry);
 			Build.UIButton("ExitButton", "Exit", retry.transform, game.OnExit);
 
