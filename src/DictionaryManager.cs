@@ -37,6 +37,7 @@ public class DictionaryManager : Singleton<DictionaryManager>
 
 	private void OnWordsLoaded()
 	{
+		StartCoroutine(LoadDictionary());
 	}
 
 	/// <summary>
@@ -57,7 +58,6 @@ public class DictionaryManager : Singleton<DictionaryManager>
 				yield return null;
 			}
 			characters = null;
-			System.GC.Collect();
 		}
 		words = null;
 		System.GC.Collect();
@@ -128,6 +128,37 @@ public class DictionaryManager : Singleton<DictionaryManager>
 			}
 		}
 		Messenger.Broadcast("FindWordFinished", result);
+	}
+
+	// The first available word of exactly that many letters, or an empty list.
+	public List<char> FindWord(int length)
+	{
+		return FindWordOfLength(new List<char>(), rootNode, length);
+	}
+
+	private List<char> FindWordOfLength(List<char> partialResult, DictionaryNode node, int length)
+	{
+		foreach (DictionaryNode value in node.hangingWords.Values)
+		{
+			if (value.available)
+			{
+				List<char> list = new List<char>(partialResult);
+				list.Add(value.letter);
+				if (list.Count < length)
+				{
+					list = FindWordOfLength(list, value, length);
+				}
+				else if (!value.isWord || !Singleton<WordsManager>.Instance.IsValid(new string(list.ToArray())))
+				{
+					list.Clear();
+				}
+				if (list.Count > 0)
+				{
+					return list;
+				}
+			}
+		}
+		return new List<char>();
 	}
 
 	public List<char> FindWordDeprecated(char initial)

@@ -6,6 +6,7 @@ public class HomeUIManager : MonoBehaviour {
 		MultiUserPlayerPrefs.Init();
 		Singleton<AnalyticsManager>.Instance.Init();
 		Singleton<LocalizationManager>.Instance.Init();
+		Singleton<DictionaryManager>.Instance.Init();
 		Singleton<WordsManager>.Instance.Init();
 		Singleton<AdsManager>.Instance.Init();
 		Singleton<GPGSManager>.Instance.Init();

@@ -24,6 +24,7 @@ namespace Host
 			GameWord(game, root.transform);
 			GamePopovers(game, root.transform);
 			GameTutorial(game, root.transform, camera);
+			GamePowerUps(game, root.transform);
 		}
 
 		// The grid: letters fall into 1-unit cells above the spawner; bonus letters carry their type's object.
@@ -165,6 +166,96 @@ namespace Host
 			tutorial.hintsPatch.gameObject.layer = 2;
 			Build.Add<BoxCollider2D>(tutorial.hintsPatch.gameObject);
 			game.tutorialManager = tutorial;
+		}
+
+		// The power-up bar under the grid and its crab (the burst clip sends CrabExplodedBubble, then its end), the
+		// extra-letters popover (29 letter slots), the hint button and its popover (6, 7, 8 letters), out of the grid's rays.
+		static void GamePowerUps(GameManager game, Transform root)
+		{
+			GoldStorePopover store = Build.Add<GoldStorePopover>(Inactive("GoldStorePopover", root));
+			Popover gold = Build.Add<Popover>(Inactive("GoldContainer", root));
+			PowerUpsBar bar = Build.Add<PowerUpsBar>(Build.Obj("PowerUps", root));
+			bar.transform.position = new Vector3(0, -5, 0);
+			bar.gameManager = game;
+			bar.goldStore = store;
+			PowerUpType[] types = { PowerUpType.PINCER, PowerUpType.EXTRA_LETTERS, PowerUpType.SHUFFLE };
+			bar.powerUps = new PowerUpView[types.Length];
+			for (int i = 0; i < types.Length; i++)
+			{
+				Transform slot = Build.Obj(types[i].ToString(), bar.transform).transform;
+				slot.localPosition = new Vector3(i * 1.5f - 1.5f, 0, 0);
+				PowerUpView view = bar.powerUps[i] = new PowerUpView { type = types[i], lockImage = Build.Obj("Lock", slot) };
+				view.powerUp = Build.Obj("PowerUp", slot);
+				view.plusImage = Build.Obj("Plus", slot);
+				Build.Add<BoxCollider2D>(view.powerUp);
+				Build.Add<BoxCollider2D>(view.plusImage);
+				view.selectedParticles = Inactive("Selected", slot);
+				view.amount = Build.Add<TextMeshPro>(Build.Obj("Amount", slot));
+			}
+			GameObject holder = Build.Obj("CrabHolder", root);
+			holder.transform.position = new Vector3(-3, -5, 0);
+			bar.crab = Build.Add<Crab>(Build.Obj("Crab", holder.transform));
+			bar.crab.explodeBubbleOffset = new Vector3(0, -1, 0);
+			bar.crab.aimParticles = Effect("Aim", true);
+			bar.crab.explodeParticles = Effect("Burst", true);
+			Animator crab = Build.Add<Animator>(bar.crab.gameObject);
+			crab.AddClip("crab_idle", 1, Event("AnimationFinished", 1, ""));
+			crab.AddClip("crab_powerup", 1, Event("CrabExplodedBubble", 0.5f, ""), Event("OnExplodeBubbleAnimationFinished", 1, ""));
+			crab.AddClip("crab_powerups_shuffle", 1, Event("AnimationFinished", 1, ""));
+			PlayRandomAnimation idle = Build.Add<PlayRandomAnimation>(bar.crab.gameObject);
+			idle.animationsToPlay = new[] { new AnimationToPlay { animator = crab, animation = "crab_idle", levelType = -1 } };
+			idle.minTimeToPlay = 5;
+			idle.maxTimeToPlay = 10;
+			ExtraLettersPopover extra = Build.Add<ExtraLettersPopover>(Inactive("ExtraLettersPopover", root));
+			extra.transform.position = new Vector3(0, 20, 0);
+			Build.Add<Animator>(extra.gameObject).AddClip("Hide", 0.3f);
+			extra.goldStore = store;
+			extra.goldContainer = gold;
+			extra.audio = Build.Add<AudioSource>(extra.gameObject);
+			extra.coconut = Build.Obj("Coconut", extra.transform);
+			extra.lettersParent = Build.Obj("Letters", extra.transform);
+			for (int i = 0; i < 29; i++)
+			{
+				GameObject go = Build.Obj("ExtraLetter", extra.lettersParent.transform);
+				go.transform.localPosition = new Vector3(i % 6, -(i / 6), 0);
+				Build.Add<TextMeshPro>(go);
+				Build.Add<BoxCollider2D>(go);
+				Build.Add<DefaultButton>(go).EvtOnPressUp += b => extra.LetterSelected(go);
+				ExtraLetter letter = Build.Add<ExtraLetter>(go);
+				letter.bubble = Build.Obj("Bubble", go.transform);
+				letter.more = Build.Obj("More", go.transform);
+				Build.Add<TextMeshPro>(Build.Obj("Amount", letter.more.transform));
+				Build.Add<SpriteRenderer>(Build.Obj("Back", letter.more.transform));
+				Build.Add<SpriteRenderer>(Build.Obj("Plus", letter.more.transform));
+			}
+			Build.UIButton("CloseButton", "Close", extra.transform, extra.OnClickCloseButton);
+			bar.extraLettersPopover = extra;
+			game.tutorialManager.powerUp2Popover = extra;
+			HintsPopover hints = Build.Add<HintsPopover>(Inactive("HintsPopover", root));
+			hints.transform.position = new Vector3(0, 30, 0);
+			hints.goldContainer = gold;
+			Transform[] buttons = new Transform[3];
+			for (int i = 0; i < 3; i++)
+			{
+				string length = (6 + i).ToString();
+				buttons[i] = Build.Obj("Hint" + length, hints.transform).transform;
+				buttons[i].localPosition = new Vector3(i * 2, 0, 0);
+				Build.Add<SpriteRenderer>(Build.Obj("Icon", buttons[i]));
+				Build.Add<TextMeshPro>(Build.Obj("Text", buttons[i])).text = length;
+				GameObject button = Build.Obj("Button", buttons[i]);
+				Build.Add<BoxCollider2D>(button);
+				Build.Add<DefaultButton>(button).EvtOnPressUp += b => hints.WordSelected(length);
+			}
+			hints.octopusButton = buttons[0];
+			hints.fishButton = buttons[1];
+			hints.jellyButton = buttons[2];
+			Build.UIButton("CloseButton", "Close", hints.transform, hints.OnClickCloseButton);
+			WordSuggestionButton hint = Build.Add<WordSuggestionButton>(Build.Obj("HintButton", root));
+			hint.transform.position = new Vector3(10, -5, 0);
+			Build.Add<BoxCollider2D>(hint.gameObject);
+			Build.Add<DefaultButton>(hint.gameObject);
+			hint.hintsPopover = hints;
+			hint.tutorialManager = game.tutorialManager;
 		}
 
 		// A letter: its text on the object itself, its score on a child; "Hide" ends in HideFinished.
