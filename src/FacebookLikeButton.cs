@@ -69,7 +69,7 @@ public class FacebookLikeButton : MonoBehaviour
 		
 		// The like itself is not checked. Pressing pays the reward once, and the reward flag keeps
 		// later showings in the default layout.
-		if(_goldInExchangeOfLike > 0)
+		if(_goldInExchangeOfLike > 0 && !FacebookManager.Instance.FacebookLikeRewardGiven())
 		{
 			GoldManager.Instance.Add(_goldInExchangeOfLike);
             Messenger.Broadcast<int, string, string>("GoldEarned", _goldInExchangeOfLike, "reward", "Facebook Like");

@@ -1098,6 +1098,14 @@ public class FacebookManager : Singleton<FacebookManager> {
 			List<ParseObject> scoresToSave = new List<ParseObject> ();
 			Dictionary<int, ParseObject> scoresDictionary = new Dictionary<int, ParseObject> ();
 			List<LevelData> levelsList = Singleton<LevelsManager>.Instance.levels;
+			// The save is now this user's (UpdateData): merge from it, not from the levels read for the player before;
+			// localMaxLevel is the highest level with a score on this device before the merge.
+			foreach (LevelData level in levelsList) {
+				level.UpdateWithLocalData ();
+				if (level.maxScore > 0) {
+					localMaxLevel = Mathf.Max (level.number, localMaxLevel);
+				}
+			}
 			IEnumerable<ParseObject> results = query.Result;
 			foreach (ParseObject scoreObject in results) {
 				int levelNumber = Convert.ToInt32 (scoreObject ["level"]);
@@ -1131,10 +1139,8 @@ public class FacebookManager : Singleton<FacebookManager> {
 
 
 			foreach (LevelData level in levelsList) {
-				// Levels with a local score but no backend row are uploaded; localMaxLevel is the
-				// highest level with any score.
+				// Levels with a local score but no backend row are uploaded.
 				if (level.maxScore > 0) {
-					localMaxLevel = Mathf.Max(level.number, localMaxLevel);
 					if (scoresDictionary.ContainsKey (level.number)) {
 						continue;
 					}

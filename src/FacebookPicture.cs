@@ -83,6 +83,10 @@ public class FacebookPicture : MonoBehaviour {
 		}else{
 			WWW url = new WWW(pictureUrl);
 			yield return url;
+			// Not loaded (no network): the default picture stays, and nothing is cached, so a later load tries again.
+			if(!string.IsNullOrEmpty(url.error)){
+				yield break;
+			}
 			
 			spriteCreated = Sprite.Create(url.texture, new Rect(0f, 0f, url.texture.width, url.texture.height), new Vector2(0.5f, 0.5f));
 			_picturesCache[pictureUrl] = spriteCreated;

@@ -1,9 +1,10 @@
-// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover, the scroll and its parallax, the ranks.
+// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover, the scroll and its parallax, the ranks, Facebook.
 using System;
 using System.Linq;
 using StandIn;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -49,6 +50,70 @@ namespace Host
 			Build.UIButton("CloseButton", "Close", mapUI.settingsPopover.transform, mapUI.settingsPopover.OnClickCloseButton);
 			mapUI.settingsPopover.gameObject.SetActive(false);
 			Build.UIButton("SettingsButton", "Settings", ui.transform, mapUI.OnSettingsButtonClick);
+			MapFacebook(ui.transform);
+		}
+
+		// Facebook on the map: the connect button (it starts the SDK), the like button, the profile button and popover with the word ranking.
+		static void MapFacebook(Transform ui)
+		{
+			GameObject connect = Build.Obj("FacebookButton", ui);
+			Build.Add<BoxCollider2D>(connect);
+			Build.Add<DefaultButton>(connect);
+			FacebookButton facebook = Build.Add<FacebookButton>(connect);
+			facebook.text = Build.Add<TextMeshPro>(Build.Obj("Label", connect.transform));
+			facebook.containerName = "Map";
+
+			FacebookLikeButton like = Build.Add<FacebookLikeButton>(Inactive("FacebookLikeButton", ui));
+			Build.Add<BoxCollider2D>(like.gameObject);
+			like.defaultLayout = Build.Add<TextMeshPro>(Build.Obj("Like", like.transform)).gameObject;
+			like.defaultLayout.GetComponent<TextMeshPro>().text = "Like us";
+			like.incentiviseLayout = Build.Add<TextMeshPro>(Build.Obj("LikeForGold", like.transform)).gameObject;
+			like.incentiviseLayout.GetComponent<TextMeshPro>().text = "Like us for gold";
+			like.gameObject.SetActive(true);
+
+			UserProfilePopover profile = Build.Add<UserProfilePopover>(Inactive("UserProfilePopover", ui));
+			Transform t = profile.transform;
+			Image picture = Build.Add<Image>(Build.Obj("Picture", t));
+			profile.facebookPicture = Build.Add<FacebookPicture>(picture.gameObject);
+			profile.facebookPicture.defaultSprite = picture.sprite = Placeholder("DefaultPicture");
+			profile.facebookPicture.defaultSpriteUI = picture;
+			profile.userName = Build.Label("UserName", "", t);
+			profile.rankName = Build.Label("RankName", "", t);
+			profile.levelText = Build.Label("Level", "", t);
+			profile.numStarsText = Build.Label("Stars", "", t);
+			profile.rankProgressionText = Build.Label("RankProgression", "", t);
+			profile.rankImage = Build.Add<Image>(Build.Obj("RankImage", t));
+			profile.rankSlider = Build.Add<Slider>(Build.Obj("RankSlider", t));
+			profile.badgeContainer = Build.Obj("Badges", t);
+			profile.badgeContainerGPGS = Build.Obj("BadgesGPGS", t);
+			profile.rankingContainer = Build.Obj("Ranking", t).transform;
+			profile.highScorePrefab = RankingRowTemplate();
+			profile.noFacebook = Build.Obj("NoFacebook", profile.rankingContainer);
+			Build.UIButton("ConnectButton", "Connect", profile.noFacebook.transform, profile.OnConnectClicked);
+			profile.invite = Build.Obj("Invite", profile.rankingContainer);
+			Build.UIButton("BestWordsTab", "Best words", t, () => profile.UpdateRanking(true));
+			Build.UIButton("LongestWordsTab", "Longest words", t, () => profile.UpdateRanking(false));
+			Build.UIButton("CloseButton", "Close", t, profile.OnClickCloseButton);
+			Build.UIButton("ProfileButton", "Profile", ui, profile.Show);
+		}
+
+		// A ranking row: its word laid out as letter views (letter, score, background by type).
+		static GameObject RankingRowTemplate()
+		{
+			GameObject row = Player.Prefab("WordHighScore");
+			Build.Add<RectTransform>(row);
+			BestWordScore score = Build.Add<BestWordScore>(row);
+			score.wordLayoutGroup = Build.Add<WordLayoutGroup>(Build.Obj("Word", row.transform));
+			Build.Add<RectTransform>(score.wordLayoutGroup.gameObject);
+			GameObject letter = score.wordLayoutGroup.bestWordScoreViewPrefab = Player.Prefab("BestWordLetterView");
+			Build.Add<RectTransform>(letter);
+			BestWordLetterView view = Build.Add<BestWordLetterView>(letter);
+			view.image = Build.Add<Image>(letter);
+			view.letterText = Build.Label("Letter", "", letter.transform);
+			view.scoreContainer = Build.Obj("Score", letter.transform);
+			view.scoreText = Build.Label("Text", "", view.scoreContainer.transform);
+			view.sprites = Enum.GetValues(typeof(LetterType)).Cast<LetterType>().Select(type => new BestWordLetterViewSprite { type = type, background = Build.Obj(type + "Background", letter.transform) }).ToArray();
+			return row;
 		}
 
 		static LevelWindow LevelWindowPopover(Transform parent, MapUIManager mapUI)

@@ -1,0 +1,240 @@
+// Facebook and the game server: login and logout, progress and gold kept in step, the profile's ranking, the best word, the like reward, pictures.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using ElmeNex.Managers;
+using Facebook.Unity;
+using Parse;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class FacebookTests
+{
+	const string Ann = "{\"user\":{\"id\":\"1001\",\"first_name\":\"Ann\"},\"friends\":[{\"id\":\"1002\",\"first_name\":\"Bob\"},{\"id\":\"1003\",\"first_name\":\"Dan\"}]}";
+	const string Bob = "{\"user\":{\"id\":\"1002\",\"first_name\":\"Bob\"},\"friends\":[{\"id\":\"1001\",\"first_name\":\"Ann\"}]}";
+
+	// The server's rows: users ("fbId", then key-value pairs) and Ann's scores per level.
+	static void Server(IEnumerable<string> users, params int[] scores)
+	{
+		string rows = string.Join(",", scores.Select((s, i) => "{\"objectId\":\"s" + i + "\",\"level\":" + (i + 1) + ",\"score\":" + s + ",\"user\":{\"__pointer\":\"_User\",\"objectId\":\"u1001\"}}"));
+		string[] rowsOfUsers = users.Select(u => u.Split(',')[0]).Select((id, i) => "{\"objectId\":\"u" + id + "\",\"fbId\":\"" + id + "\"" + users.ElementAt(i).Substring(id.Length) + "}").ToArray();
+		File.WriteAllText(Settings.ParseFile, "{\"_User\":[" + string.Join(",", rowsOfUsers) + "],\"Score\":[" + rows + "]}");
+	}
+
+	// A stored best word: its letters, each worth 1 but for the score.
+	static string Word(string word)
+	{
+		return string.Join(",", word.Select(c => "0:0:0:" + c + ":1"));
+	}
+
+	static string Shown(HostHarness h, string path)
+	{
+		string line = h.Run("list " + path).Split('\n').FirstOrDefault(l => l.Contains("/" + path + " \""));
+		return line == null ? null : line.Split('"')[1];
+	}
+
+	static string Connect(HostHarness h, string account = Ann)
+	{
+		File.WriteAllText(Settings.FacebookFile, account);
+		h.Run("click FacebookButton");
+		h.Run("wait 0.5");
+		return Shown(h, "FacebookButton/Label");
+	}
+
+	static ParseUser User(string fbId)
+	{
+		return ParseUser.Query.WhereEqualTo("fbId", fbId).FindAsync().Result.Single();
+	}
+
+	static Dictionary<int, int> Scores(ParseUser user)
+	{
+		return ParseObject.GetQuery("Score").WhereEqualTo("user", user).FindAsync().Result.ToDictionary(o => Convert.ToInt32(o["level"]), o => Convert.ToInt32(o["score"]));
+	}
+
+	// The ranking's rows, each the word its letter views show.
+	static string[] Ranking()
+	{
+		return GameObject.Find("Ranking").GetComponentsInChildren<BestWordScore>().Select(r => string.Concat(r.GetComponentsInChildren<BestWordLetterView>().Select(v => v.letterText.text))).ToArray();
+	}
+
+	[Fact]
+	public void LoginMovesTheAnonymousSaveToTheUserLogoutKeepsItAndTheNextPlayerHasHisOwn()
+	{
+		using (HostHarness h = MapTests.OpenMap(2))
+		{
+			Assert.Equal("Connect", Shown(h, "FacebookButton/Label"));
+			h.Run("click FacebookButton");
+			h.Run("wait 0.5");
+			Assert.Equal("Connect", Shown(h, "FacebookButton/Label"));
+			Assert.Equal("Log out", Connect(h));
+			ParseUser ann = ParseUser.CurrentUser;
+			Assert.Equal("1001", ann["fbId"]);
+			Assert.Contains("\"" + ann.ObjectId + "LevelMaxScore_2\"", SecureFileIO.Read("data.bw"));
+			Assert.DoesNotContain("Anonymous", SecureFileIO.Read("data.bw"));
+			Assert.Equal(new Dictionary<int, int> { { 1, 150 }, { 2, 150 } }, Scores(ann));
+
+			h.Run("click FacebookButton");
+			h.Run("wait 1");
+			Assert.False(FB.IsLoggedIn);
+			Assert.Equal("Connect", Shown(h, "FacebookButton/Label"));
+			Assert.Equal(2, Singleton<LevelsManager>.Instance.currentUserLevel);
+
+			// Bob on the same phone: his own save and server rows, Ann's left as they were.
+			Assert.Equal("Log out", Connect(h, Bob));
+			Assert.Empty(Scores(ParseUser.CurrentUser));
+			Player.LoadScene("Map");
+			h.Run("wait 0.1");
+			Assert.Equal(0, Singleton<LevelsManager>.Instance.currentUserLevel);
+			Assert.Equal(2, Scores(ann).Count);
+		}
+	}
+
+	// Progress decides the gold: the side further ahead wins, equal progress keeps the larger amount; scores take the best of both.
+	[Theory]
+	[InlineData(3, 160, 5, 1, 60, 5)]
+	[InlineData(1, 140, 90, 3, 40, 40)]
+	[InlineData(2, 150, 70, 2, 30, 70)]
+	[InlineData(2, 150, 30, 2, 70, 70)]
+	public void AtLoginScoresAndGoldAreMergedBothWays(int serverLevels, int serverScore, int serverGold, int localLevels, int localGold, int gold)
+	{
+		using (HostHarness h = MapTests.OpenMap(localLevels))
+		{
+			Server(new[] { "1001,\"gold\":" + serverGold }, Enumerable.Repeat(serverScore, serverLevels).ToArray());
+			MultiUserPlayerPrefs.SetInt("gold", localGold);
+			Connect(h);
+			for (int n = 1; n <= Math.Max(serverLevels, localLevels); n++)
+			{
+				int best = Math.Max(n <= serverLevels ? serverScore : 0, n <= localLevels ? 150 : 0);
+				LevelData level = Singleton<LevelsManager>.Instance.levels[n - 1];
+				Assert.Equal(best, level.maxScore);
+				Assert.Equal(best, MultiUserPlayerPrefs.GetInt("LevelMaxScore_" + n));
+				Assert.Equal(best > 150 ? Singleton<ScoreManager>.Instance.NumStars(level, best) : n <= localLevels ? 2 : 0, level.stars);
+				Assert.Equal(best, Scores(ParseUser.CurrentUser)[n]);
+			}
+			Assert.Equal(gold, Singleton<GoldManager>.Instance.GoldAmount());
+			Assert.Equal(gold, User("1001").Get<int>("gold"));
+			Singleton<GoldManager>.Instance.Add(5);
+			Assert.Equal(gold + 5, User("1001").Get<int>("gold"));
+		}
+	}
+
+	[Fact]
+	public void TheProfileRanksFriendsAndThePlayerByBestScoreOrByLength()
+	{
+		using (HostHarness h = MapTests.OpenMap(10))
+		{
+			MultiUserPlayerPrefs.SetString("longuestWord", "dog");
+			MultiUserPlayerPrefs.SetString("bestWord", Word("dog"));
+			MultiUserPlayerPrefs.SetInt("bestWordScore", 50);
+			Server(new[] { "1001,\"longuestWord\":\"dog\",\"bestWord\":\"" + Word("dog") + "\",\"bestWordScore\":50",
+				"1002,\"longuestWord\":\"zebras\",\"bestWord\":\"" + Word("quiz") + "\",\"bestWordScore\":40",
+				"1003,\"longuestWord\":\"cats\",\"bestWord\":\"" + Word("jazz") + "\",\"bestWordScore\":60",
+				"1004,\"longuestWord\":\"strangers\",\"bestWord\":\"" + Word("strangers") + "\",\"bestWordScore\":90" });
+			File.WriteAllText(Settings.FacebookFile, Ann);
+			h.Run("click ProfileButton");
+			Assert.Equal("You", Shown(h, "UserProfilePopover/UserName"));
+			Assert.Equal(new[] { "dog" }, Ranking());
+			Assert.NotNull(Shown(h, "NoFacebook/ConnectButton/Text"));
+
+			h.Run("click ConnectButton");
+			h.Run("wait 0.5");
+			Assert.True(FB.IsLoggedIn);
+			h.Run("click ProfileButton");
+			Assert.Equal(new[] { "Ann", "Explorer", "10", "20" }, new[] { "UserName", "RankName", "Level", "Stars" }.Select(t => Shown(h, "UserProfilePopover/" + t)));
+			Assert.Equal(new[] { "jazz", "dog", "quiz" }, Ranking());
+			h.Run("click LongestWordsTab");
+			h.Run("wait 0.1");
+			Assert.Equal(new[] { "zebras", "cats", "dog" }, Ranking());
+		}
+	}
+
+	[Fact]
+	public void EachWordKeepsTheLongestAndBestOnTheDeviceAndTheServer()
+	{
+		using (HostHarness h = MapTests.OpenMap(0))
+		{
+			Connect(h);
+			Host.Session s = GameTests.Play(GameTests.Level(), GameTests.Grid, 1, "dogs");
+			int first = int.Parse(GameTests.Submit(s, "dogs"));
+			Assert.True(GameManager.CurrentInstance.recordWord);
+			int second = int.Parse(GameTests.Submit(s, "cat")) - first;
+			ParseUser ann = User("1001");
+			Assert.Equal("dogs", ann["longuestWord"]);
+			Assert.Equal("dogs", MultiUserPlayerPrefs.GetString("longuestWord"));
+			Assert.Equal(Math.Max(first, second), ann.Get<int>("bestWordScore"));
+			Assert.Equal(Math.Max(first, second), MultiUserPlayerPrefs.GetInt("bestWordScore"));
+			Assert.Equal(first > second ? "dogs" : "cat", BestWord.Deserialize(ann["bestWord"] as string).word);
+		}
+	}
+
+	// The like button shows from the config's level (10) and pays its 25 gold once, also when paid on another device.
+	[Theory]
+	[InlineData(9, false, null, 0)]
+	[InlineData(10, false, "Like us for gold", 25)]
+	[InlineData(10, true, "Like us", 0)]
+	public void TheLikeButtonOpensThePageAndPaysOnce(int won, bool paidBefore, string shown, int gold)
+	{
+		using (HostHarness h = MapTests.OpenMap(won))
+		{
+			Server(new[] { "1001" + (paidBefore ? ",\"FacebookLikeRewardGiven\":1" : "") });
+			Connect(h);
+			Player.LoadScene("Map");
+			h.Run("wait 0.1");
+			Assert.Equal(shown, Shown(h, "FacebookLikeButton/" + (paidBefore ? "Like" : "LikeForGold")));
+			int calls = StandIn.Record.Calls.Count;
+			h.Run("click FacebookLikeButton");
+			Assert.Equal(shown != null, StandIn.Record.Calls.Skip(calls).Contains("[Application] OpenURL " + GameConfigManager.facebookLikeURL));
+			Assert.Equal(gold, Singleton<GoldManager>.Instance.GoldAmount());
+			Assert.Equal(won >= 10, Singleton<FacebookManager>.Instance.FacebookLikeRewardGiven());
+			Assert.Equal("", h.Run("list FacebookLikeButton"));
+		}
+	}
+
+	// The profile picture: the Graph picture address, then the image; not loaded, the default stays and a later opening tries again.
+	[Fact]
+	public void TheProfilePictureLoadsOrKeepsTheDefault()
+	{
+		using (HostHarness h = MapTests.OpenMap(0))
+		using (HttpListener server = new HttpListener())
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			string address = "127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			server.Prefixes.Add("http://" + address + "/");
+			server.Start();
+			Settings.HostMap["graph.facebook.com"] = address;
+			bool png = false;
+			Task.Run(() =>
+			{
+				while (server.IsListening)
+				{
+					HttpListenerContext c = server.GetContext();
+					byte[] body = c.Request.Url.AbsolutePath == "/1001/picture" ? Encoding.UTF8.GetBytes("{\"data\":{\"url\":\"http://" + address + "/ann.png\"}}")
+						: png ? new byte[] { 0x89, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 50, 0, 0, 0, 40 } : null;
+					c.Response.StatusCode = body == null ? 404 : 200;
+					c.Response.OutputStream.Write(body ?? new byte[0], 0, body == null ? 0 : body.Length);
+					c.Response.Close();
+				}
+			});
+			Connect(h);
+			h.Run("click ProfileButton");
+			h.Run("wait 0.2");
+			Image picture = GameObject.Find("Picture").GetComponent<Image>();
+			Assert.Equal("DefaultPicture", picture.overrideSprite.name);
+			h.Run("click Map/MapUI/UserProfilePopover/CloseButton");
+			png = true;
+			h.Run("click ProfileButton");
+			h.Run("wait 0.2");
+			Assert.Equal(50, picture.overrideSprite.rect.width);
+			Settings.HostMap["graph.facebook.com"] = "127.0.0.1:1";
+		}
+	}
+}
