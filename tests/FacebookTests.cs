@@ -24,11 +24,11 @@ public class FacebookTests
 	static void Server(IEnumerable<string> users, params int[] scores)
 	{
 		string rows = string.Join(",", scores.Select((s, i) => "{\"objectId\":\"s" + i + "\",\"level\":" + (i + 1) + ",\"score\":" + s + ",\"user\":{\"__pointer\":\"_User\",\"objectId\":\"u1001\"}}"));
-		string[] rowsOfUsers = users.Select(u => u.Split(',')[0]).Select((id, i) => "{\"objectId\":\"u" + id + "\",\"fbId\":\"" + id + "\"" + users.ElementAt(i).Substring(id.Length) + "}").ToArray();
-		File.WriteAllText(Settings.ParseFile, "{\"_User\":[" + string.Join(",", rowsOfUsers) + "],\"Score\":[" + rows + "]}");
+		IEnumerable<string> userRows = users.Select(u => u.Split(',')[0]).Zip(users, (id, u) => "{\"objectId\":\"u" + id + "\",\"fbId\":\"" + id + "\"" + u.Substring(id.Length) + "}");
+		File.WriteAllText(Settings.ParseFile, "{\"_User\":[" + string.Join(",", userRows) + "],\"Score\":[" + rows + "]}");
 	}
 
-	// A stored best word: its letters, each worth 1 but for the score.
+	// A stored best word: its letters as x:y:type:letter:score, each worth 1.
 	static string Word(string word)
 	{
 		return string.Join(",", word.Select(c => "0:0:0:" + c + ":1"));
