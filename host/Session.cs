@@ -177,11 +177,15 @@ namespace Host
 			return "ok";
 		}
 
-		// The plugin picks its selection by a ray against colliders: an object whose colliders are all off is not picked.
+		// The plugin picks its selection by a ray from the camera against colliders: an object with colliders is not picked
+		// when they are all off, or when it lies under an enabled collider nearer the camera (a tutorial's tile).
 		static bool Pickable(GameObject go)
 		{
 			Collider2D[] colliders = go.GetComponents<Collider2D>();
-			return colliders.Length == 0 || colliders.Any(c => c.enabled);
+			Vector3 p = go.transform.position;
+			return colliders.Length == 0 || colliders.Any(c => c.enabled) && !Player.AllObjects.Any(o => o != null && o.activeInHierarchy
+				&& o.layer != 2 && o.transform.position.z < p.z && o.GetComponents<BoxCollider2D>().Any(b => b.enabled
+				&& Mathf.Abs(b.bounds.center.x - p.x) <= b.bounds.extents.x && Mathf.Abs(b.bounds.center.y - p.y) <= b.bounds.extents.y));
 		}
 
 		static bool HasOnTap(Type type)

@@ -17,16 +17,22 @@ public class GameTests
 		return string.Join(",", 1, 0, 0, type, goal, goal + 50, goal + 100, words, time, 0, special, 0, types, 5, 1, 0, 1, 0);
 	}
 
-	// The test's part until the map and the start-up lead here: the selected level, the language, the words.
+	// The test's part until the map and the start-up lead here: the selected level, the language, the words; the level's
+	// tutorials already seen, unless the grid is null (the level as first met: its tutorials and their letters).
 	internal static Session Play(string level, string grid = Grid, float wait = 1, params string[] words)
 	{
 		MultiUserPlayerPrefs.Init();
 		LocalizationManager.Instance.language = "EN";
 		WordsManager.Instance.words = words.Concat(new[] { "cat" }).ToDictionary(w => w, w => true);
-		LevelsManager.Instance.selectedLevel = LevelData.Deserialize(level);
+		LevelData data = LevelsManager.Instance.selectedLevel = LevelData.Deserialize(level);
+		if (grid != null)
+		{
+			MultiUserPlayerPrefs.SetInt("TutorialShown" + data.number, 1);
+			MultiUserPlayerPrefs.SetInt("TutorialGameModeShown" + data.type, 1);
+		}
 		Scenes.Register();
 		Player.LoadScene("Game");
-		UnityEngine.Object.FindObjectOfType<LettersSpawner>().presetLetters.AddRange(grid.Select(c => c.ToString()));
+		UnityEngine.Object.FindObjectOfType<LettersSpawner>().presetLetters.AddRange((grid ?? "").Select(c => c.ToString()));
 		Player.Frame();
 		Session session = new Session();
 		session.Execute("wait " + wait);

@@ -14,6 +14,8 @@ namespace Host
 		static void Game()
 		{
 			GameObject root = Build.Obj("Game");
+			// Before GameManager, whose Start starts the tutorial: the tutorial's own Start (its listener, isActive cleared) runs first.
+			TutorialManager tutorial = Build.Add<TutorialManager>(Build.Obj("Tutorial", root.transform));
 			Camera camera = Build.Add<Camera>(Build.Obj("MainCamera"));
 			camera.tag = "MainCamera";
 			camera.transform.position = new Vector3(0, 0, -10);
@@ -23,7 +25,7 @@ namespace Host
 			GameHud(game, root.transform);
 			GameWord(game, root.transform);
 			GamePopovers(game, root.transform);
-			GameTutorial(game, root.transform, camera);
+			GameTutorial(game, tutorial, root.transform, camera);
 		}
 
 		// The grid: letters fall into 1-unit cells above the spawner; bonus letters carry their type's object.
@@ -156,15 +158,49 @@ namespace Host
 			game.uIBlocker = Inactive("UIBlocker", root);
 		}
 
-		// The tutorial: hidden when the level has none.
-		static void GameTutorial(GameManager game, Transform root, Camera camera)
+		// The tutorial (hidden when the level has none): the step's message and OK button, arrows, the light or gradient,
+		// the step prefabs, and a matrix of tiles over each grid size whose colliders keep the letters under them from taps.
+		static void GameTutorial(GameManager game, TutorialManager tutorial, Transform root, Camera camera)
 		{
-			TutorialManager tutorial = Build.Add<TutorialManager>(Build.Obj("Tutorial", root));
 			tutorial.gameCamera = camera;
 			tutorial.hintsPatch = Build.Obj("HintsPatch", root).transform;
 			tutorial.hintsPatch.gameObject.layer = 2;
 			Build.Add<BoxCollider2D>(tutorial.hintsPatch.gameObject);
+			TutorialMessageContainer message = Build.Add<TutorialMessageContainer>(Build.Obj("Message", tutorial.transform));
+			message.message = Build.Add<TextMeshPro>(message.gameObject);
+			message.okButton = Build.Obj("OkButton", message.transform);
+			Build.Add<TutorialOkTapRecognizer>(message.gameObject).tutorialOkButton = message.okButton;
+			tutorial.messageContainer = message;
+			tutorial.arrowPrefab = Player.Prefab("Arrow");
+			tutorial.arrowsContainer = Build.Obj("Arrows", tutorial.transform);
+			tutorial.prefabContainer = Build.Obj("Prefabs", tutorial.transform);
+			tutorial.gradient = Build.Obj("Gradient", tutorial.transform).transform;
+			tutorial.lightRenderer = Build.Add<MeshRenderer>(Build.Obj("Light", tutorial.transform));
+			tutorial.lightRenderer.enabled = false;
+			tutorial.lightRenderer.sharedMaterial = new Material((Shader)null) { name = "TutorialLight" };
+			tutorial.defaultLightTexture = new Texture2D(64, 64);
+			tutorial.tiles4by4 = Tiles("Tiles4x4", 4, tutorial.transform, game.letterSpawners[0].transform.position);
+			tutorial.tiles5by5 = Tiles("Tiles5x5", 5, tutorial.transform, game.letterSpawners[0].transform.position);
+			tutorial.powerUp2Popover = Build.Add<Popover>(Inactive("PowerUp2Popover", root));
+			tutorial.powerUp2PopoverTiles = Build.Obj("PowerUp2PopoverTiles", tutorial.transform);
+			Player.RegisterPrefab("TutorialsPrefabs/Clock", Player.Prefab("Clock"));
 			game.tutorialManager = tutorial;
+		}
+
+		// Tiles named Tile_ROW_COLUMN (row 0 at the bottom) on the grid's cells of that size, in front of its letters.
+		static Transform Tiles(string name, int size, Transform parent, Vector3 grid)
+		{
+			Transform matrix = Build.Obj(name, parent).transform;
+			for (int row = 0; row < size; row++)
+			{
+				for (int column = 0; column < size; column++)
+				{
+					GameObject tile = Build.Obj("Tile_" + row + "_" + column, matrix);
+					tile.transform.position = grid + new Vector3(column - (size - 1) / 2f, row + 0.5f, -1);
+					Build.Add<BoxCollider2D>(tile);
+				}
+			}
+			return matrix;
 		}
 
 		// A letter: its text on the object itself, its score on a child; "Hide" ends in HideFinished.
