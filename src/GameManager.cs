@@ -1139,9 +1139,9 @@ public class GameManager : MonoBehaviour {
             ice.type = LetterType.DEFAULT;
             CheckGoalCompletion();
         }
-        // The second argument is the type shown before the change, taken after the update: GLASS
+        // The second argument is the type shown before the change, taken after the update: ICE_BROKEN
         // when ice has just been cleared, ICE when it has just cracked.
-        Messenger.Broadcast<Letter, LetterType>("LetterChangedType", ice, ice.type == LetterType.DEFAULT ? LetterType.GLASS : LetterType.ICE);
+        Messenger.Broadcast<Letter, LetterType>("LetterChangedType", ice, ice.type == LetterType.DEFAULT ? LetterType.ICE_BROKEN : LetterType.ICE);
     }
 
     void BreakLetter(Letter letter) {

@@ -11,8 +11,10 @@ public class LettersSpawner : MonoBehaviour
 	public List<Letter> rescueLettersInGame = new List<Letter>();
 	public List<string> presetLetters = new List<string>();
 	public Letter letterPrefab;
-	// The bonus or blocker object a letter of that type carries (its bonusLetter).
+	// The bonus or blocker object a letter of that type carries (its bonusLetter); a covered letter's cover; the rescue items' looks.
 	public BreakableLetterData[] typePrefabs;
+	public Cover coverPrefab;
+	public RescueSpriteButtonConfiguration[] rescueSprites;
 	public float fallSpeed = 12;
 
 	bool _hold = true;
@@ -56,6 +58,14 @@ public class LettersSpawner : MonoBehaviour
 			_initialSpawn = false;
 			Messenger.Broadcast("InitialSpawnFinished");
 		}
+		// A rescue item resting on the grid's bottom row touches ground.
+		foreach (Letter letter in rescueLettersInGame.ToArray())
+		{
+			if (_columns[letter.column][0] == letter && letter.transform.localPosition == Cell(0, letter.column))
+			{
+				Messenger.Broadcast<Letter>("RescueLetterTouchedGround", letter);
+			}
+		}
 	}
 
 	Vector3 Cell(int row, int column)
@@ -79,14 +89,19 @@ public class LettersSpawner : MonoBehaviour
 
 	// Fills the empty cells, lowest row first, left to right: the queued types first, plain letters for
 	// the cells left over (letters taken by bonus letters or by words still leaving when the queue ran),
-	// plain ones dropped when there are too many. An empty grid waits for its first spawn.
+	// plain ones dropped when there are too many. An empty grid waits for its first spawn. A carried
+	// rescue item may rest above a full column.
 	void Spawn()
 	{
 		if (_types.Count == 0 && lettersInGame.Count == 0)
 		{
 			return;
 		}
-		int empty = maxLetters - lettersInGame.Count;
+		int empty = 0, golden = 0;
+		for (int column = 0; column < size; column++)
+		{
+			empty += Mathf.Max(0, size - _columns[column].Count);
+		}
 		while (_types.Count > empty)
 		{
 			int index = _types.LastIndexOf(LetterType.DEFAULT);
@@ -94,13 +109,19 @@ public class LettersSpawner : MonoBehaviour
 			_types.RemoveAt(index);
 			_covers.RemoveAt(index);
 		}
+		foreach (LetterType type in _types)
+		{
+			golden += type == LetterType.GOLDEN ? 1 : 0;
+		}
 		for (int row = 0, n = 0; row < size; row++)
 		{
 			for (int column = 0; column < size; column++)
 			{
 				if (_columns[column].Count == row)
 				{
-					AddNewLetter(n < _types.Count ? _types[n] : LetterType.DEFAULT, n < _covers.Count ? _covers[n] : LetterCoverType.NONE, row, column, empty - n);
+					LetterType type = n < _types.Count ? _types[n] : LetterType.DEFAULT;
+					golden -= type == LetterType.GOLDEN ? 1 : 0;
+					AddNewLetter(type, n < _covers.Count ? _covers[n] : LetterCoverType.NONE, row, column, empty - n, golden);
 					n++;
 				}
 			}
@@ -109,7 +130,7 @@ public class LettersSpawner : MonoBehaviour
 		_covers.Clear();
 	}
 
-	void AddNewLetter(LetterType type, LetterCoverType cover, int row, int column, int cellsLeft)
+	Letter AddNewLetter(LetterType type, LetterCoverType cover, int row, int column, int cellsLeft, int golden)
 	{
 		Letter letter = Instantiate(letterPrefab);
 		letter.name = "Letter";
@@ -118,7 +139,13 @@ public class LettersSpawner : MonoBehaviour
 		letter.type = type;
 		letter.coverType = cover;
 		letter.column = column;
-		letter.letter = DrawLetter(row, column, cellsLeft);
+		letter.letter = DrawLetter(row, column, cellsLeft, type == LetterType.GOLDEN, golden);
+		if (cover != LetterCoverType.NONE)
+		{
+			letter.cover = Instantiate(coverPrefab);
+			letter.cover.name = "Cover";
+			letter.cover.transform.SetParent(letter.transform, false);
+		}
 		foreach (BreakableLetterData data in typePrefabs)
 		{
 			if (data.type == type)
@@ -129,20 +156,37 @@ public class LettersSpawner : MonoBehaviour
 				letter.breakable = letter.bonusLetter.GetComponent<BreakableLetter>();
 			}
 		}
+		if (type == LetterType.RESCUE1 || type == LetterType.RESCUE2)
+		{
+			LevelData level = LevelsManager.Instance.selectedLevel;
+			foreach (RescueSpriteButtonConfiguration look in rescueSprites)
+			{
+				if (look.type == (type == LetterType.RESCUE1 ? level.rescue1Sprite : level.rescue2Sprite))
+				{
+					letter.bonusLetter.GetComponent<SpriteRenderer>().sprite = look.sprite;
+				}
+			}
+			rescueLettersInGame.Add(letter);
+		}
 		_columns[column].Add(letter);
 		lettersInGame.Add(letter);
+		return letter;
 	}
 
-	// A preset letter first; else by the cell's odds, vowels or consonants only while the cells left
-	// are just enough to reach the minimum counts of the grid.
-	string DrawLetter(int row, int column, int cellsLeft)
+	// A preset letter first (a golden letter takes the last, the one the game chose for it, and the others
+	// leave those of the golden letters still to come); else by the cell's odds, vowels or consonants only
+	// while the cells left are just enough to reach the minimum counts of the grid. Rows count from the
+	// bottom of the lowest grid, as the level's difficulties do.
+	string DrawLetter(int row, int column, int cellsLeft, bool isGolden, int goldenToCome)
 	{
-		if (presetLetters.Count > 0)
+		if (presetLetters.Count > goldenToCome)
 		{
-			string preset = presetLetters[0];
-			presetLetters.RemoveAt(0);
+			int index = isGolden ? presetLetters.Count - 1 - goldenToCome : 0;
+			string preset = presetLetters[index];
+			presetLetters.RemoveAt(index);
 			return preset;
 		}
+		row += System.Array.IndexOf(GameManager.CurrentInstance.letterSpawners, this) * size;
 		DifficultyManager difficulty = DifficultyManager.Instance;
 		Dictionary<string, float> vowels = difficulty.VocalsFrequency(row, column, -1);
 		Dictionary<string, float> consonants = difficulty.ConsonantsFrequency(row, column, -1);
@@ -174,8 +218,15 @@ public class LettersSpawner : MonoBehaviour
 		return drawn;
 	}
 
+	// Places the letters in their cells at once, lowest row first; only the grid in play (not held) then
+	// tells its first spawn.
 	public void StaticSpawn(List<LetterType> types, List<LetterCoverType> covers)
 	{
+		for (int i = 0; i < types.Count; i++)
+		{
+			AddNewLetter(types[i], covers[i], i / size, i % size, maxLetters - i, 0).transform.localPosition = Cell(i / size, i % size);
+		}
+		_initialSpawn = !_hold;
 	}
 
 	public bool ContainsLetter(Letter letter)
@@ -201,6 +252,7 @@ public class LettersSpawner : MonoBehaviour
 			return;
 		}
 		_columns[letter.column].Remove(letter);
+		rescueLettersInGame.Remove(letter);
 		if (letter.selected)
 		{
 			letter.Select();
@@ -209,20 +261,35 @@ public class LettersSpawner : MonoBehaviour
 		Destroy(letter.gameObject);
 	}
 
+	// A rescue item leaves the grid for the next one: the letters above move down a cell.
 	public void RemoveRescueLetter(Letter letter)
 	{
+		lettersInGame.Remove(letter);
+		rescueLettersInGame.Remove(letter);
+		_columns[letter.column].Remove(letter);
 	}
 
+	// A rescue item from the grid above joins its column here, falling from where it is.
 	public void AddLetter(Letter letter)
 	{
+		letter.transform.SetParent(transform, true);
+		_columns[letter.column].Add(letter);
+		lettersInGame.Add(letter);
+		rescueLettersInGame.Add(letter);
 	}
 
 	public int RemainingRescueLetters()
 	{
-		return 0;
+		return rescueLettersInGame.Count;
 	}
 
+	// Play moves here from that grid: its rescue items still on it come along.
 	public void SetPreviousSpawner(LettersSpawner spawner)
 	{
+		foreach (Letter letter in spawner.rescueLettersInGame.ToArray())
+		{
+			spawner.RemoveRescueLetter(letter);
+			AddLetter(letter);
+		}
 	}
 }

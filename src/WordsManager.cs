@@ -55,7 +55,8 @@ public class WordsManager : Singleton<WordsManager>
 
 	// A valid word goes out in "WordSubmitted" (grid letters, all letters in order, counted as a word)
 	// and the word empties (its list before, so the letters leaving the grid meanwhile find it empty);
-	// an invalid one stays.
+	// its letters end unselected, so those that stay on the grid (blockers, covered letters) take the
+	// next tap; an invalid one stays.
 	public bool SubmitWord()
 	{
 		bool valid = IsValid(Word());
@@ -65,6 +66,13 @@ public class WordsManager : Singleton<WordsManager>
 			List<Object> ordered = new List<Object>(_orderedLetters);
 			Reset();
 			Messenger.Broadcast<List<Letter>, List<Object>, bool>("WordSubmitted", submitted, ordered, true);
+			foreach (Letter letter in submitted)
+			{
+				if (letter.selected)
+				{
+					letter.Select();
+				}
+			}
 			wordContainer.Clear(true);
 			UpdateWord();
 			foreach (Object letter in ordered)

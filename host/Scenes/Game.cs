@@ -1,5 +1,6 @@
 // The "Game" scene: GameManager and what the inspector joins to it, built area by area (grid, HUD, word and buttons, popovers, tutorial).
 using System;
+using System.Linq;
 using StandIn;
 using TMPro;
 using UnityEngine;
@@ -21,6 +22,7 @@ namespace Host
 			game.scheduler = Build.Add<Scheduler>(game.gameObject);
 			GameGrid(game, root.transform);
 			GameHud(game, root.transform);
+			GameBlockers(game, root.transform);
 			GameWord(game, root.transform);
 			GamePopovers(game, root.transform);
 			GameTutorial(game, root.transform, camera);
@@ -98,6 +100,87 @@ namespace Host
 			effects.scoreParticlesDestination = score.transform;
 			effects.rescueParticlesDestination = game.rescueCounter.transform;
 			effects.sceneParent = root;
+		}
+
+		// Level types: grids stacked above the first for multi-grid levels (a floor under each stops the neighbour rays),
+		// the blocker, golden and rescue item objects (the level names the rescue looks), the cover, the goal icons and
+		// their flying effect, the rescue counter.
+		static void GameBlockers(GameManager game, Transform root)
+		{
+			LettersSpawner first = game.letterSpawners[0];
+			Cover cover = Build.Add<Cover>(Player.Prefab("Cover"));
+			cover.particles = Played("CoverParticles", cover.transform);
+			GameObject ice = Effect("ICE", false);
+			ice.GetComponent<Animator>().AddClip("Crack", 0.3f);
+			ice.GetComponent<BonusLetter>().animationsToPlayPerType = new[] { LetterType.ICE, LetterType.ICE_BROKEN }.Select(t =>
+				new BonusLetterAnimation { animator = ice.GetComponent<Animator>(), animation = t == LetterType.ICE ? "Crack" : "Play", type = t }).ToArray();
+			var objects = new (LetterType, GameObject)[] { (LetterType.COCONUT, Breakable("COCONUT", 2)), (LetterType.DOUBLEROCK, Breakable("DOUBLEROCK", 3)),
+				(LetterType.ICE, ice), (LetterType.ICE_BROKEN, ice), (LetterType.INK, Effect("INK", false)), (LetterType.DOUBLE_INK, Effect("DOUBLE_INK", false)),
+				(LetterType.LIFE_PRESERVER, Effect("LIFE_PRESERVER", false)), (LetterType.ANCHOR, Player.Prefab("ANCHOR")), (LetterType.GOLDEN, Player.Prefab("GOLDEN")),
+				(LetterType.RESCUE1, Effect("RESCUE1", false)), (LetterType.RESCUE2, Effect("RESCUE2", false)) };
+			foreach (GameObject item in new[] { objects[9].Item2, objects[10].Item2 })
+			{
+				Build.Add<SpriteRenderer>(item);
+				Build.Add<TravelParticle>(item);
+			}
+			BreakableLetterData[] types = first.typePrefabs.Concat(objects.Select(o => new BreakableLetterData { type = o.Item1, prefab = o.Item2 })).ToArray();
+			RescueSpriteButtonConfiguration[] looks = { new RescueSpriteButtonConfiguration { type = RescueSprite.SPRITE1, sprite = Placeholder("Rescue1") },
+				new RescueSpriteButtonConfiguration { type = RescueSprite.SPRITE2, sprite = Placeholder("Rescue2") } };
+			game.letterSpawners = new LettersSpawner[3];
+			for (int i = 0; i < 3; i++)
+			{
+				LettersSpawner grid = game.letterSpawners[i] = i == 0 ? first : Build.Add<LettersSpawner>(Inactive("Grid" + i, root));
+				grid.transform.position = first.transform.position + new Vector3(0, 6 * i, 0);
+				grid.letterPrefab = first.letterPrefab;
+				grid.typePrefabs = types;
+				grid.coverPrefab = cover;
+				grid.rescueSprites = looks;
+				GameObject floor = Build.Obj("Floor", grid.transform);
+				floor.transform.localPosition = new Vector3(0, -0.5f, 0);
+				Build.Add<BoxCollider2D>(floor).size = new Vector2(6, 1);
+			}
+			GoalIndicator goal = game.goalIndicator;
+			var icons = new (LevelType, LetterType)[] { (LevelType.Ink, LetterType.INK), (LevelType.Ice, LetterType.ICE), (LevelType.Breaker, LetterType.COCONUT),
+				(LevelType.GoldenLetters, LetterType.GOLDEN) }.Concat(new[] { LetterType.DOUBLE, LetterType.TRIPLE, LetterType.DOUBLEWORD, LetterType.CROSS,
+				LetterType.VERTICAL, LetterType.BOMB }.Select(t => (LevelType.Collectibles, t))).ToArray();
+			goal.iconsSingle = goal.iconsSingle.Concat(icons.Select(i => new GoalIcon { icon = Inactive(i.Item2 + "Icon", goal.containerSingle.transform), type = i.Item1, letterType = i.Item2 })).ToArray();
+			goal.iconsDouble = icons.Select(i => new GoalIcon { icon = Inactive(i.Item2 + "Icon", goal.containerDouble.transform), type = i.Item1, letterType = i.Item2 }).ToArray();
+			goal.effects.glow = Particles("Glow");
+			goal.effects.trail = Particles("Trail");
+			goal.effects.travelCurve = goal.effects.goDownCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
+			goal.effects.configurations = Array.ConvertAll((LetterType[])Enum.GetValues(typeof(LetterType)), t => new GoalIndicatorEffectsConfig { type = t, color = Color.white });
+			game.rescueCounter.counters = new[] { Text("Rescue1", game.rescueCounter.transform, true), Text("Rescue2", game.rescueCounter.transform, true) };
+		}
+
+		// A coconut or rock: a blank sprite a stage, the last hit clears it; its particles replay at each hit.
+		static GameObject Breakable(string name, int stages)
+		{
+			GameObject go = Player.Prefab(name);
+			BreakableLetter breakable = Build.Add<BreakableLetter>(go);
+			breakable.spriteRenderer = Build.Add<SpriteRenderer>(go);
+			breakable.sprites = Enumerable.Range(0, stages).Select(i => Placeholder(name + i)).ToArray();
+			breakable.spriteRenderer.sprite = breakable.sprites[0];
+			breakable.particles = Build.Add<ParticleSystem>(Build.Obj("Particles", go.transform));
+			return go;
+		}
+
+		// An inactive child that plays once it is turned on and then removes itself.
+		static GameObject Played(string name, Transform parent)
+		{
+			GameObject go = Inactive(name, parent);
+			Build.Add<AnimationEvents>(go);
+			Animator animator = Build.Add<Animator>(go);
+			animator.AddClip("Play", 0.5f, Event("RemoveObject", 0.5f, ""));
+			animator.defaultState = "Play";
+			return go;
+		}
+
+		static GameObject Particles(string name)
+		{
+			GameObject go = Player.Prefab(name);
+			Build.Add<ParticleSystem>(go);
+			Build.Add<SpriteRenderer>(go);
+			return go;
 		}
 
 		// The word above the grid (its letters from the pool, out of the grid's rays), the confirm and delete buttons.
