@@ -239,6 +239,9 @@ namespace Host
 			game.rewardPhrases = phrases;
 			game.levelWindowEvent = Build.Add<LevelWindowEvent>(Inactive("LevelWindowEvent", root));
 			game.uIBlocker = Inactive("UIBlocker", root);
+			// In front of the whole screen: once the level is won, taps reach it instead of the letters and buttons.
+			game.uIBlocker.transform.position = new Vector3(0, 0, -5);
+			Build.Add<BoxCollider2D>(game.uIBlocker).size = new Vector2(40, 40);
 		}
 
 		// The tutorial (hidden when the level has none): the step's message and OK button, arrows, the light or gradient,
