@@ -10,7 +10,7 @@ namespace Host
 			Player.RegisterScene("Home", Home);
 			Player.RegisterScene("Map", Map);
 			Player.RegisterScene("Game", Game);
-			Player.RegisterScene("MapEvent", Empty);
+			Player.RegisterScene("MapEvent", MapEvent);
 			Player.RegisterScene("FacebookGifts", Empty);
 			Player.RegisterScene("LevelEditor", Empty);
 		}

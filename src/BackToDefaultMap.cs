@@ -25,12 +25,12 @@ public class BackToDefaultMap : MonoBehaviour
     {
       if( (Singleton<LevelsManager>.Instance.currentUserLevel + 1) > 4 )
       {
-        Singleton<LevelsManager>.Instance.RemoveLevelEventAt( Singleton<LevelsManager>.Instance.levelsEvent[Singleton<LevelsManager>.Instance.currentUserLevel], 6 );
+        Singleton<LevelsManager>.Instance.RemoveLevelEventAt( Singleton<LevelsManager>.Instance.levelsEvent[Mathf.Min( Singleton<LevelsManager>.Instance.currentUserLevel, Singleton<LevelsManager>.Instance.levelsEvent.Count - 1 )], 6 );
         Singleton<LevelsManager>.Instance.currentUserLevel = 5;
       }
       else
       {
-        Singleton<LevelsManager>.Instance.RemoveLevelEventAt( Singleton<LevelsManager>.Instance.levelsEvent[Singleton<LevelsManager>.Instance.currentUserLevel], 0 );
+        Singleton<LevelsManager>.Instance.RemoveLevelEventAt( Singleton<LevelsManager>.Instance.levelsEvent[Mathf.Min( Singleton<LevelsManager>.Instance.currentUserLevel, Singleton<LevelsManager>.Instance.levelsEvent.Count - 1 )], 0 );
         Singleton<LevelsManager>.Instance.currentUserLevel = 0;
       }
     }

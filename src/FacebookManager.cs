@@ -560,7 +560,7 @@ public class FacebookManager : Singleton<FacebookManager> {
 			bool eventSaved = false;
 			
 			Task<IEnumerable<ParseObject>> query = ParseObject.GetQuery ("EventCompletionCarnival")
-				.WhereEqualTo ("EventPt", currentEvent) 
+				.WhereEqualTo ("EventPt", currentEventObject) 
 				.WhereEqualTo ("UserPt", ParseUser.CurrentUser) 
 				.FindAsync ();
 			

@@ -25,6 +25,7 @@ public class GameManagerEvent : GameManager
         {
             level.maxScore = score;
             level.stars = ScoreManager.Instance.NumStars(level, score);
+            LevelsManager.Instance.SaveLevelEvent(level);
         }
         
         levelFinishedPopOut.gameObject.SetActive(true);

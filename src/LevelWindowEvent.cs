@@ -1,9 +1,10 @@
 using UnityEngine;
 
-// The event map's level window.
+// The event window shown on leaving an event level or the event map; its button (set in the scene) leads on.
 public class LevelWindowEvent : MonoBehaviour
 {
 	public void ShowMap()
 	{
+		gameObject.SetActive(true);
 	}
 }

@@ -7,10 +7,11 @@ public class RiverController : MonoBehaviour
 
 	public void ShowZone(int index)
 	{
+		zones[index].SetActive(true);
 	}
 
 	public Transform GetTransformZone(int index)
 	{
-		return null;
+		return zones[index].transform;
 	}
 }

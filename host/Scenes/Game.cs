@@ -1,4 +1,4 @@
-// The "Game" scene: GameManager and what the inspector joins to it, built area by area (grid, HUD, word and buttons, popovers, tutorial, gold store, end).
+// The "Game" scene: GameManager (GameManagerEvent for an event's level) and what the inspector joins to it, built area by area (grid, HUD, word and buttons, popovers, tutorial, gold store, end).
 using System;
 using StandIn;
 using TMPro;
@@ -19,7 +19,10 @@ namespace Host
 			Camera camera = Build.Add<Camera>(Build.Obj("MainCamera"));
 			camera.tag = "MainCamera";
 			camera.transform.position = new Vector3(0, 0, -10);
-			GameManager game = Build.Add<GameManager>(Build.Obj("GameManager", root.transform));
+			// An event's level runs with the event's variant of GameManager.
+			GameObject managerObject = Build.Obj("GameManager", root.transform);
+			LevelData level = LevelsManager.Instance.selectedLevel;
+			GameManager game = level != null && level.isEvent ? Build.Add<GameManagerEvent>(managerObject) : Build.Add<GameManager>(managerObject);
 			game.scheduler = Build.Add<Scheduler>(game.gameObject);
 			GameGrid(game, root.transform);
 			GameHud(game, root.transform);
@@ -155,6 +158,7 @@ namespace Host
 			Build.Add<Animator>(phrases.gameObject).AddClip("Show", 1, Event("Broadcast", 0.95f, "RewardPhraseAnimationFinished"), Event("Deactivate", 1, ""));
 			game.rewardPhrases = phrases;
 			game.levelWindowEvent = Build.Add<LevelWindowEvent>(Inactive("LevelWindowEvent", root));
+			Build.UIButton("MapButton", "Map", game.levelWindowEvent.transform, game.OnExitEvent);
 			game.uIBlocker = Inactive("UIBlocker", root);
 		}
 

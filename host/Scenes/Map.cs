@@ -1,4 +1,4 @@
-// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover, the scroll and its parallax, the ranks, the store, Facebook.
+// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover, the scroll and its parallax, the ranks, the store, Facebook, the event button and popup.
 using System;
 using System.Linq;
 using StandIn;
@@ -52,6 +52,48 @@ namespace Host
 			Build.UIButton("SettingsButton", "Settings", ui.transform, mapUI.OnSettingsButtonClick);
 			MapStore(mapUI, ui.transform);
 			MapFacebook(ui.transform);
+			MapEventButton(mapUI, ui.transform);
+		}
+
+		// The event button (its time left under it) and the event popup: name, description, rewards, the time to the start,
+		// Play into the event map; EventManager wakes once joined to them, as on a scene load.
+		static void MapEventButton(MapUIManager mapUI, Transform ui)
+		{
+			PopUpEventController popUp = Build.Add<PopUpEventController>(Build.Obj("EventPopup", ui));
+			Transform t = popUp.transform;
+			popUp.anim = Build.Add<Animator>(popUp.gameObject);
+			popUp.anim.AddClip("Show", 0.3f);
+			popUp.anim.AddClip("Hide", 0.3f);
+			popUp.background = Build.Obj("Background", t);
+			popUp.eventName = Build.Label("Name", "", t);
+			popUp.description = Build.Label("Description", "", t);
+			popUp.staticElement = Inactive("Rewards", t);
+			Image[] awards = Enumerable.Range(1, 3).Select(i => Build.Add<Image>(Inactive("Award" + i, popUp.staticElement.transform))).ToArray();
+			popUp.award1 = awards[0];
+			popUp.award2 = awards[1];
+			popUp.award3 = awards[2];
+			popUp.award1Count = Build.Label("Count", "", awards[0].transform);
+			popUp.award2Count = Build.Label("Count", "", awards[1].transform);
+			popUp.award3Count = Build.Label("Count", "", awards[2].transform);
+			Transform coming = Build.Obj("Coming", t).transform;
+			popUp.titleInactiveInfo = Build.Label("Title", "Starts in", coming);
+			popUp.inactiveInfo = Build.Label("Countdown", "", coming);
+			popUp.play = Build.UIButton("PlayButton", "Play", t, mapUI.OnClickEventButton);
+			Build.UIButton("CloseButton", "Close", t, popUp.Close);
+
+			EventManager events = Build.Add<EventManager>(Inactive("EventManager", ui));
+			events.popUp = popUp;
+			events.popUpImage = Build.Add<Image>(popUp.gameObject);
+			events.eventButton = Build.UIButton("EventButton", "Event", ui, popUp.Open);
+			events.buttonImage = events.eventButton.image;
+			events.timeR = Build.Label("Time", "", events.eventButton.transform);
+			events.powerUpGold = Placeholder("Gold");
+			events.powerUpPincer = Placeholder("Pincer");
+			events.powerUpABC = Placeholder("ExtraLetters");
+			events.powerUpMoves = Placeholder("Shuffle");
+			events.rankVisual = Placeholder("Rank");
+			events.configs = new[] { 2, 3 }.Select(type => new EventTypeConfig { eventType = type, buttonSprite = Placeholder("EventButton" + type), popUpSprite = Placeholder("EventPopup" + type) }).ToArray();
+			events.gameObject.SetActive(true);
 		}
 
 		// The store's part of the map: the gold store, the no-lives popover's buttons, the special offer and its button.
