@@ -302,6 +302,7 @@ namespace Host
 			retry.score = Build.Add<TextMeshPro>(Build.Obj("Score", retry.transform));
 			retry.noLivesPopover = Build.Add<NoLivesPopover>(Inactive("NoLivesPopover", root));
 			NoLivesButtons(retry.noLivesPopover, store);
+			retry.noLivesPopover.facebookRequestsPopover = FriendsPopover(root);
 			Build.UIButton("RetryButton", "Retry", retry.transform, retry.OnClickRetry);
 			Build.UIButton("ExitButton", "Exit", retry.transform, game.OnExit);
 

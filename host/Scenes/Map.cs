@@ -52,6 +52,7 @@ namespace Host
 			Build.UIButton("SettingsButton", "Settings", ui.transform, mapUI.OnSettingsButtonClick);
 			MapStore(mapUI, ui.transform);
 			MapFacebook(ui.transform);
+			MapFriends(mapUI, ui.transform);
 		}
 
 		// The store's part of the map: the gold store, the no-lives popover's buttons, the special offer and its button.
@@ -148,6 +149,71 @@ namespace Host
 			Build.UIButton("LongestWordsTab", "Longest words", t, () => profile.UpdateRanking(false));
 			Build.UIButton("CloseButton", "Close", t, profile.OnClickCloseButton);
 			Build.UIButton("ProfileButton", "Profile", ui, profile.Show);
+		}
+
+		// Friends on the map: the friends list the no-lives popover asks (lives), the notifications button with its badge and popover.
+		static void MapFriends(MapUIManager mapUI, Transform ui)
+		{
+			mapUI.noLivesPopover.facebookRequestsPopover = FriendsPopover(ui);
+			NotificationsPopover popover = Build.Add<NotificationsPopover>(Inactive("NotificationsPopover", ui));
+			popover.noDataMessage = Build.Label("NoData", "No notifications", popover.transform).gameObject;
+			popover.noFacebookMessage = Build.Obj("NoFacebook", popover.transform);
+			Build.UIButton("ConnectButton", "Connect", popover.noFacebookMessage.transform, popover.OnFacebookButtonClicked);
+			popover.messagesContainer = Build.Obj("Messages", popover.transform).transform;
+			GameObject row = popover.notificationPrefab = Player.Prefab("Notification");
+			Notification notification = Build.Add<Notification>(row);
+			notification.picture = Picture(row.transform);
+			notification.message = Build.Label("Message", "", row.transform);
+			notification.button = Build.UIButton("Button", "", row.transform, notification.OnButtonClicked);
+			notification.buttonText = notification.button.transform.GetChild(0).GetComponent<Text>();
+			Build.UIButton("CloseButton", "Close", popover.transform, popover.OnClickCloseButton);
+
+			Button open = Build.UIButton("NotificationsButton", "Notifications", ui, null);
+			NotificationsButton button = Build.Add<NotificationsButton>(open.gameObject);
+			button.badge = Build.Obj("Badge", open.transform);
+			button.numNotifications = Build.Add<TextMeshPro>(button.badge);
+			button.notificationsPopover = popover;
+			open.onClick.AddListener(button.OnButtonClicked);
+		}
+
+		// The friends list (a row template: picture, name, tick, invite and life icons; a press ticks or unticks), its send,
+		// select-all, more-friends and close buttons. The no-lives popovers of the map and the game ask it.
+		static FacebookRequestsPopover FriendsPopover(Transform parent)
+		{
+			FacebookRequestsPopover popover = Build.Add<FacebookRequestsPopover>(Inactive("FacebookRequestsPopover", parent));
+			Transform t = popover.transform;
+			// Hidden by its clip: "invite more friends" reopens it as the invite list once the clip ends.
+			Build.Add<Animator>(popover.gameObject).AddClip("Hide", 0.3f);
+			popover.titleText = Build.Label("Title", "", t);
+			popover.noFriendsPlayingText = Build.Label("NoFriends", "None of your friends plays yet", t).gameObject;
+			popover.scrollView = Build.Add<ScrollRect>(Build.Obj("Scroll", t));
+			popover.scrollView.content = Build.Add<RectTransform>(Build.Obj("Content", popover.scrollView.transform));
+			popover.scrollViewContent = popover.scrollView.content;
+			popover.friendsListLayoutGroup = Build.Add<VerticalLayoutGroup>(popover.scrollViewContent.gameObject);
+			GameObject row = popover.FacebookRequestsFriendPrefab = Player.Prefab("FacebookRequestsFriend");
+			FacebookRequestsFriend friend = Build.Add<FacebookRequestsFriend>(row);
+			Build.Add<Image>(row);
+			Build.Add<Button>(row).onClick.AddListener(friend.OnClick);
+			friend.picture = Picture(row.transform);
+			friend.userName = Build.Label("Name", "", row.transform);
+			friend.tick = Build.Add<Image>(Build.Obj("Tick", row.transform)).gameObject;
+			friend.inviteIcon = Build.Obj("InviteIcon", row.transform);
+			friend.liveIcon = Build.Obj("LifeIcon", row.transform);
+			popover.moreFriendsGameObject = Inactive("MoreFriends", t);
+			Build.UIButton("InviteMoreButton", "Invite more friends", popover.moreFriendsGameObject.transform, popover.OnClickInviteMoreFriends);
+			popover.selectAllTick = Build.Obj("SelectAllTick", Build.UIButton("SelectAllButton", "Select all", t, popover.OnClickSelectAllButton).transform);
+			popover.confirmButtonText = Build.UIButton("SendButton", "", t, popover.OnClickSendButton).transform.GetChild(0).GetComponent<Text>();
+			Build.UIButton("CloseButton", "Close", t, popover.OnClickCloseButton);
+			return popover;
+		}
+
+		static FacebookPicture Picture(Transform parent)
+		{
+			Image image = Build.Add<Image>(Build.Obj("Picture", parent));
+			FacebookPicture picture = Build.Add<FacebookPicture>(image.gameObject);
+			picture.defaultSprite = image.sprite = Placeholder("DefaultPicture");
+			picture.defaultSpriteUI = image;
+			return picture;
 		}
 
 		// A ranking row: its word laid out as letter views (letter, score, background by type).

@@ -184,7 +184,7 @@ namespace UnityEngine
 				return list;
 			}
 			bool ownCopy = !type.IsValueType && ((deep && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly)
-				|| (type.Namespace ?? "").StartsWith("UnityEngine.Events", StringComparison.Ordinal));
+				|| (type.Namespace ?? "").StartsWith("UnityEngine.Events", StringComparison.Ordinal) || (type.BaseType?.Namespace ?? "").StartsWith("UnityEngine.Events", StringComparison.Ordinal));
 			if (!ownCopy)
 			{
 				return value;

@@ -26,11 +26,6 @@ namespace UnityEngine.Events
 			_listeners.Clear();
 		}
 
-		internal void AddListenersOf(UnityEvent other)
-		{
-			_listeners.AddRange(other._listeners);
-		}
-
 		public void Invoke()
 		{
 			foreach (UnityAction call in _listeners.ToArray())
@@ -57,11 +52,6 @@ namespace UnityEngine.Events
 		public void RemoveAllListeners()
 		{
 			_listeners.Clear();
-		}
-
-		internal void AddListenersOf(UnityEvent<T0> other)
-		{
-			_listeners.AddRange(other._listeners);
 		}
 
 		public void Invoke(T0 arg0)
