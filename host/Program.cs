@@ -1,4 +1,4 @@
-// The Unity player's part: registers the scenes, loads "Home", then plays typed commands from standard input.
+// The Unity player's part: registers the scenes, loads the one named on the command line (else "Home"), then plays typed commands from standard input.
 using System;
 
 namespace Host
@@ -7,7 +7,8 @@ namespace Host
 	{
 		public static int Main(string[] args)
 		{
-			Session session = Session.Start("Home");
+			Scenes.Arguments = args;
+			Session session = Session.Start(args.Length > 0 ? args[0] : "Home");
 			bool echo = Console.IsInputRedirected;
 			string line;
 			while (!session.Done && (line = Console.ReadLine()) != null)

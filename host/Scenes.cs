@@ -5,6 +5,9 @@ namespace Host
 {
 	public static partial class Scenes
 	{
+		// The command line: the scene to start, then its own arguments.
+		public static string[] Arguments = new string[0];
+
 		public static void Register()
 		{
 			Player.RegisterScene("Home", Home);
@@ -12,7 +15,8 @@ namespace Host
 			Player.RegisterScene("Game", Game);
 			Player.RegisterScene("MapEvent", MapEvent);
 			Player.RegisterScene("FacebookGifts", Empty);
-			Player.RegisterScene("LevelEditor", Empty);
+			Player.RegisterScene("LevelEditor", LevelEditor);
+			Player.RegisterScene("DictionaryParser", DictionaryParserScene);
 		}
 
 		static void Empty()

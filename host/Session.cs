@@ -254,7 +254,11 @@ namespace Host
 			Text text = go.GetComponent<Text>();
 			TMP_Text tmp = go.GetComponent<TMP_Text>();
 			TextMesh mesh = go.GetComponent<TextMesh>();
-			return text != null ? text.text : tmp != null ? tmp.text : mesh != null ? mesh.text : null;
+			InputField field = go.GetComponent<InputField>();
+			Toggle toggle = go.GetComponent<Toggle>();
+			Image image = go.GetComponent<Image>();
+			return text != null ? text.text : tmp != null ? tmp.text : mesh != null ? mesh.text : field != null ? field.text
+				: toggle != null ? (toggle.isOn ? "on" : "off") : image != null && image.overrideSprite != null ? image.overrideSprite.name : null;
 		}
 	}
 }

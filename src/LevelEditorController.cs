@@ -40,13 +40,13 @@ public class LevelEditorController : MonoBehaviour
 		switch (level.gridSize)
 		{
 			case 4:
-				toggle4x4.Select();
+				toggle4x4.isOn = true;
 				break;
 			case 5:
-				toggle5x5.Select();
+				toggle5x5.isOn = true;
 				break;
 			default:
-				toggle6x6.Select();
+				toggle6x6.isOn = true;
 				break;
 		}
 		// Rescue sprites and rescue items are only loaded for Rescue and Bottle levels. Other

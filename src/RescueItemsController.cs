@@ -70,6 +70,8 @@ public class RescueItemsController : MonoBehaviour {
 		// Index before adding, so each clone sits right after the previous item and hierarchy
 		// order matches _items.
 		itemGO.transform.SetSiblingIndex(_items.Count);
+		// The template is hidden until the first Add; its copies are shown.
+		itemGO.SetActive(true);
 		RescueItemController item = itemGO.GetComponent<RescueItemController>();
 		item.OnRescueItemRemoved += OnRescueItemRemoved;
 		_items.Add(item);

@@ -20,7 +20,11 @@ public class RescueSpriteButton : MonoBehaviour
 
 	void Start ()
 	{
-		Next();
+		// A sprite already set (SetRescueSprite on a new rescue item) stays.
+		if (_currentIndex < 0)
+		{
+			Next();
+		}
 		GetComponent<Button>().onClick.AddListener(Next);
 	}
 

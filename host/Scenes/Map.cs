@@ -1,4 +1,4 @@
-// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover, the scroll and its parallax, the ranks, the store, Facebook, the event button and popup.
+// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover, the scroll and its parallax, the ranks, the store, Facebook, the event button and popup, the debug buttons.
 using System;
 using System.Linq;
 using StandIn;
@@ -53,6 +53,25 @@ namespace Host
 			MapStore(mapUI, ui.transform);
 			MapFacebook(ui.transform);
 			MapEventButton(mapUI, ui.transform);
+			MapDebug(mapUI, ui.transform);
+		}
+
+		// The debug buttons: win the current level with 3 stars, win all levels, add power-ups. The fake-purchases
+		// toggle (InAppsActivationButton) stays out of the scene: with it a player would get the special offer's gold unpaid.
+		static void MapDebug(MapUIManager mapUI, Transform ui)
+		{
+			Build.Add<WinLevelDebugButton>(DebugButton("WinLevelButton", "Win level", ui));
+			Build.Add<WinAllLevelsDebugButton>(DebugButton("WinAllLevelsButton", "Win all levels", ui));
+			Build.UIButton("AddPowerUpsButton", "Add power-ups", ui, mapUI.OnClickAddPowerUpsButton);
+		}
+
+		static GameObject DebugButton(string name, string label, Transform parent)
+		{
+			GameObject go = Build.Obj(name, parent);
+			Build.Add<BoxCollider2D>(go);
+			Build.Add<DefaultButton>(go);
+			Build.Add<TextMeshPro>(Build.Obj("Label", go.transform)).text = label;
+			return go;
 		}
 
 		// The event button (its time left under it) and the event popup: name, description, rewards, the time to the start,

@@ -17,6 +17,15 @@ namespace UnityEngine
 			public int GetHashCode(object o) { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o); }
 		}
 
+		static Dictionary<object, object> cloning;
+
+		// A listener on a component of the cloned objects calls the copy's component.
+		internal static T Remap<T>(T call) where T : Delegate
+		{
+			object copy;
+			return cloning != null && call.Target != null && cloning.TryGetValue(call.Target, out copy) ? (T)Delegate.CreateDelegate(typeof(T), copy, call.Method) : call;
+		}
+
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (Object.IsNull(original))
@@ -33,12 +42,20 @@ namespace UnityEngine
 			}
 			var map = new Dictionary<object, object>(new RefComparer());
 			GameObject root = CloneTree(source, map);
-			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
+			cloning = map;
+			try
 			{
-				if (pair.Key is Component && !(pair.Key is Transform))
+				foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
 				{
-					CopyFields((Component)pair.Key, (Component)pair.Value, map);
+					if (pair.Key is Component && !(pair.Key is Transform))
+					{
+						CopyFields((Component)pair.Key, (Component)pair.Value, map);
+					}
 				}
+			}
+			finally
+			{
+				cloning = null;
 			}
 			root.name = source.name + "(Clone)";
 			root.transform.localPosition = source.transform.position;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's EventSystem: current is the first enabled one in the scene (null when none); no pointer is ever over the UI.
+// Stand-in for Unity's EventSystem: current is the first enabled one in the scene (null when none); no pointer is ever over the UI, nothing is selected.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -6,8 +6,6 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : UIBehaviour
 	{
 		static readonly List<EventSystem> _systems = new List<EventSystem>();
-
-		GameObject _selected;
 
 		public static EventSystem current
 		{
@@ -20,12 +18,7 @@ namespace UnityEngine.EventSystems
 
 		public GameObject currentSelectedGameObject
 		{
-			get { return _selected; }
-		}
-
-		public void SetSelectedGameObject(GameObject selected)
-		{
-			_selected = selected;
+			get { return null; }
 		}
 
 		public bool IsPointerOverGameObject()

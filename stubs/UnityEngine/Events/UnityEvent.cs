@@ -1,5 +1,7 @@
 // Stand-in for Unity's UnityEvent, UnityEvent<T0> and UnityAction: listeners added in code, called in order by Invoke.
+// Those added while a scene is built are the inspector's: a copy of the object gets them, on the copy's components.
 using System.Collections.Generic;
+using StandIn;
 
 namespace UnityEngine.Events
 {
@@ -10,10 +12,15 @@ namespace UnityEngine.Events
 	public class UnityEvent
 	{
 		readonly List<UnityAction> _listeners = new List<UnityAction>();
+		readonly List<UnityAction> _persistent = new List<UnityAction>();
 
 		public void AddListener(UnityAction call)
 		{
 			_listeners.Add(call);
+			if (Player.building)
+			{
+				_persistent.Add(call);
+			}
 		}
 
 		public void RemoveListener(UnityAction call)
@@ -28,7 +35,11 @@ namespace UnityEngine.Events
 
 		internal void AddListenersOf(UnityEvent other)
 		{
-			_listeners.AddRange(other._listeners);
+			foreach (UnityAction call in other._persistent)
+			{
+				_listeners.Add(Cloning.Remap(call));
+				_persistent.Add(_listeners[_listeners.Count - 1]);
+			}
 		}
 
 		public void Invoke()
@@ -43,10 +54,15 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0>
 	{
 		readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
+		readonly List<UnityAction<T0>> _persistent = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call)
 		{
 			_listeners.Add(call);
+			if (Player.building)
+			{
+				_persistent.Add(call);
+			}
 		}
 
 		public void RemoveListener(UnityAction<T0> call)
@@ -61,7 +77,11 @@ namespace UnityEngine.Events
 
 		internal void AddListenersOf(UnityEvent<T0> other)
 		{
-			_listeners.AddRange(other._listeners);
+			foreach (UnityAction<T0> call in other._persistent)
+			{
+				_listeners.Add(Cloning.Remap(call));
+				_persistent.Add(_listeners[_listeners.Count - 1]);
+			}
 		}
 
 		public void Invoke(T0 arg0)

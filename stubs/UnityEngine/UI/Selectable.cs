@@ -1,4 +1,4 @@
-// Stand-in for Unity's Selectable: interactable, its target image and Select() through the scene's EventSystem.
+// Stand-in for Unity's Selectable: interactable, its target image.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -13,14 +13,6 @@ namespace UnityEngine.UI
 		{
 			get { return _image != null ? _image : GetComponent<Image>(); }
 			set { _image = value; }
-		}
-
-		public virtual void Select()
-		{
-			if (EventSystem.current != null)
-			{
-				EventSystem.current.SetSelectedGameObject(gameObject);
-			}
 		}
 	}
 }
