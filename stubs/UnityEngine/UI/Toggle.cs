@@ -13,6 +13,12 @@ namespace UnityEngine.UI
 
 		public ToggleEvent onValueChanged = new ToggleEvent();
 
+		internal override void AfterClone(Component original)
+		{
+			onValueChanged = new ToggleEvent();
+			onValueChanged.AddListenersOf(((Toggle)original).onValueChanged);
+		}
+
 		public bool isOn
 		{
 			get { return _isOn; }
