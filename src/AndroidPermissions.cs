@@ -21,6 +21,13 @@ public class AndroidPermissions : MonoBehaviour
     }
   }
 
+  // The plugin's events outlive the scene: a destroyed instance must not answer them.
+  void OnDestroy()
+  {
+    NoodlePermissionGranter.APILevelCheckCallback -= OnAPILevelCheckCallback;
+    NoodlePermissionGranter.PermissionRequestCallback -= OnPermissionRequestCallback;
+  }
+
   public void CheckPermissions( System.Action callback )
   {
     _callback = callback;

@@ -44,6 +44,8 @@ public class GPGSManager : Singleton<GPGSManager>  {
 		GooglePlayGames.PlayGamesPlatform.Instance.Authenticate( (bool success) =>
 			{
 				Messenger.Broadcast<bool>("GPGSSignIn", success);
+				// Achievements reached while signed out are unlocked now.
+				if (success) CheckAchievements();
 			}, 
 			PlayerPrefs.HasKey("LoggedInGPGS"));
 	}
@@ -67,6 +69,7 @@ public class GPGSManager : Singleton<GPGSManager>  {
 				{
                     PlayerPrefs.SetInt("LoggedInGPGS", 1);
 					Messenger.Broadcast<bool>("GPGSSignIn", success);
+					if (success) CheckAchievements();
 				}, false);
 		}
 	}

@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // The main map, counterpart of MapManagerEvent: a button per level with the player's progress, the marker on the
-// player's level, its move after a first win ("AnimateMapProgression") and the rank unlock.
+// player's level, its move after a first win ("AnimateMapProgression") and the rank unlock; the rate prompt on opening.
 public class MapManager : MonoBehaviour
 {
 	public Transform map;
 	public GameObject levelButtonPrefab;
 	public MapUIManager mapUIManager;
 	public GameObject arrow;
+	public HelpshiftButton helpshiftButton;
 	public float arrowMoveDelay = 0.5f;
 	public float arrowMoveDuration = 3f;
 
@@ -30,6 +31,7 @@ public class MapManager : MonoBehaviour
 		Messenger.AddListener("LoadingHiding", OnLoadingHiding);
 		Messenger.Broadcast("LevelLoaded");
 		Singleton<PowerUpsManager>.Instance.UnlockPowerUpsIfNecessary(Singleton<LevelsManager>.Instance.currentUserLevel);
+		helpshiftButton.ShowRateAppIfPossible();
 	}
 
 	void OnDestroy()
@@ -50,6 +52,7 @@ public class MapManager : MonoBehaviour
 		bool animate = MultiUserPlayerPrefs.HasKey("AnimateMapProgression");
 		bool firstAvailableFound = false;
 		bool lastVisibleFound = false;
+		int previousLevel = levelsManager.currentUserLevel;
 		levelsManager.currentUserLevel = 0;
 		for (int index = 0; index < levelsManager.levels.Count; index++)
 		{
@@ -86,6 +89,11 @@ public class MapManager : MonoBehaviour
 			{
 				lastVisibleFound = true;
 			}
+		}
+		// The player's level rose: Play Games hears of the progress.
+		if (levelsManager.currentUserLevel > previousLevel)
+		{
+			Singleton<GPGSManager>.Instance.ReportProgress(levelsManager.currentUserLevel);
 		}
 	}
 

@@ -15,7 +15,7 @@ public class Playlist : MonoBehaviour
 		{
 			_currentSource = playlist[0];
 			// Scheduling a little ahead gives the clip time to load before it starts.
-			_currentSource.PlayScheduled(preloadTime);
+			_currentSource.PlayScheduled(AudioSettings.dspTime + preloadTime);
 			_startTime = Time.realtimeSinceStartup + preloadTime;
 		}
 	}
@@ -33,7 +33,7 @@ public class Playlist : MonoBehaviour
 			_currentSource = playlist[_playlistIndex];
 			// Starting the next clip exactly when the current one ends, on the audio clock, gives
 			// gapless playback.
-			_currentSource.PlayScheduled(diff);
+			_currentSource.PlayScheduled(AudioSettings.dspTime + diff);
 			_startTime = Time.realtimeSinceStartup + diff;
 		}
 	}

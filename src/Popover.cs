@@ -8,8 +8,13 @@ public class Popover : MonoBehaviour
 
 	bool _shown;
 
+	// A popover placed active in its scene (so that its Start runs with the scene) hides unless shown already.
 	public virtual void Start()
 	{
+		if (!_shown)
+		{
+			gameObject.SetActive(false);
+		}
 	}
 
 	public virtual void Show()

@@ -309,7 +309,8 @@ namespace Host
 			Build.UIButton("RetryButton", "Retry", retry.transform, retry.OnClickRetry);
 			Build.UIButton("ExitButton", "Exit", retry.transform, game.OnExit);
 
-			ExitPopover exit = Build.Add<ExitPopover>(Inactive("ExitPopover", root));
+			// Active at the load, so that its back-key action stands from the level's start (the popover hides once started).
+			ExitPopover exit = Build.Add<ExitPopover>(Build.Obj("ExitPopover", root));
 			Build.UIButton("ExitButton", "Exit", exit.transform, game.OnExit);
 			Build.UIButton("CloseButton", "Close", exit.transform, exit.OnClickCloseButton);
 			PausePopover pause = Build.Add<PausePopover>(Inactive("PausePopover", root));

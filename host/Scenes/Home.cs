@@ -1,4 +1,4 @@
-// The "Home" scene: the HomeUI root with HomeUIManager and its Play and Reset buttons; the AudioManager, kept across scenes.
+// The "Home" scene: the HomeUI root with HomeUIManager and its Play and Reset buttons; the AudioManager and the music, kept across scenes.
 using UnityEngine;
 
 namespace Host
@@ -11,7 +11,19 @@ namespace Host
 			HomeUIManager manager = Build.Add<HomeUIManager>(ui);
 			Build.UIButton("PlayButton", "Play", ui.transform, manager.OnClickPlayButton);
 			Build.UIButton("ResetButton", "Reset", ui.transform, manager.OnClickResetButton);
-			Build.Add<AudioManager>(Build.Obj("AudioManager"));
+			GameObject audio = Build.Obj("AudioManager");
+			Build.Add<AudioManager>(audio);
+			Music(audio.transform);
+		}
+
+		// The music, kept across scenes with the AudioManager: two tracks played one after another, over and over.
+		static void Music(Transform parent)
+		{
+			GameObject music = Build.Obj("Music", parent);
+			AudioSource first = Build.Add<AudioSource>(music), second = Build.Add<AudioSource>(music);
+			first.clip = AudioClip.Create("Music1", 60000, 2, 1000, true);
+			second.clip = AudioClip.Create("Music2", 45000, 2, 1000, true);
+			Build.Add<Playlist>(music).playlist = new[] { first, second };
 		}
 	}
 }

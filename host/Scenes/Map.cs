@@ -1,4 +1,4 @@
-// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover, the scroll and its parallax, the ranks, the store, Facebook, the event button and popup.
+// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover (sound and Play Games switches, help pages), the scroll and its parallax, the ranks, the store, Facebook, the event button and popup, support and the rate prompt.
 using System;
 using System.Linq;
 using StandIn;
@@ -53,6 +53,52 @@ namespace Host
 			MapStore(mapUI, ui.transform);
 			MapFacebook(ui.transform);
 			MapEventButton(mapUI, ui.transform);
+			MapSettings(mapUI, manager, ui.transform);
+		}
+
+		// The settings popover's switches (sound, Google Play Games) and help pages; the support button with its unread
+		// count, and the rate prompt it shows on the map's opening.
+		static void MapSettings(MapUIManager mapUI, MapManager manager, Transform ui)
+		{
+			Transform settings = mapUI.settingsPopover.transform;
+			SwitchButton sound = Switch("SoundSwitch", "Sound: on", "Sound: off", settings);
+			sound.prefsKey = "AudioOn";
+			sound.message = "SwitchOnAudio";
+			Build.Add<GPGSSignInButton>(Switch("GPGSSwitch", "Google Play Games: sign in", "Google Play Games: sign out", settings).gameObject);
+			HelpPopover help = Build.Add<HelpPopover>(Inactive("HelpPopover", ui));
+			string[] pages = { "Tap touching letters to make a word", "Reach the level's goal to win it", "Power-ups help when you are stuck" };
+			help.pages = pages.Select((text, i) => Build.Label("Page" + (i + 1), text, help.transform).gameObject).ToArray();
+			help.indicators = pages.Select((text, i) => Build.Obj("Indicator" + (i + 1), help.transform)).ToArray();
+			Build.UIButton("PrevButton", "Previous", help.transform, help.Prev);
+			Build.UIButton("NextButton", "Next", help.transform, help.Next);
+			Build.UIButton("CloseButton", "Close", help.transform, help.OnClickCloseButton);
+			Build.UIButton("HelpButton", "Help", settings, help.Show);
+
+			RateAppPopover rate = Build.Add<RateAppPopover>(Inactive("RateAppPopover", ui));
+			Build.Label("Text", "Enjoying the game? Rate it!", rate.transform);
+			Build.UIButton("RateButton", "Rate", rate.transform, rate.OnClickRate);
+			Build.UIButton("LaterButton", "Later", rate.transform, rate.OnClickCloseButton);
+			Button support = Build.UIButton("SupportButton", "Support", ui, null);
+			HelpshiftButton helpshift = manager.helpshiftButton = Build.Add<HelpshiftButton>(support.gameObject);
+			support.onClick.AddListener(helpshift.ShowFAQ);
+			helpshift.badge = Inactive("Badge", support.transform);
+			helpshift.badgeNumber = Text("Number", helpshift.badge.transform, true);
+			helpshift.levelsToShowRateUs = new[] { 11, 12 };
+			helpshift.rateAppPopUp = rate;
+		}
+
+		// A switch: its on and off states (labels), a collider for the finger's tap.
+		static SwitchButton Switch(string name, string onText, string offText, Transform parent)
+		{
+			GameObject go = Build.Obj(name, parent);
+			Build.Add<BoxCollider2D>(go);
+			SwitchButton button = Build.Add<SwitchButton>(go);
+			TextMeshPro on = Text("On", go.transform, true), off = Text("Off", go.transform, true);
+			on.text = onText;
+			off.text = offText;
+			button.on = on.gameObject;
+			button.off = off.gameObject;
+			return button;
 		}
 
 		// The event button (its time left under it) and the event popup: name, description, rewards, the time to the start,
@@ -181,6 +227,7 @@ namespace Host
 			profile.rankSlider = Build.Add<Slider>(Build.Obj("RankSlider", t));
 			profile.badgeContainer = Build.Obj("Badges", t);
 			profile.badgeContainerGPGS = Build.Obj("BadgesGPGS", t);
+			Build.UIButton("AchievementsButton", "Achievements", profile.badgeContainerGPGS.transform, profile.OnAchievementsClicked);
 			profile.rankingContainer = Build.Obj("Ranking", t).transform;
 			profile.highScorePrefab = RankingRowTemplate();
 			profile.noFacebook = Build.Obj("NoFacebook", profile.rankingContainer);

@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plugin's PlayGamesPlatform: sign-in always succeeds and, as the active platform, signs in Unity's Social user; recorded.
+// Stand-in for the Google Play Games plugin's PlayGamesPlatform: sign-in always succeeds (on the next frame) and, as the active platform, signs in Unity's Social user; recorded.
 using System;
 using GooglePlayGames.BasicApi;
 using StandIn;
@@ -29,15 +29,19 @@ namespace GooglePlayGames
 			return Instance;
 		}
 
+		// Answered on the next frame, after the sign-in screen.
 		public void Authenticate(Action<bool> callback, bool silent)
 		{
-			_authenticated = true;
-			UnityEngine.Social.SetAuthenticated(true);
 			Record.Add("PlayGames", "Authenticate" + (silent ? " (silent)" : "") + " -> signed in");
-			if (callback != null)
+			Services.Later(1, () =>
 			{
-				callback(true);
-			}
+				_authenticated = true;
+				UnityEngine.Social.SetAuthenticated(true);
+				if (callback != null)
+				{
+					callback(true);
+				}
+			});
 		}
 
 		public bool IsAuthenticated()

@@ -1,5 +1,7 @@
-// Stand-in for the Helpshift support SDK: records what the game asked to open (kept in HelpshiftSdk.Opened) and the metadata sent with it.
+// Stand-in for the Helpshift support SDK: records what the game asked to open (kept in HelpshiftSdk.Opened) and the metadata sent with it;
+// the support team's replies not yet read are a number in helpshift_unread.txt in the data folder, read when the conversation opens.
 using System.Collections.Generic;
+using System.IO;
 using Facebook.MiniJSON;
 using StandIn;
 
@@ -37,6 +39,7 @@ namespace Helpshift
 		public void showConversation()
 		{
 			Open("conversation");
+			File.Delete(UnreadPath);
 		}
 
 		public void showFAQs()
@@ -46,7 +49,12 @@ namespace Helpshift
 
 		public int getNotificationCount(bool isAsync)
 		{
-			return 0;
+			return File.Exists(UnreadPath) ? int.Parse(File.ReadAllText(UnreadPath).Trim()) : 0;
+		}
+
+		static string UnreadPath
+		{
+			get { return Path.Combine(Settings.PersistentDataPath, "helpshift_unread.txt"); }
 		}
 
 		void Open(string screen)

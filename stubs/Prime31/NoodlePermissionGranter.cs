@@ -1,5 +1,7 @@
-// Stand-in for the Android runtime-permission plugin (NoodlePermissionGranter): the device asks at runtime and every permission is granted.
+// Stand-in for the Android runtime-permission plugin (NoodlePermissionGranter): the device asks at runtime and every permission is
+// granted, then kept granted (Granted, read by the Android classes' stand-in).
 using System;
+using System.Collections.Generic;
 using StandIn;
 
 public static class NoodlePermissionGranter
@@ -19,9 +21,20 @@ public static class NoodlePermissionGranter
 		APILevelCheckCallback?.Invoke(true);
 	}
 
+	internal static readonly HashSet<NoodleAndroidPermission> Granted = new HashSet<NoodleAndroidPermission>();
+
 	public static void GrantPermission(NoodleAndroidPermission permission)
 	{
+		Granted.Add(permission);
 		Record.Add("NoodlePermissionGranter", "GrantPermission " + permission + " -> granted");
 		PermissionRequestCallback?.Invoke(true);
+	}
+
+	// Tests: subscribers of forgotten objects go with them, and the device grants nothing yet.
+	internal static void ResetState()
+	{
+		APILevelCheckCallback = null;
+		PermissionRequestCallback = null;
+		Granted.Clear();
 	}
 }

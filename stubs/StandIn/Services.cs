@@ -12,7 +12,7 @@ namespace StandIn
 	{
 		static Dispatcher _dispatcher;
 
-		/// <summary>Tests: forgets the SDK stand-ins' in-memory state (sign-ins, owned purchases, notifications,
+		/// <summary>Tests: forgets the SDK stand-ins' in-memory state (sign-ins, owned purchases, notifications, permissions,
 		/// cached ads, recorded analytics, clock offset, answers not yet delivered). Files stay.</summary>
 		public static void Reset()
 		{
@@ -26,6 +26,7 @@ namespace StandIn
 			FyberPlugin.Fyber.ResetState();
 			GAdsLibManager.ResetState();
 			Helpshift.HelpshiftSdk.Opened.Clear();
+			NoodlePermissionGranter.ResetState();
 			UnbiasedTime.Offset = TimeSpan.Zero;
 			if (_dispatcher != null)
 			{

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AndroidJavaObject and AndroidJavaClass: the few Android classes the scripts call by name, answered as a phone with every permission granted.
+// Stand-in for Unity's AndroidJavaObject and AndroidJavaClass: the few Android classes the scripts call by name, answered as a phone that grants the permissions the game asks for.
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Func<object[], object>> _members = new Dictionary<string, Func<object[], object>>
 		{
 			{ "com.unity3d.player.UnityPlayer.currentActivity", args => new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity") },
-			{ "com.cytera.maleficent.PermissionsActivity.hasAllPermissionsGranted", args => true },
+			{ "com.cytera.maleficent.PermissionsActivity.hasAllPermissionsGranted", args => NoodlePermissionGranter.Granted.Count == 2 },
 			{ "android.os.Build$VERSION.SDK_INT", args => 28 },
 		};
 

@@ -1,4 +1,7 @@
-// Stand-in for Unity's AudioSource, AudioClip and AudioListener: clip, loop and volume as values; no sound is played.
+// Stand-in for Unity's AudioSource, AudioClip, AudioListener and AudioSettings: clip, loop and volume as values; the audio
+// clock is the game time; a scheduled play (its clip and start time) and the volume set are recorded; no sound is played.
+using System.Globalization;
+
 namespace UnityEngine
 {
 	public class AudioSource : Behaviour
@@ -13,6 +16,7 @@ namespace UnityEngine
 
 		public void PlayScheduled(double time)
 		{
+			StandIn.Record.Add("AudioSource", "PlayScheduled " + (clip != null ? clip.name : "") + " at " + time.ToString("0.###", CultureInfo.InvariantCulture));
 		}
 
 		public void Stop()
@@ -32,6 +36,17 @@ namespace UnityEngine
 
 	public class AudioListener : Behaviour
 	{
-		public static float volume = 1f;
+		static float _volume = 1f;
+
+		public static float volume
+		{
+			get { return _volume; }
+			set { _volume = value; StandIn.Record.Add("AudioListener", "volume " + value.ToString(CultureInfo.InvariantCulture)); }
+		}
+	}
+
+	public static class AudioSettings
+	{
+		public static double dspTime { get { return StandIn.Player.time; } }
 	}
 }
