@@ -1,5 +1,6 @@
-// The "Game" scene: GameManager (GameManagerEvent for an event's level) and what the inspector joins to it, built area by area (grid, HUD, word and buttons, popovers, tutorial, gold store, end).
+// The "Game" scene: GameManager (GameManagerEvent for an event's level) and what the inspector joins to it, built area by area (grid, HUD, word and buttons, popovers, tutorial, gold store, end, dressing).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using StandIn;
 using TMPro;
@@ -34,6 +35,7 @@ namespace Host
 			GoldStorePopover store = GoldStore(root.transform);
 			GameEnd(game, root.transform, store);
 			GamePowerUps(game, root.transform, store);
+			GameDressing(game, root.transform);
 		}
 
 		// The grid: letters fall into 1-unit cells above the spawner; bonus letters carry their type's object.
@@ -407,6 +409,112 @@ namespace Host
 			Build.Add<DefaultButton>(hint.gameObject);
 			hint.hintsPopover = hints;
 			hint.tutorialManager = game.tutorialManager;
+		}
+
+		// Dressing: the level's decoration set (DecorationsPrefabs/, by level range), the background and score circle that change on
+		// hard levels with the hard-level badge, the ground shown under the camera after its first move, the twister over the grid,
+		// the bars and counter, the mascot's blinking eyes and its animations meant for a level type (their clips end back on it).
+		static void GameDressing(GameManager game, Transform root)
+		{
+			foreach (string name in new[] { "Sea", "Reef", "Wreck" })
+			{
+				Player.RegisterPrefab("DecorationsPrefabs/" + name, DecorationPrefab(name));
+			}
+			Decoration decoration = Build.Add<Decoration>(Build.Obj("Decoration", root));
+			decoration.DefaultContainerPrefabName = "Sea";
+			decoration.decorations = new[] { new DecorationSet { ContainerPrefabName = "Reef", fromLevel = 1, toLevel = 4 },
+				new DecorationSet { ContainerPrefabName = "Wreck", fromLevel = 5, toLevel = 8 } };
+			// Built off and turned on once filled, as a scene object wakes with its fields set.
+			GameObject background = Inactive("Background", root);
+			background.transform.position = new Vector3(0, 0, 10);
+			HardLevelSpritesOverride backgroundOverride = Build.Add<HardLevelSpritesOverride>(background);
+			backgroundOverride.sRenderer = Build.Add<SpriteRenderer>(background);
+			backgroundOverride.sRenderer.sprite = Placeholder("Background");
+			backgroundOverride.hardLevelSprite = Placeholder("BackgroundHard");
+			Transform hud = game.scoreContainer.transform.parent;
+			HardLevelsObjectsManager hard = Build.Add<HardLevelsObjectsManager>(Inactive("HardLevel", hud));
+			hard.circle = Build.Add<SpriteRenderer>(Build.Obj("Circle", game.scoreContainer.transform));
+			hard.circle.sprite = Placeholder("Circle");
+			hard.circleHard = Placeholder("CircleHard");
+			hard.hardLevelsObjects = new List<GameObject> { Text("Badge", hard.transform, true).gameObject, Build.Obj("Skulls", hard.transform) };
+			hard.hardLevelsObjects[0].GetComponent<TextMeshPro>().text = "Hard level";
+			background.SetActive(true);
+			hard.gameObject.SetActive(true);
+			GameObject ground = Build.Obj("Ground", root);
+			ground.transform.position = game.letterSpawners[0].transform.position + new Vector3(0, -1, 1);
+			Build.Add<SpriteRenderer>(ground).sprite = Placeholder("Ground");
+			Build.Add<Ground>(ground);
+			GameObject twister = Build.Obj("Twister", game.letterSpawners[0].transform);
+			twister.layer = 2;
+			Build.Add<BoxCollider2D>(twister).size = new Vector2(5, 5);
+			Build.Add<TwisterTrigger>(twister);
+			GrowingBar bar = Build.Add<GrowingBar>(Build.Obj("GrowingBar", hud));
+			Build.Add<SpriteRenderer>(bar.gameObject);
+			bar.xMin = -2;
+			bar.xMax = 2;
+			GameObject counter = Build.Obj("Counter", game.gold.transform);
+			Build.Add<TextMesh>(counter);
+			Build.Add<AnimatedCounter>(counter);
+
+			Crab crab = UnityEngine.Object.FindObjectOfType<Crab>();
+			BlinkingEyes eyes = Build.Add<BlinkingEyes>(Build.Obj("Eyes", crab.transform));
+			Build.Add<SpriteRenderer>(eyes.gameObject).sprite = Placeholder("EyesOpen");
+			eyes.blinkSprite = Placeholder("EyesClosed");
+			eyes.blinkCurve = AnimationCurve.EaseInOut(1.8f, 0, 1.9f, 1);
+			PlayRandomAnimation random = crab.GetComponent<PlayRandomAnimation>();
+			random.animationsToPlay = random.animationsToPlay.Concat(new[] { (LevelType.Ink, "Squid"), (LevelType.Ice, "Scarf"), (LevelType.Rescue, "Lifebuoy") }.Select(m =>
+			{
+				GameObject go = Build.Obj(m.Item2, crab.transform);
+				Build.Add<AnimationEvents>(go);
+				Animator animator = Build.Add<Animator>(go);
+				animator.AddClip("Play", 1, Event("SendMessageToParent", 1, "AnimationFinished"));
+				return new AnimationToPlay { animator = animator, animation = "Play", levelType = (int)m.Item1 };
+			})).ToArray();
+		}
+
+		// A decoration set: light rays, the surface's waves pinned to the top of the view, the scrolling sand, a bubble that
+		// floats and wobbles, a fish (its shadow follows it) that swims across once and goes, and the shade.
+		static GameObject DecorationPrefab(string name)
+		{
+			GameObject set = Player.Prefab(name);
+			WaterLight light = Build.Add<WaterLight>(Build.Obj("Light", set.transform));
+			Build.Add<SpriteRenderer>(light.gameObject).sprite = Placeholder(name + "Light");
+			light.minXToAppear = -2;
+			light.maxXToAppear = 2;
+			light.alphaCurve = light.displacementCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
+			light.duration = light.delay = 3;
+			light.durationRange = light.delayRange = 1;
+			light.alpha = light.displacement = 0.5f;
+			GameObject surface = Build.Obj("Surface", set.transform);
+			Build.Add<MeshRenderer>(surface);
+			WaterWaves waves = Build.Add<WaterWaves>(surface);
+			waves.highPositiveWave = waves.lowPositiveWave = waves.negativeWave = waves.height = new WaterWaveConfiguration { minSecondsToChange = 1, maxSecondsToChange = 3, minValue = 0, maxValue = 1 };
+			waves.material = new Material(Shader.Find("Water")) { name = "Water" };
+			waves.fallbackMaterial = new Material(Shader.Find("Unlit")) { name = "WaterFallback" };
+			Build.Add<ViweportCoordinates>(surface).viewportCoordinates = new Vector3(0.5f, 1, 0);
+			GameObject sand = Build.Obj("Sand", set.transform);
+			Build.Add<MeshRenderer>(sand);
+			AnimateTextureOffset offset = Build.Add<AnimateTextureOffset>(sand);
+			offset.maxOffset = new Vector2(1, 1);
+			offset.amount = 0.1f;
+			GameObject bubble = Build.Obj("Bubble", set.transform);
+			Build.Add<Rigidbody2D>(bubble);
+			Build.Add<ModifyGravity>(bubble).curve = AnimationCurve.EaseInOut(0, -1, 4, 1);
+			BubblePhysics physics = Build.Add<BubblePhysics>(bubble);
+			physics.objectToMove = Build.Obj("Wobble", bubble.transform);
+			physics.objectToDeform = Build.Obj("Shape", physics.objectToMove.transform);
+			Build.Add<SpriteRenderer>(physics.objectToDeform).sprite = Placeholder("Bubble");
+			GameObject fish = Build.Obj("Fish", set.transform);
+			Build.Add<SpriteRenderer>(fish).sprite = Placeholder("Fish");
+			Build.Add<ApplyTransform>(fish).transformToChange = Build.Obj("FishShadow", set.transform).transform;
+			Build.Add<DestroyGameObject>(fish);
+			Animator swim = Build.Add<Animator>(fish);
+			swim.AddClip("Swim", 6, Event("SelfDestroy", 6, ""));
+			swim.defaultState = "Swim";
+			GameObject shade = Build.Obj("Shade", set.transform);
+			Build.Add<SpriteRenderer>(shade);
+			Build.Add<Obscurance>(shade);
+			return set;
 		}
 
 		// Tiles named Tile_ROW_COLUMN (row 0 at the bottom) on the grid's cells of that size, in front of its letters.

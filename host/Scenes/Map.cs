@@ -1,4 +1,4 @@
-// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover, the scroll and its parallax, the ranks, the store, Facebook, the event button and popup.
+// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover, the scroll and its parallax, the ranks, the store, Facebook, the event button and popup, the dressing.
 using System;
 using System.Linq;
 using StandIn;
@@ -53,6 +53,13 @@ namespace Host
 			MapStore(mapUI, ui.transform);
 			MapFacebook(ui.transform);
 			MapEventButton(mapUI, ui.transform);
+			MapDressing(scroll);
+		}
+
+		// Dressing: the map's levels can be set moving up on their own (off, as in play).
+		static void MapDressing(VScroll scroll)
+		{
+			Build.Add<MoveMap>(scroll.container.gameObject).velocity = 0.5f;
 		}
 
 		// The event button (its time left under it) and the event popup: name, description, rewards, the time to the start,
@@ -217,8 +224,9 @@ namespace Host
 			window.levelNumber = Build.Add<TextMeshPro>(Build.Obj("Number", window.transform));
 			window.description = Build.Add<TextMeshPro>(Build.Obj("Description", window.transform));
 			window.stars = StarsOf(window.transform);
-			Build.UIButton("PlayButton", "Play", window.transform, mapUI.OnClickPlayButton);
+			Button play = Build.UIButton("PlayButton", "Play", window.transform, mapUI.OnClickPlayButton);
 			Build.UIButton("CloseButton", "Close", window.transform, mapUI.OnClickCloseButton);
+			MapEventDressing(window, play.gameObject);
 			window.gameObject.SetActive(false);
 			return window;
 		}

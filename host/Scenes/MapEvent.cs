@@ -1,5 +1,5 @@
 // The "MapEvent" scene: MapUIManager and MapManagerEvent over the event's levels, the river's zones, a layout per event type
-// (its "move<N>" clips), the chests' gift (the last chest's look), the congratulations and the ways back to the map.
+// (its "move<N>" clips), the chests' gift (the last chest's look), the congratulations and the ways back to the map; the level window's event titles.
 using System.Linq;
 using StandIn;
 using UnityEngine;
@@ -54,6 +54,20 @@ namespace Host
 			manager.levelWindowEvent = Build.Add<LevelWindowEvent>(Inactive("LevelWindowEvent", ui.transform));
 			BackToMap("LeaveButton", manager.levelWindowEvent.transform, root);
 			BackToMap("BackButton", ui.transform, root);
+		}
+
+		// The level window's event dressing (the window serves both maps): on the event map it shows the event titles, moves its
+		// Play button down and dims its halo.
+		static void MapEventDressing(LevelWindow window, GameObject play)
+		{
+			ConfigureForEvent configure = Build.Add<ConfigureForEvent>(window.gameObject);
+			configure.title = Text("Title", window.transform, false);
+			configure.title.text = "Event level";
+			configure.subTitle = Text("SubTitle", window.transform, false);
+			configure.subTitle.text = "Win it to go down the river";
+			configure.button = play;
+			configure.halo = Build.Add<SpriteRenderer>(Build.Obj("Halo", window.transform));
+			configure.halo.sprite = Placeholder("Halo");
 		}
 
 		static void BackToMap(string name, Transform parent, GameObject root)
