@@ -1,4 +1,4 @@
-// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover (sound and Play Games switches, help pages), the scroll and its parallax, the ranks, the store, Facebook, the event button and popup, support and the rate prompt, the debug buttons.
+// The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover (sound and Play Games switches, help pages), the scroll and its parallax, the ranks, the store, Facebook, the event button and popup, support and the rate prompt, the debug buttons, the dressing.
 using System;
 using System.Linq;
 using StandIn;
@@ -56,6 +56,7 @@ namespace Host
 			MapFriends(mapUI, ui.transform);
 			MapDebug(mapUI, ui.transform);
 			MapSettings(mapUI, manager, ui.transform);
+			MapDressing(scroll);
 		}
 
 		// The debug buttons: win the current level with 3 stars, win all levels, add power-ups. The fake-purchases
@@ -119,6 +120,12 @@ namespace Host
 			button.on = on.gameObject;
 			button.off = off.gameObject;
 			return button;
+		}
+
+		// Dressing: the map's levels can be set moving up on their own (off, as in play).
+		static void MapDressing(VScroll scroll)
+		{
+			Build.Add<MoveMap>(scroll.container.gameObject).velocity = 0.5f;
 		}
 
 		// The event button (its time left under it) and the event popup: name, description, rewards, the time to the start,
@@ -349,8 +356,9 @@ namespace Host
 			window.levelNumber = Build.Add<TextMeshPro>(Build.Obj("Number", window.transform));
 			window.description = Build.Add<TextMeshPro>(Build.Obj("Description", window.transform));
 			window.stars = StarsOf(window.transform);
-			Build.UIButton("PlayButton", "Play", window.transform, mapUI.OnClickPlayButton);
+			Button play = Build.UIButton("PlayButton", "Play", window.transform, mapUI.OnClickPlayButton);
 			Build.UIButton("CloseButton", "Close", window.transform, mapUI.OnClickCloseButton);
+			MapEventDressing(window, play.gameObject);
 			window.gameObject.SetActive(false);
 			return window;
 		}
