@@ -141,7 +141,7 @@ public class DifficultyManager : Singleton<DifficultyManager>
 		int num2 = Singleton<GameConfigManager>.Instance.MinDifficultyForLevel(levelNumber);
 		int num3 = Singleton<GameConfigManager>.Instance.MaxDifficultyForLevel(levelNumber);
 		num = Mathf.Clamp(num, num2, num3);
-		return Mathf.Clamp01(((float)num - (float)num2) / ((float)num3 - (float)num2));
+		return num3 == num2 ? 0f : Mathf.Clamp01(((float)num - (float)num2) / ((float)num3 - (float)num2));
 	}
 
 	public Dictionary<string, float> LettersFrequency(int row = 0, int column = 0, int difficulty = -1)

@@ -123,6 +123,7 @@ public class ExtraLettersPopover : Popover
             // This broadcast also reaches OnPowerUpsAdded, which refreshes every slot.
             Messenger.Broadcast<PowerUpType, int, string>("PowerUpsAdded", PowerUpType.EXTRA_LETTERS, 1, "game_store-" + Singleton<LevelsManager>.Instance.selectedLevel.number.ToString("D4"));
             Messenger.Broadcast<int, string, string>("GoldSpent", 3, "powerup", "ExtraLetter");
+            Messenger.Broadcast<PowerUpType, int>("PowerUpBought", PowerUpType.EXTRA_LETTERS, 1);
         }
         else
         {
