@@ -14,13 +14,9 @@ namespace Host
 			Player.RegisterScene("Map", Map);
 			Player.RegisterScene("Game", Game);
 			Player.RegisterScene("MapEvent", MapEvent);
-			Player.RegisterScene("FacebookGifts", Empty);
+			Player.RegisterScene("FacebookGifts", FacebookGifts);
 			Player.RegisterScene("LevelEditor", LevelEditor);
 			Player.RegisterScene("DictionaryParser", DictionaryParserScene);
-		}
-
-		static void Empty()
-		{
 		}
 	}
 }

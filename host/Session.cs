@@ -66,6 +66,15 @@ namespace Host
 				}
 				Player.Run(float.Parse(arg, CultureInfo.InvariantCulture));
 				return "ok";
+			case "open":
+				if (arg == null)
+				{
+					return "usage: open URL";
+				}
+				// The phone opens the game by a link: the native side calls the binding's OnOpenURL.
+				ElmeNex.NativeMessageAppBinding.Instance.SendMessage("OnOpenURL", arg);
+				Player.Frame();
+				return "ok";
 			case "quit":
 				Done = true;
 				return "bye";

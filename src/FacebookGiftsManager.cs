@@ -421,9 +421,6 @@ public class FacebookGiftsManager : MonoBehaviour
 
         FacebookManager.Instance.UpdateFriendsInvitations();
 		
-		// The next check comes later, from this Invoke, after the chest photo arrives.
-		Invoke("CheckGifts", _timeToCheckGifts);
-		
 		TreasureInIsland currentTreasureObject = treasuresInIsland[_currentIndexTreasure];
 
 		//send chest photo to list of opened treasures as a sample of which friend has already been rewarded

@@ -79,7 +79,7 @@ public class FacebookGiftsScrollManager : MonoBehaviour
             for (int i = _listElements.Count - 1; i >= 0; --i)
             {
                 _listElements[i].transform.SetParent(scroll.content);
-                newElement.gameObject.transform.position = Vector3.zero;
+                _listElements[i].transform.position = Vector3.zero;
                 _listElements[i].transform.localScale = Vector3.one;//do not let the prefab slide in the content due to being in another position
             }
         }

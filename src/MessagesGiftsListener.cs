@@ -13,6 +13,7 @@ public class MessagesGiftsListener : Singleton<MessagesGiftsListener>
     public void Init()
     {
         messagesRequests = new List<MessagesRequest>();
+        ElmeNex.NativeMessageAppBinding.OnGameOpenedByURL += OnGameOpenedByURL;
     }
 
 
@@ -49,10 +50,9 @@ public class MessagesGiftsListener : Singleton<MessagesGiftsListener>
 	public override void OnDestroy()
 	{
 		base.OnDestroy();
-
+		ElmeNex.NativeMessageAppBinding.OnGameOpenedByURL -= OnGameOpenedByURL;
 	}
 
-    // ideally, we would register for the OpenGameByURLEvent when entering and exit when leaving...
     void OnGameOpenedByURL(string url)
     {
         Uri uri = new Uri(url);
@@ -91,7 +91,7 @@ public class MessagesGiftsListener : Singleton<MessagesGiftsListener>
 				else
 				{
 					Singleton<LivesManager>.Instance.AddLive();
-					Messenger.Broadcast<int, string>("SocialLivesAdded",amount, "iMessage");
+					Messenger.Broadcast<int, string>("SocialLivesAdded", 1, "iMessage");
 					
 				}
 			}

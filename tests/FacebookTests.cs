@@ -230,6 +230,7 @@ public class FacebookTests
 			Image picture = GameObject.Find("Picture").GetComponent<Image>();
 			Assert.Equal("DefaultPicture", picture.overrideSprite.name);
 			h.Run("click Map/MapUI/UserProfilePopover/CloseButton");
+			h.Run("wait 0.5");
 			png = true;
 			h.Run("click ProfileButton");
 			h.Run("wait 0.2");

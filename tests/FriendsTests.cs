@@ -1,21 +1,42 @@
-// Asking friends for lives: the friends list of the no-lives popovers, the request through Facebook, the friend's notifications that send a life back.
+// Friends: asking for lives and sending them back, invitations and the server's record of them, Friends Island's chests, message gifts.
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using ElmeNex;
 using Facebook.Unity;
 using Host;
+using Parse;
 using StandIn;
 using Xunit;
 using Record = StandIn.Record;
 
 public class FriendsTests
 {
-	// A settings file: the user and friends named, ids from 1001 in the order Ann, Bob, Dan.
-	static string Account(string user, string friends)
+	// Player.Reset forgets objects without OnDestroy: earlier tests' gift listeners would stay on the binding's static event.
+	public FriendsTests()
 	{
-		string[] names = { "Ann", "Bob", "Dan" };
+		typeof(NativeMessageAppBinding).GetField("OnGameOpenedByURL", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+	}
+
+	// A settings file: the user, friends and invitable friends named, ids from 1001 in the order Ann, Bob, Dan, Cid, Eve, Fay, Gus.
+	static string Account(string user, string friends, string invitable = "")
+	{
+		string[] names = { "Ann", "Bob", "Dan", "Cid", "Eve", "Fay", "Gus" };
 		Func<string, string> node = n => "{\"id\":\"" + (1001 + Array.IndexOf(names, n)) + "\",\"first_name\":\"" + n + "\"}";
-		return "{\"user\":" + node(user) + ",\"friends\":[" + string.Join(",", friends.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(node)) + "]}";
+		Func<string, string> list = l => "[" + string.Join(",", l.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(node)) + "]";
+		return "{\"user\":" + node(user) + ",\"friends\":" + list(friends) + ",\"invitable_friends\":" + list(invitable) + "}";
+	}
+
+	static ParseUser Ann()
+	{
+		return ParseUser.Query.WhereEqualTo("fbId", "1001").FindAsync().Result.Single();
+	}
+
+	// The server's user Ann and her invitations (friend,gift given,chest).
+	static void Invited(string invitations)
+	{
+		File.WriteAllText(Settings.ParseFile, "{\"_User\":[{\"objectId\":\"u1\",\"fbId\":\"1001\",\"friendsInvited\":\"" + invitations + "\"}]}");
 	}
 
 	// The map's Facebook button signs the one before out, then the player of that settings file in.
@@ -110,6 +131,120 @@ public class FriendsTests
 			s.Execute("wait 0.5");
 			Assert.Equal(asked == null ? null : "[Facebook] AppRequest ASKFOR YOUR_LIFE_OBJECT_ID to " + asked + ": I am out of lives. Can you send me one?", AppRequest(calls));
 			Assert.Equal(asked == null, GameTests.Shown(s, "FacebookRequestsPopover") != null);
+		}
+	}
+
+	// Invite from the profile: every invitable friend listed is asked; the server's record takes what another device saved
+	// meanwhile (a gift given stays given, unknown friends join) and a friend invited again is kept once.
+	[Fact]
+	public void InvitationsFromTheProfileMergeWithTheServer()
+	{
+		using (HostHarness h = MapTests.OpenMap(0))
+		{
+			Invited("1004,0,-1;1005,1,2");
+			SignIn(h, Account("Ann", "Bob", "Cid,Gus"));
+			ParseUser other = Ann();
+			other["friendsInvited"] = "1004,1,3;1005,0,-1;1006,0,-1";
+			other.SaveAsync().Wait();
+			h.Run("click ProfileButton");
+			h.Run("click InviteButton");
+			h.Run("wait 0.5");
+			Assert.NotNull(Id(h.Session, "FacebookRequestsPopover", "/Title \"Invite friends\""));
+			Assert.NotNull(Id(h.Session, "FacebookRequestsFriend(Clone)", "/Name \"Gus\""));
+			int calls = Record.Calls.Count;
+			h.Run("click SendButton");
+			h.Run("wait 0.5");
+			Assert.StartsWith("[Facebook] AppRequest to 100", AppRequest(calls));
+			Assert.Equal("1004,1,3;1005,1,2;1006,0,-1;1007,0,-1", Ann()["friendsInvited"]);
+		}
+	}
+
+	// Friends Island from the map: the first-time chest (0) opens, then Dan's, who joined since, on the next (1); each gives
+	// its fbInviteGifts entry; the strip keeps those invited but not rewarded; back there, both chests show their photos.
+	[Fact]
+	public void FriendsIslandOpensThePendingChestsInOrder()
+	{
+		using (HostHarness h = MapTests.OpenMap(0))
+		{
+			Invited("1003,0,-1;1004,0,-1");
+			SignIn(h, Account("Ann", "Bob,Dan"));
+			Func<string, int> shown = text => h.Run("list " + text).Split('\n', StringSplitOptions.RemoveEmptyEntries).Length;
+			h.Run("click FriendsIslandButton");
+			h.Run("wait 3.5");
+			Assert.Equal("FacebookGifts", h.Run("scene"));
+			Assert.Equal(2, shown("FriendInvited(Clone)/Picture"));
+			Assert.NotNull(Id(h.Session, "Chest0", "/Banner \"Welcome\""));
+			h.Run("click CollectButton");
+			h.Run("wait 4.5");
+			Assert.NotNull(Id(h.Session, "FacebookPopUpGift", "/Name \"Dan\""));
+			Assert.NotNull(Id(h.Session, "Chest1", "/Gold/AmountContainer/Amount \"+25\""));
+			h.Run("click CollectButton");
+			h.Run("wait 1");
+			Assert.Equal(1, shown("FriendInvited(Clone)/Picture"));
+			Assert.Equal(new[] { "gold 50 reward:TreasureFacebook0000", "gold 25 reward:TreasureFacebook0001" },
+				Record.Calls.Where(c => c.Contains("TreasureFacebook")).Select(c => c.Substring(c.IndexOf("Source ") + 7)));
+			Assert.Equal("1003,1,1;1004,0,-1", Ann()["friendsInvited"]);
+			h.Run("click BackButton");
+			h.Run("wait 1");
+			h.Run("click FriendsIslandButton");
+			h.Run("wait 3.5");
+			Assert.Equal(2, shown("ChestPhoto/Picture"));
+			Assert.Equal(0, shown("FacebookPopUpGift"));
+			h.Run("click BackButton");
+			h.Run("wait 1");
+			Assert.Equal("Map", h.Run("scene"));
+		}
+	}
+
+	// A gift link, with 3 lives of 5: lives one at a time up to the maximum, the rest kept for the inbox; power-ups;
+	// three extra letters for one; links of another kind do nothing.
+	[Theory]
+	[InlineData("sendgift?gift=life&amount=3&id=a", 5, "2a", "live 1,live 1")]
+	[InlineData("sendgift?gift=life&id=a", 4, "", "live 1")]
+	[InlineData("sendgift?gift=powerup&amount=2&type=pincer&id=a", 3, "", "pincer 2")]
+	[InlineData("sendgift?gift=powerup&amount=3&type=EXTRA_LETTERS&id=a", 3, "", "extraLetters 1,extraLetters 1,extraLetters 1")]
+	[InlineData("rate?gift=life&amount=1&id=a", 3, "", "")]
+	public void GiftLinksGiveWhatTheySay(string link, int lives, string pending, string gifts)
+	{
+		using (HostHarness h = MapTests.OpenMap(0))
+		{
+			Singleton<LivesManager>.Instance.SpendLive();
+			Singleton<LivesManager>.Instance.SpendLive();
+			int calls = Record.Calls.Count;
+			Assert.Equal("ok", h.Run("open words://" + link));
+			Assert.Equal(lives, Singleton<LivesManager>.Instance.livesAvailable);
+			Assert.Equal(pending, MultiUserPlayerPrefs.HasKey("PendingMessagesRequests") ? MultiUserPlayerPrefs.GetString("PendingMessagesRequests") : "");
+			Assert.Equal(gifts, string.Join(",", Record.Calls.Skip(calls).Where(c => c.EndsWith("gift:iMessage")).Select(c => c.Split(' ')[3] + " " + c.Split(' ')[4])));
+		}
+	}
+
+	// Gifts kept while lives are full wait in the inbox: each claimed gives a life until the maximum and leaves the list,
+	// the rest stay. The share button sends its message through the binding, which reports it sent.
+	[Fact]
+	public void KeptGiftsAreClaimedUpToTheMaximum()
+	{
+		using (HostHarness h = MapTests.OpenMap(0))
+		{
+			h.Run("open words://sendgift?gift=life&amount=3&id=x");
+			Assert.NotNull(Id(h.Session, "NotificationsButton", "/Badge \"3\""));
+			Singleton<LivesManager>.Instance.SpendLive();
+			Singleton<LivesManager>.Instance.SpendLive();
+			h.Run("click NotificationsButton");
+			Assert.NotNull(Id(h.Session, "Notification(Clone)", "/Message \"iMessage and friends sent you 2 lives\""));
+			h.Run("click " + Id(h.Session, "Notification(Clone)", "/Button"));
+			Assert.Equal("1x,2x", MultiUserPlayerPrefs.GetString("PendingMessagesRequests"));
+			h.Run("click " + Id(h.Session, "Notification(Clone)", "/Button"));
+			Assert.Equal(5, Singleton<LivesManager>.Instance.livesAvailable);
+			Assert.Equal("2x", MultiUserPlayerPrefs.GetString("PendingMessagesRequests"));
+			h.Run("click Map/MapUI/NotificationsPopover/CloseButton");
+			Assert.NotNull(Id(h.Session, "NotificationsButton", "/Badge \"1\""));
+
+			NativeMessageAppBinding.Result? result = null;
+			Action<NativeMessageAppBinding.Result> done = r => result = r;
+			NativeMessageAppBinding.OnDone += done;
+			h.Run("click MessagesShareButton");
+			NativeMessageAppBinding.OnDone -= done;
+			Assert.Equal(NativeMessageAppBinding.Result.Sent, result);
 		}
 	}
 }

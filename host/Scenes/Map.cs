@@ -212,10 +212,19 @@ namespace Host
 			Build.UIButton("ProfileButton", "Profile", ui, profile.Show);
 		}
 
-		// Friends on the map: the friends list the no-lives popover asks (lives), the notifications button with its badge and popover.
+		// Friends on the map: the friends list the no-lives popover asks (lives) and the profile's Invite opens (its popover hides
+		// by a clip first), the notifications button with its badge and popover, the Friends Island button, the message share button.
 		static void MapFriends(MapUIManager mapUI, Transform ui)
 		{
 			mapUI.noLivesPopover.facebookRequestsPopover = FriendsPopover(ui);
+			UserProfilePopover profile = Enumerable.Range(0, ui.childCount).Select(i => ui.GetChild(i).GetComponent<UserProfilePopover>()).First(p => p != null);
+			profile.facebookRequestsPopover = mapUI.noLivesPopover.facebookRequestsPopover;
+			Build.Add<Animator>(profile.gameObject).AddClip("Hide", 0.5f);
+			Build.UIButton("InviteButton", "Invite friends", profile.invite.transform, profile.OnInviteClicked);
+			FacebookGiftMapButton island = Build.Add<FacebookGiftMapButton>(Inactive("FacebookGiftMapButton", ui));
+			island.fbButton = Build.UIButton("FriendsIslandButton", "Friends Island", island.transform, mapUI.OnClickFacebookGiftsButton).gameObject;
+			island.gameObject.SetActive(true);
+			Build.Add<MessagesShareButton>(DebugButton("MessagesShareButton", "Share", ui));
 			NotificationsPopover popover = Build.Add<NotificationsPopover>(Inactive("NotificationsPopover", ui));
 			popover.noDataMessage = Build.Label("NoData", "No notifications", popover.transform).gameObject;
 			popover.noFacebookMessage = Build.Obj("NoFacebook", popover.transform);

@@ -46,6 +46,7 @@ namespace ElmeNex
                     GameObject _o = new GameObject("NativeMessageAppBinding");
                     DontDestroyOnLoad(_o);
                     instance = _o.AddComponent<NativeMessageAppBinding>();
+                    implementation = new NativeMessageAppEditor(); // this platform's bridge
                 }
                 return instance;
             }
