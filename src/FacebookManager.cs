@@ -699,7 +699,7 @@ public class FacebookManager : Singleton<FacebookManager> {
 	{
 		if (FB.IsLoggedIn && ParseUser.CurrentUser != null) {
 			// Only saves when the segment changed, avoiding a write on every call.
-			if(!ParseUser.CurrentUser.ContainsKey("UserSegment") || ParseUser.CurrentUser ["UserSegment"] != segment){
+			if(!ParseUser.CurrentUser.ContainsKey("UserSegment") || ParseUser.CurrentUser ["UserSegment"] as string != segment){
 				ParseUser.CurrentUser ["UserSegment"] = segment;
 				ParseUser.CurrentUser.SaveAsync ();
 			}
