@@ -23,14 +23,16 @@ public class BackToDefaultMap : MonoBehaviour
     // reset to 5 past the first four levels, otherwise to 0.
     if( SceneManager.GetActiveScene().name == "MapEvent" )
     {
+      // Level number currentUserLevel+1 (the last level once the event is finished).
+      LevelData level = Singleton<LevelsManager>.Instance.levelsEvent[Mathf.Min( Singleton<LevelsManager>.Instance.currentUserLevel, Singleton<LevelsManager>.Instance.levelsEvent.Count - 1 )];
       if( (Singleton<LevelsManager>.Instance.currentUserLevel + 1) > 4 )
       {
-        Singleton<LevelsManager>.Instance.RemoveLevelEventAt( Singleton<LevelsManager>.Instance.levelsEvent[Mathf.Min( Singleton<LevelsManager>.Instance.currentUserLevel, Singleton<LevelsManager>.Instance.levelsEvent.Count - 1 )], 6 );
+        Singleton<LevelsManager>.Instance.RemoveLevelEventAt( level, 6 );
         Singleton<LevelsManager>.Instance.currentUserLevel = 5;
       }
       else
       {
-        Singleton<LevelsManager>.Instance.RemoveLevelEventAt( Singleton<LevelsManager>.Instance.levelsEvent[Mathf.Min( Singleton<LevelsManager>.Instance.currentUserLevel, Singleton<LevelsManager>.Instance.levelsEvent.Count - 1 )], 0 );
+        Singleton<LevelsManager>.Instance.RemoveLevelEventAt( level, 0 );
         Singleton<LevelsManager>.Instance.currentUserLevel = 0;
       }
     }
