@@ -133,32 +133,7 @@ public class DictionaryManager : Singleton<DictionaryManager>
 	// The first available word of exactly that many letters, or an empty list.
 	public List<char> FindWord(int length)
 	{
-		return FindWordOfLength(new List<char>(), rootNode, length);
-	}
-
-	private List<char> FindWordOfLength(List<char> partialResult, DictionaryNode node, int length)
-	{
-		foreach (DictionaryNode value in node.hangingWords.Values)
-		{
-			if (value.available)
-			{
-				List<char> list = new List<char>(partialResult);
-				list.Add(value.letter);
-				if (list.Count < length)
-				{
-					list = FindWordOfLength(list, value, length);
-				}
-				else if (!value.isWord || !Singleton<WordsManager>.Instance.IsValid(new string(list.ToArray())))
-				{
-					list.Clear();
-				}
-				if (list.Count > 0)
-				{
-					return list;
-				}
-			}
-		}
-		return new List<char>();
+		return FindWordRecursive(new List<char>(), rootNode, length, length);
 	}
 
 	public List<char> FindWordDeprecated(char initial)
@@ -172,16 +147,16 @@ public class DictionaryManager : Singleton<DictionaryManager>
 			{
 				initial
 			};
-			list = FindWordRecursive(partialResult, value);
+			list = FindWordRecursive(partialResult, value, minWordLength, int.MaxValue);
 		}
 		return list;
 	}
 
 	/// <summary>
-	/// Depth-first search over available nodes. It returns the first word of minWordLength or more
-	/// that WordsManager accepts, or an empty list.
+	/// Depth-first search over available nodes. It returns the first word of minLength to maxLength
+	/// letters that WordsManager accepts, or an empty list.
 	/// </summary>
-	private List<char> FindWordRecursive(List<char> partialResult, DictionaryNode node)
+	private List<char> FindWordRecursive(List<char> partialResult, DictionaryNode node, int minLength, int maxLength)
 	{
 		List<char> list = new List<char>();
 		foreach (DictionaryNode value in node.hangingWords.Values)
@@ -189,15 +164,19 @@ public class DictionaryManager : Singleton<DictionaryManager>
 			if (value.available)
 			{
 				string word = new string(partialResult.ToArray()) + value.letter;
-				if (value.isWord && partialResult.Count + 1 >= minWordLength && Singleton<WordsManager>.Instance.IsValid(word))
+				if (value.isWord && partialResult.Count + 1 >= minLength && partialResult.Count + 1 <= maxLength && Singleton<WordsManager>.Instance.IsValid(word))
 				{
 					list.AddRange(partialResult);
 					list.Add(value.letter);
 					break;
 				}
+				if (partialResult.Count + 1 >= maxLength)
+				{
+					continue;
+				}
 				List<char> list2 = new List<char>(partialResult);
 				list2.Add(value.letter);
-				list = FindWordRecursive(list2, value);
+				list = FindWordRecursive(list2, value, minLength, maxLength);
 				if (list.Count > 0)
 				{
 					break;
