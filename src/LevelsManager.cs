@@ -20,15 +20,10 @@ public class LevelsManager : Singleton<LevelsManager>
 	// One LevelData line a level ("levelsConfig"), with the player's saved stars and best score; currentUserLevel is the first level not won.
 	void Awake()
 	{
-		StringReader reader = new StringReader(Singleton<ConfigFilesManager>.Instance.GetConfig("levelsConfig"));
-		for (string line = reader.ReadLine(); line != null; line = reader.ReadLine())
+		levels.AddRange(ReadLevels("levelsConfig"));
+		foreach (LevelData level in levels)
 		{
-			if (line.Trim().Length > 0)
-			{
-				LevelData level = LevelData.Deserialize(line.Trim());
-				level.UpdateWithLocalData();
-				levels.Add(level);
-			}
+			level.UpdateWithLocalData();
 		}
 		while (currentUserLevel < levels.Count && levels[currentUserLevel].maxScore > 0)
 		{
@@ -51,22 +46,31 @@ public class LevelsManager : Singleton<LevelsManager>
 			if (_levelsEvent == null || _levelsEventId != id)
 			{
 				_levelsEventId = id;
-				_levelsEvent = new List<LevelData>();
 				int type = Singleton<FacebookManager>.Instance.CurrentEventType();
-				StringReader reader = new StringReader(Singleton<ConfigFilesManager>.Instance.GetConfig("levelsConfigEvent" + (type > 1 ? type.ToString() : "")));
-				for (string line = reader.ReadLine(); line != null; line = reader.ReadLine())
+				_levelsEvent = ReadLevels("levelsConfigEvent" + (type > 1 ? type.ToString() : ""));
+				foreach (LevelData level in _levelsEvent)
 				{
-					if (line.Trim().Length > 0)
-					{
-						LevelData level = LevelData.Deserialize(line.Trim());
-						level.isEvent = true;
-						level.UpdateWithLocalDataEvent();
-						_levelsEvent.Add(level);
-					}
+					level.isEvent = true;
+					level.UpdateWithLocalDataEvent();
 				}
 			}
 			return _levelsEvent;
 		}
+	}
+
+	// One LevelData.Deserialize line a level; blank lines are skipped.
+	static List<LevelData> ReadLevels(string configName)
+	{
+		List<LevelData> list = new List<LevelData>();
+		StringReader reader = new StringReader(Singleton<ConfigFilesManager>.Instance.GetConfig(configName));
+		for (string line = reader.ReadLine(); line != null; line = reader.ReadLine())
+		{
+			if (line.Trim().Length > 0)
+			{
+				list.Add(LevelData.Deserialize(line.Trim()));
+			}
+		}
+		return list;
 	}
 
 	public void SaveLevelEvent(LevelData level)
