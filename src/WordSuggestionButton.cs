@@ -7,6 +7,8 @@ public class WordSuggestionButton : MonoBehaviour
 	public HintsPopover hintsPopover;
 	public TutorialManager tutorialManager;
 
+	string _pool;
+
 	void Start()
 	{
 		GetComponent<DefaultButton>().EvtOnPressUp += OnPressUp;
@@ -56,10 +58,16 @@ public class WordSuggestionButton : MonoBehaviour
 		return GameManager.CurrentInstance.currentLettersSpawner.lettersInGame.FindAll(l => !l.waitingToBeRemoved && l.letter.Length == 1);
 	}
 
+	// The dictionary's letter pool is set again only when the grid's letters changed (the popover asks every second).
 	List<char> FindWord(int length)
 	{
 		List<char> pool = GridLetters().ConvertAll(l => char.ToUpper(l.letter[0]));
-		Singleton<DictionaryManager>.Instance.SetLetters(pool);
+		string letters = new string(pool.ToArray());
+		if (letters != _pool)
+		{
+			_pool = letters;
+			Singleton<DictionaryManager>.Instance.SetLetters(pool);
+		}
 		return Singleton<DictionaryManager>.Instance.FindWord(length);
 	}
 }
