@@ -52,7 +52,7 @@ public class PowerUpsManager : Singleton<PowerUpsManager>
 				foreach (TreasureContent content in data.treasure.contents)
 				{
 					int chest = (int)content.type - (int)TreasureType.UNLOCK_POWERUP_1;
-					if (chest >= 0 && chest < unlockedByChest.Length)
+					if (chest >= 0 && chest < unlockedByChest.Length && !PowerUpUnlocked(unlockedByChest[chest]))
 					{
 						MultiUserPlayerPrefs.SetInt("PowerUpUnlocked" + unlockedByChest[chest], 1);
 					}
