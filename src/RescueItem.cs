@@ -5,17 +5,11 @@ public class RescueItem
 	public int numWordsNeeded;
 	public RescueSprite spriteAssociated;
 
-	/// <summary>
-	/// As GoldenLetterConfig: one word fewer with a chance equal to the level's difficulty factor.
-	/// </summary>
+	// GoldenLetterConfig's rule: one word fewer with a chance equal to the level's difficulty factor.
 	public int NumWordsNeededForLevel(int level)
 	{
-		int num = numWordsNeeded;
-		float factor = DifficultyManager.Instance.GetDifficultyFactor(level);
-		if (factor > 0.0f && UnityEngine.Random.Range(0.0f, 1.0f) <= factor)
-		{
-			num = num - 1;
-		}
-		return num;
+		GoldenLetterConfig rule = new GoldenLetterConfig();
+		rule.numWordsNeeded = numWordsNeeded;
+		return rule.NumWordsNeededForLevel(level);
 	}
 }
