@@ -57,16 +57,17 @@ public class Popover : MonoBehaviour
 	public virtual void Deactivate()
 	{
 		gameObject.SetActive(false);
-		if (_shown)
-		{
-			_shown = false;
-			popoversVisibleNow--;
-		}
+		Unshow();
 		Messenger.Broadcast("PopoverHidden");
 	}
 
 	// A popover deactivated otherwise (its scene unloaded) no longer counts as visible.
 	void OnDisable()
+	{
+		Unshow();
+	}
+
+	void Unshow()
 	{
 		if (_shown)
 		{

@@ -19,7 +19,7 @@ public class SwitchButton : MonoBehaviour
 		GetComponent<DefaultButton>().EvtOnPressUp += OnPressUp;
 		if (!string.IsNullOrEmpty(prefsKey))
 		{
-			bool isOn = !MultiUserPlayerPrefs.HasKey(prefsKey) || MultiUserPlayerPrefs.GetInt(prefsKey) == 1;
+			bool isOn = MultiUserPlayerPrefs.GetInt(prefsKey, 1) == 1;
 			on.SetActive(isOn);
 			off.SetActive(!isOn);
 		}
