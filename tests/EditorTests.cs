@@ -20,21 +20,9 @@ public class EditorTests
 		return h;
 	}
 
-	// The listed lines of the objects at that path, in order.
-	static string[] Lines(HostHarness h, string path)
-	{
-		return h.Run("list " + path).Split('\n').Where(l => l.Split(' ').ElementAtOrDefault(1) == path).ToArray();
-	}
-
-	static string Shown(HostHarness h, string path, int n = 0)
-	{
-		string line = Lines(h, path).ElementAt(n);
-		return line.Contains("\"") ? line.Split('"')[1] : null;
-	}
-
 	static string[] Shown(HostHarness h, params string[] paths)
 	{
-		return paths.Select(p => Shown(h, "LevelEditor/" + p)).ToArray();
+		return paths.Select(p => HostHarness.Shown(h.Session, "LevelEditor/" + p)).ToArray();
 	}
 
 	[Fact]
@@ -45,9 +33,9 @@ public class EditorTests
 			Assert.Equal(new[] { "Rescue", "15", "1", "100", "200", "300", "off", "on", "off", "SPRITE1", "SPRITE2" },
 				Shown(h, "TypeButton", "Moves", "Grids", "Star1Score", "Star2Score", "Star3Score", "Toggle4x4", "Toggle5x5", "Toggle6x6", "RescueSprite1", "RescueSprite2"));
 			// The level's items (1-0-0;1-2-0) follow the hidden first item.
-			Assert.Empty(Lines(h, Items + "Item"));
-			Assert.Equal(new[] { "0", "2" }, Enumerable.Range(0, 2).Select(i => Shown(h, Items + "Item(Clone)/Moves", i)));
-			Assert.Equal(new[] { "SPRITE1", "SPRITE1" }, Enumerable.Range(0, 2).Select(i => Shown(h, Items + "Item(Clone)/Sprite", i)));
+			Assert.Empty(HostHarness.Lines(h.Session, Items + "Item"));
+			Assert.Equal(new[] { "0", "2" }, Enumerable.Range(0, 2).Select(i => HostHarness.Shown(h.Session, Items + "Item(Clone)/Moves", i)));
+			Assert.Equal(new[] { "SPRITE1", "SPRITE1" }, Enumerable.Range(0, 2).Select(i => HostHarness.Shown(h.Session, Items + "Item(Clone)/Sprite", i)));
 
 			h.Run("click LevelEditor/TypeButton");
 			h.Run("click LevelEditor/RescueSprite2");
@@ -62,15 +50,15 @@ public class EditorTests
 			h.Run("wait 0.1");
 			h.Run("click LevelEditor/RescueItems/AddButton");
 			h.Run("wait 0.1");
-			Assert.Equal("1", Shown(h, Items + "Item/Order"));
-			Assert.Equal("4", Shown(h, Items + "Item(Clone)/Order", 2));
-			h.Run("click " + Lines(h, Items + "Item(Clone)/Sprite")[2].Split(' ')[0]);
-			Assert.Equal(new[] { "SPRITE1", "SPRITE2" }, new[] { Shown(h, Items + "Item/Sprite"), Shown(h, Items + "Item(Clone)/Sprite", 2) });
-			h.Run("click " + Lines(h, Items + "Item(Clone)/RemoveButton")[0].Split(' ')[0]);
-			h.Run("click " + Lines(h, Items + "Item/RemoveButton")[0].Split(' ')[0]);
+			Assert.Equal("1", HostHarness.Shown(h.Session, Items + "Item/Order"));
+			Assert.Equal("4", HostHarness.Shown(h.Session, Items + "Item(Clone)/Order", 2));
+			h.Run("click " + HostHarness.Lines(h.Session, Items + "Item(Clone)/Sprite")[2].Split(' ')[0]);
+			Assert.Equal(new[] { "SPRITE1", "SPRITE2" }, new[] { HostHarness.Shown(h.Session, Items + "Item/Sprite"), HostHarness.Shown(h.Session, Items + "Item(Clone)/Sprite", 2) });
+			h.Run("click " + HostHarness.Lines(h.Session, Items + "Item(Clone)/RemoveButton")[0].Split(' ')[0]);
+			h.Run("click " + HostHarness.Lines(h.Session, Items + "Item/RemoveButton")[0].Split(' ')[0]);
 			h.Run("wait 0.1");
-			Assert.Equal(new[] { "3", "4" }, Lines(h, Items + "Item(Clone)/Order").Select(l => l.Split('"')[1]));
-			Assert.Single(Lines(h, Items + "Item"));
+			Assert.Equal(new[] { "3", "4" }, HostHarness.Lines(h.Session, Items + "Item(Clone)/Order").Select(l => l.Split('"')[1]));
+			Assert.Single(HostHarness.Lines(h.Session, Items + "Item"));
 		}
 	}
 

@@ -8,6 +8,7 @@ using Prime31;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static HostHarness;
 
 public class EventTests
 {
@@ -39,13 +40,6 @@ public class EventTests
 		Assert.Equal("ok", h.Run("click " + Popup + "PlayButton"));
 		h.Run("wait 1");
 		Assert.Equal("MapEvent", h.Run("scene"));
-	}
-
-	// The text shown at that path (null when not active).
-	static string Shown(HostHarness h, string path)
-	{
-		string line = h.Run("list " + path).Split('\n').FirstOrDefault(l => l.Split(' ').Length > 1 && l.Split(' ')[1] == path);
-		return line == null ? null : line.Contains("\"") ? line.Split('"')[1] : "";
 	}
 
 	// Level n's button on the event map (its number shown one lower past 5), then Play; the level made a Score one of that
@@ -90,12 +84,12 @@ public class EventTests
 		using (HostHarness h = Open(0))
 		{
 			Assert.Equal("ok", h.Run("click Map/MapUI/EventButton"));
-			Assert.Equal("Carnival", Shown(h, Popup + "Name"));
-			Assert.Equal("Ten levels down the river and two chests to open", Shown(h, Popup + "Description"));
+			Assert.Equal("Carnival", Shown(h.Session, Popup + "Name"));
+			Assert.Equal("Ten levels down the river and two chests to open", Shown(h.Session, Popup + "Description"));
 			// Level 5's chest (50 gold, 1 pincer), then level 10's (100 gold, 2 shuffles): the first three shown.
-			Assert.Equal(new[] { "+ 50", "+ 100", "+ 1" }, Enumerable.Range(1, 3).Select(i => Shown(h, Popup + "Rewards/Award" + i + "/Count")));
+			Assert.Equal(new[] { "+ 50", "+ 100", "+ 1" }, Enumerable.Range(1, 3).Select(i => Shown(h.Session, Popup + "Rewards/Award" + i + "/Count")));
 			Assert.Equal("Pincer", GameObject.Find("Award3").GetComponent<UnityEngine.UI.Image>().sprite.name);
-			Assert.NotNull(Shown(h, Popup + "PlayButton"));
+			Assert.NotNull(Shown(h.Session, Popup + "PlayButton"));
 		}
 	}
 
@@ -111,15 +105,15 @@ public class EventTests
 	{
 		using (HostHarness h = Open(0, hours, 1, mapWon))
 		{
-			string time = Shown(h, "Map/MapUI/EventButton/Time");
+			string time = Shown(h.Session, "Map/MapUI/EventButton/Time");
 			Assert.Equal(button == null, time == null);
 			Assert.Equal(countdown != null, EtceteraAndroid.Notifications.Any(n => n.requestCode == 2));
 			if (button != null)
 			{
 				Assert.StartsWith(button, time);
 				h.Run("click Map/MapUI/EventButton");
-				Assert.Equal(countdown == null, Shown(h, Popup + "PlayButton") != null);
-				Assert.StartsWith(countdown ?? "", Shown(h, Popup + "Coming/Countdown") ?? "");
+				Assert.Equal(countdown == null, Shown(h.Session, Popup + "PlayButton") != null);
+				Assert.StartsWith(countdown ?? "", Shown(h.Session, Popup + "Coming/Countdown") ?? "");
 			}
 		}
 	}
@@ -163,7 +157,7 @@ public class EventTests
 			h.Run("wait 8");
 			Assert.Equal("ok", h.Run("click Game/LevelFinishedPopOut/ContinueButton"));
 			h.Run("wait 4.5");
-			Assert.Equal(play == 4 ? "+50" : "+100", Shown(h, "MapEvent/Levels/LevelButton(Clone)/GiftHolder/Gift/PlaceX2_1/Gold/AmountContainer/Amount"));
+			Assert.Equal(play == 4 ? "+50" : "+100", Shown(h.Session, "MapEvent/Levels/LevelButton(Clone)/GiftHolder/Gift/PlaceX2_1/Gold/AmountContainer/Amount"));
 			Assert.Equal(play == 9 ? "LastChest" : "Chest", Button(play + 1).gift.spriteChangers[0].GetComponent<SpriteRenderer>().sprite.name);
 			h.Run("wait 6");
 			Assert.Equal(gold + (play == 4 ? 50 : 100), GoldManager.Instance.GoldAmount());
@@ -171,18 +165,18 @@ public class EventTests
 			Func<int> saved = () => ParseObject.GetQuery("EventCompletionCarnival").FindAsync().Result.Count();
 			if (play == 4)
 			{
-				Assert.Equal("6", Shown(h, "MapEvent/MapUI/LevelWindow/Number"));
+				Assert.Equal("6", Shown(h.Session, "MapEvent/MapUI/LevelWindow/Number"));
 				Assert.Equal(0, saved());
 				return;
 			}
-			Assert.Equal("You completed the event!", Shown(h, "MapEvent/MapUI/Congratulations/Text"));
+			Assert.Equal("You completed the event!", Shown(h.Session, "MapEvent/MapUI/Congratulations/Text"));
 			Assert.Equal(1, saved());
 			Singleton<FacebookManager>.Instance.SaveEventHandle();
 			h.Run("wait 0.1");
 			Assert.Equal(1, saved());
 			Assert.Equal("ok", h.Run("click BackButton"));
 			h.Run("wait 1");
-			Assert.Equal("Event over", Shown(h, "Map/MapUI/EventButton/Time"));
+			Assert.Equal("Event over", Shown(h.Session, "Map/MapUI/EventButton/Time"));
 			Assert.Equal("not interactable", h.Run("click Map/MapUI/EventButton"));
 		}
 	}

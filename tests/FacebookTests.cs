@@ -34,10 +34,10 @@ public class FacebookTests
 		return string.Join(",", word.Select(c => "0:0:0:" + c + ":1"));
 	}
 
+	// The text shown by Map/MapUI/PATH; null when that object is not active.
 	static string Shown(HostHarness h, string path)
 	{
-		string line = h.Run("list " + path).Split('\n').FirstOrDefault(l => l.Contains("/" + path + " \""));
-		return line == null ? null : line.Split('"')[1];
+		return HostHarness.Shown(h.Session, "Map/MapUI/" + path);
 	}
 
 	static string Connect(HostHarness h, string account = Ann)
@@ -141,7 +141,7 @@ public class FacebookTests
 			h.Run("click ProfileButton");
 			Assert.Equal("You", Shown(h, "UserProfilePopover/UserName"));
 			Assert.Equal(new[] { "dog" }, Ranking());
-			Assert.NotNull(Shown(h, "NoFacebook/ConnectButton/Text"));
+			Assert.NotNull(Shown(h, "UserProfilePopover/Ranking/NoFacebook/ConnectButton/Text"));
 
 			h.Run("click ConnectButton");
 			h.Run("wait 0.5");

@@ -58,8 +58,7 @@ public class GameTests
 	// The text shown by Game/PATH; null when that object is not active.
 	internal static string Shown(Session s, string path)
 	{
-		string line = s.Execute("list " + path).Split('\n').FirstOrDefault(l => l.Split(' ').Length > 1 && l.Split(' ')[1] == "Game/" + path);
-		return line == null ? null : line.Contains("\"") ? line.Split('"')[1] : "";
+		return HostHarness.Shown(s, "Game/" + path);
 	}
 
 	internal static string Submit(Session s, string word)

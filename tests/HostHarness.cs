@@ -1,6 +1,7 @@
 // Test helper: a fresh data folder for the stand-ins, a reset player, the host's scenes and a command session.
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 using StandIn;
 
@@ -42,6 +43,19 @@ public sealed class HostHarness : IDisposable
 	public string Run(string line)
 	{
 		return Session.Execute(line);
+	}
+
+	// The listed lines of the active objects at that path, in order.
+	public static string[] Lines(Session s, string path)
+	{
+		return s.Execute("list " + path).Split('\n').Where(l => l.Split(' ').ElementAtOrDefault(1) == path).ToArray();
+	}
+
+	// The text shown by the nth object at that path: "" when it shows none, null when there is no such active object.
+	public static string Shown(Session s, string path, int n = 0)
+	{
+		string line = Lines(s, path).ElementAtOrDefault(n);
+		return line == null ? null : line.Contains("\"") ? line.Split('"')[1] : "";
 	}
 
 	public void Dispose()

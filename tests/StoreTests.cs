@@ -6,6 +6,7 @@ using StandIn;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static HostHarness;
 using Record = StandIn.Record;
 
 public class StoreTests
@@ -36,12 +37,6 @@ public class StoreTests
 		return lines[Array.FindIndex(lines, l => l.EndsWith("/Gold \"" + gold + "\"")) - 1].Split(' ')[0];
 	}
 
-	static string Shown(HostHarness h, string path)
-	{
-		string line = h.Run("list " + path).Split('\n').FirstOrDefault(l => l.Split(' ').Length > 1 && l.Split(' ')[1] == path);
-		return line == null ? null : line.Contains("\"") ? line.Split('"')[1] : "";
-	}
-
 	static int Gold()
 	{
 		return Singleton<GoldManager>.Instance.GoldAmount();
@@ -54,18 +49,18 @@ public class StoreTests
 		{
 			Assert.Equal("ok", h.Run("click Map/MapUI/NoLivesPopover/RefillButton"));
 			Assert.Equal(0, Singleton<LivesManager>.Instance.livesAvailable);
-			Assert.Equal("0", Shown(h, "Map/MapUI/GoldStorePopover/Balance"));
+			Assert.Equal("0", Shown(h.Session, "Map/MapUI/GoldStorePopover/Balance"));
 			string packs = h.Run("list Packs/Pack(Clone)/");
 			Assert.Equal(new[] { "10", "50", "100", "150", "200", "250", "500", "1000" }, packs.Split('\n').Where(l => l.Contains("/Gold \"")).Select(l => l.Split('"')[1]));
 			Assert.Contains("Pack(Clone)/Price \"€7.99\"", packs);
 
 			h.Run("click " + Pack(h, 10));
 			h.Run("wait 0.5");
-			Assert.Equal(Error, Shown(h, "Map/MapUI/ErrorPopover/Text"));
+			Assert.Equal(Error, Shown(h.Session, "Map/MapUI/ErrorPopover/Text"));
 			Assert.Contains("[GoogleIAB] purchaseProduct com.peltara.letters.10xgold consumable -> unpaid", Record.Calls);
 			Assert.Equal(0, Gold());
 			Assert.DoesNotContain(GameAnalyticsSDK.GameAnalytics.Events, e => e.Contains(" gold ") || e.StartsWith("business"));
-			Assert.NotNull(Shown(h, "Map/MapUI/GoldStorePopover"));
+			Assert.NotNull(Shown(h.Session, "Map/MapUI/GoldStorePopover"));
 			Assert.Equal("Map", h.Run("scene"));
 		}
 	}
@@ -150,18 +145,18 @@ public class StoreTests
 		using (HostHarness h = MapTests.OpenMap(0))
 		{
 			h.Run("click Map/MapUI/SpecialOfferButton");
-			Assert.Null(Shown(h, "Map/MapUI/SpecialOfferPopover/Offer"));
+			Assert.Null(Shown(h.Session, "Map/MapUI/SpecialOfferPopover/Offer"));
 			h.Run("click Map/MapUI/SpecialOfferPopover/CloseButton");
 
 			MultiUserPlayerPrefs.SetInt("MaxUserLevel", 6);
 			h.Run("click Map/MapUI/SpecialOfferButton");
 			h.Run("wait 1");
 			string[] texts = { "CountDown", "Discount", "Gold", "Price", "OldPrice" };
-			Assert.Equal(new[] { "23:59:59", "43%", "200", "€7.99", "€13.99" }, texts.Select(t => Shown(h, "Map/MapUI/SpecialOfferPopover/Offer/" + t)));
+			Assert.Equal(new[] { "23:59:59", "43%", "200", "€7.99", "€13.99" }, texts.Select(t => Shown(h.Session, "Map/MapUI/SpecialOfferPopover/Offer/" + t)));
 
 			h.Run("click Map/MapUI/SpecialOfferPopover/Offer/BuyButton");
 			h.Run("wait 1");
-			Assert.Equal(Error, Shown(h, "Map/MapUI/ErrorPopover/Text"));
+			Assert.Equal(Error, Shown(h.Session, "Map/MapUI/ErrorPopover/Text"));
 			Assert.Equal(0, Gold());
 
 			int pincers = Singleton<PowerUpsManager>.Instance.PowerUpsAvailable(PowerUpType.PINCER);
@@ -171,8 +166,8 @@ public class StoreTests
 			Assert.Contains("[GoogleIAB] purchaseProduct com.peltara.letters.100xgold consumable -> paid (test)", Record.Calls);
 			Assert.Equal(200, Gold());
 			Assert.Equal(pincers + 1, Singleton<PowerUpsManager>.Instance.PowerUpsAvailable(PowerUpType.PINCER));
-			Assert.Null(Shown(h, "Map/MapUI/SpecialOfferPopover"));
-			Assert.Equal("Thank you for your purchase!", Shown(h, "Map/MapUI/ErrorPopover/Text"));
+			Assert.Null(Shown(h.Session, "Map/MapUI/SpecialOfferPopover"));
+			Assert.Equal("Thank you for your purchase!", Shown(h.Session, "Map/MapUI/ErrorPopover/Text"));
 		}
 	}
 
