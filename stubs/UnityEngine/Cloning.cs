@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using StandIn;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -17,13 +18,12 @@ namespace UnityEngine
 			public int GetHashCode(object o) { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o); }
 		}
 
-		static Dictionary<object, object> cloning;
-
-		// A listener on a component of the cloned objects calls the copy's component.
-		internal static T Remap<T>(T call) where T : Delegate
+		// A delegate on one of the cloned objects calls that object's copy.
+		internal static Delegate Remap(Delegate d, Dictionary<object, object> map)
 		{
-			object copy;
-			return cloning != null && call.Target != null && cloning.TryGetValue(call.Target, out copy) ? (T)Delegate.CreateDelegate(typeof(T), copy, call.Method) : call;
+			object mapped;
+			return d.Target is Object && map.TryGetValue(d.Target, out mapped) && d.GetInvocationList().Length == 1
+				? Delegate.CreateDelegate(d.GetType(), mapped, d.Method) : d;
 		}
 
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
@@ -42,20 +42,12 @@ namespace UnityEngine
 			}
 			var map = new Dictionary<object, object>(new RefComparer());
 			GameObject root = CloneTree(source, map);
-			cloning = map;
-			try
+			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
 			{
-				foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
+				if (pair.Key is Component && !(pair.Key is Transform))
 				{
-					if (pair.Key is Component && !(pair.Key is Transform))
-					{
-						CopyFields((Component)pair.Key, (Component)pair.Value, map);
-					}
+					CopyFields((Component)pair.Key, (Component)pair.Value, map);
 				}
-			}
-			finally
-			{
-				cloning = null;
 			}
 			root.name = source.name + "(Clone)";
 			root.transform.localPosition = source.transform.position;
@@ -149,7 +141,7 @@ namespace UnityEngine
 		}
 
 		// References into the original hierarchy become references into the copy (also in lists and arrays);
-		// serialized fields of [Serializable] classes and UnityEvents get their own copy, as the engine's serializer gives.
+		// serialized fields of [Serializable] classes get their own copy, as the engine's serializer gives; a UnityEvent its persistent listeners.
 		static object Copy(object value, Dictionary<object, object> map, bool deep)
 		{
 			if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum)
@@ -165,11 +157,13 @@ namespace UnityEngine
 			{
 				return value;
 			}
-			Delegate d = value as Delegate;
-			if (d != null)
+			if (value is Delegate)
 			{
-				return d.Target is Object && map.TryGetValue(d.Target, out mapped) && d.GetInvocationList().Length == 1
-					? Delegate.CreateDelegate(d.GetType(), mapped, d.Method) : value;
+				return Remap((Delegate)value, map);
+			}
+			if (value is UnityEventBase)
+			{
+				return ((UnityEventBase)value).CopyPersistent(map);
 			}
 			Type type = value.GetType();
 			if (value is Array)
@@ -200,8 +194,7 @@ namespace UnityEngine
 				}
 				return list;
 			}
-			bool ownCopy = !type.IsValueType && ((deep && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly)
-				|| (type.Namespace ?? "").StartsWith("UnityEngine.Events", StringComparison.Ordinal));
+			bool ownCopy = !type.IsValueType && deep && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly;
 			if (!ownCopy)
 			{
 				return value;

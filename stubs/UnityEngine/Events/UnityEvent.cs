@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEvent, UnityEvent<T0> and UnityAction: listeners added in code, called in order by Invoke.
+// Stand-in for Unity's UnityEventBase, UnityEvent, UnityEvent<T0> and UnityAction: listeners added in code, called in order by Invoke.
 // Those added while a scene is built are the inspector's: a copy of the object gets them, on the copy's components.
+using System;
 using System.Collections.Generic;
 using StandIn;
 
@@ -9,12 +10,16 @@ namespace UnityEngine.Events
 
 	public delegate void UnityAction<T0>(T0 arg0);
 
-	public class UnityEvent
+	public abstract class UnityEventBase
 	{
-		readonly List<UnityAction> _listeners = new List<UnityAction>();
-		readonly List<UnityAction> _persistent = new List<UnityAction>();
+		readonly List<Delegate> _listeners = new List<Delegate>();
+		readonly List<Delegate> _persistent = new List<Delegate>();
 
-		public void AddListener(UnityAction call)
+		internal UnityEventBase() { }
+
+		internal Delegate[] Listeners { get { return _listeners.ToArray(); } }
+
+		internal void Add(Delegate call)
 		{
 			_listeners.Add(call);
 			if (Player.building)
@@ -23,70 +28,51 @@ namespace UnityEngine.Events
 			}
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			_listeners.Remove(call);
-		}
+		internal void Remove(Delegate call) { _listeners.Remove(call); }
 
-		public void RemoveAllListeners()
-		{
-			_listeners.Clear();
-		}
+		internal void RemoveAll() { _listeners.Clear(); }
 
-		internal void AddListenersOf(UnityEvent other)
+		// Instantiate's copy: the same event type with the persistent listeners, remapped into the copied objects.
+		internal UnityEventBase CopyPersistent(Dictionary<object, object> map)
 		{
-			foreach (UnityAction call in other._persistent)
+			var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+			foreach (Delegate call in _persistent)
 			{
-				_listeners.Add(Cloning.Remap(call));
-				_persistent.Add(_listeners[_listeners.Count - 1]);
+				copy._listeners.Add(Cloning.Remap(call, map));
+				copy._persistent.Add(copy._listeners[copy._listeners.Count - 1]);
 			}
+			return copy;
 		}
+	}
+
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { Add(call); }
+
+		public void RemoveListener(UnityAction call) { Remove(call); }
+
+		public void RemoveAllListeners() { RemoveAll(); }
 
 		public void Invoke()
 		{
-			foreach (UnityAction call in _listeners.ToArray())
+			foreach (UnityAction call in Listeners)
 			{
 				call();
 			}
 		}
 	}
 
-	public class UnityEvent<T0>
+	public class UnityEvent<T0> : UnityEventBase
 	{
-		readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-		readonly List<UnityAction<T0>> _persistent = new List<UnityAction<T0>>();
+		public void AddListener(UnityAction<T0> call) { Add(call); }
 
-		public void AddListener(UnityAction<T0> call)
-		{
-			_listeners.Add(call);
-			if (Player.building)
-			{
-				_persistent.Add(call);
-			}
-		}
+		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			_listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			_listeners.Clear();
-		}
-
-		internal void AddListenersOf(UnityEvent<T0> other)
-		{
-			foreach (UnityAction<T0> call in other._persistent)
-			{
-				_listeners.Add(Cloning.Remap(call));
-				_persistent.Add(_listeners[_listeners.Count - 1]);
-			}
-		}
+		public void RemoveAllListeners() { RemoveAll(); }
 
 		public void Invoke(T0 arg0)
 		{
-			foreach (UnityAction<T0> call in _listeners.ToArray())
+			foreach (UnityAction<T0> call in Listeners)
 			{
 				call(arg0);
 			}

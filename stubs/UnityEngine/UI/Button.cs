@@ -10,11 +10,5 @@ namespace UnityEngine.UI
 		}
 
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-
-		internal override void AfterClone(Component original)
-		{
-			onClick = new ButtonClickedEvent();
-			onClick.AddListenersOf(((Button)original).onClick);
-		}
 	}
 }

@@ -13,12 +13,6 @@ namespace UnityEngine.UI
 
 		public ToggleEvent onValueChanged = new ToggleEvent();
 
-		internal override void AfterClone(Component original)
-		{
-			onValueChanged = new ToggleEvent();
-			onValueChanged.AddListenersOf(((Toggle)original).onValueChanged);
-		}
-
 		public bool isOn
 		{
 			get { return _isOn; }
