@@ -3,10 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using ElmeNex.Managers;
 using Facebook.Unity;
 using Parse;
@@ -202,28 +198,9 @@ public class FacebookTests
 	public void TheProfilePictureLoadsOrKeepsTheDefault()
 	{
 		using (HostHarness h = MapTests.OpenMap(0))
-		using (HttpListener server = new HttpListener())
+		using (Loopback server = new Loopback("graph.facebook.com"))
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string address = "127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			server.Prefixes.Add("http://" + address + "/");
-			server.Start();
-			Settings.HostMap["graph.facebook.com"] = address;
-			bool png = false;
-			Task.Run(() =>
-			{
-				while (server.IsListening)
-				{
-					HttpListenerContext c = server.GetContext();
-					byte[] body = c.Request.Url.AbsolutePath == "/1001/picture" ? Encoding.UTF8.GetBytes("{\"data\":{\"url\":\"http://" + address + "/ann.png\"}}")
-						: png ? new byte[] { 0x89, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 50, 0, 0, 0, 40 } : null;
-					c.Response.StatusCode = body == null ? 404 : 200;
-					c.Response.OutputStream.Write(body ?? new byte[0], 0, body == null ? 0 : body.Length);
-					c.Response.Close();
-				}
-			});
+			server.Serve("/1001/picture", "{\"data\":{\"url\":\"http://" + server.Address + "/ann.png\"}}");
 			Connect(h);
 			h.Run("click ProfileButton");
 			h.Run("wait 0.2");
@@ -231,11 +208,10 @@ public class FacebookTests
 			Assert.Equal("DefaultPicture", picture.overrideSprite.name);
 			h.Run("click Map/MapUI/UserProfilePopover/CloseButton");
 			h.Run("wait 0.5");
-			png = true;
+			server.Serve("/ann.png", new byte[] { 0x89, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 50, 0, 0, 0, 40 });
 			h.Run("click ProfileButton");
 			h.Run("wait 0.2");
 			Assert.Equal(50, picture.overrideSprite.rect.width);
-			Settings.HostMap["graph.facebook.com"] = "127.0.0.1:1";
 		}
 	}
 }

@@ -3,10 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using Prime31;
 using StandIn;
 using UnityEngine;
@@ -15,47 +11,10 @@ using Xunit;
 
 public class HomeTests
 {
-	// The config server and the country lookup, served from this machine: path -> reply (404 when absent).
-	sealed class Loopback : IDisposable
+	// The config server and the country lookup, served from this machine.
+	static Loopback Servers()
 	{
-		readonly HttpListener listener = new HttpListener();
-		public readonly Dictionary<string, string> Files = new Dictionary<string, string>();
-
-		public Loopback()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string address = "127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			listener.Prefixes.Add("http://" + address + "/");
-			listener.Start();
-			Settings.HostMap["game-config.example"] = Settings.HostMap["freegeoip.net"] = address;
-			Task.Run(Serve);
-		}
-
-		async Task Serve()
-		{
-			while (listener.IsListening)
-			{
-				HttpListenerContext c;
-				try { c = await listener.GetContextAsync(); } catch (Exception) { return; }
-				string body;
-				lock (Files) { Files.TryGetValue(c.Request.Url.AbsolutePath, out body); }
-				c.Response.StatusCode = body == null ? 404 : 200;
-				byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
-				c.Response.OutputStream.Write(bytes, 0, bytes.Length);
-				c.Response.Close();
-			}
-		}
-
-		public void Serve(string path, string body) { lock (Files) { if (body == null) Files.Remove(path); else Files[path] = body; } }
-
-		public void Dispose()
-		{
-			Settings.HostMap.Remove("game-config.example");
-			Settings.HostMap.Remove("freegeoip.net");
-			listener.Close();
-		}
+		return new Loopback("game-config.example", "freegeoip.net");
 	}
 
 	// The phone closes the game and opens it again on the same data folder.
@@ -70,7 +29,7 @@ public class HomeTests
 	public void StartUpRunsEachManagerInOrderThenLevelLoaded()
 	{
 		using (var h = new HostHarness())
-		using (new Loopback())
+		using (Servers())
 		{
 			int levelLoaded = 0;
 			int from = StandIn.Record.Calls.Count;
@@ -146,7 +105,7 @@ public class HomeTests
 	public void ConfigsComeFromMemoryThenStoredCopyThenBundled(string reply, int maxLives)
 	{
 		using (var h = new HostHarness())
-		using (var server = new Loopback())
+		using (var server = Servers())
 		{
 			server.Serve("/1.0.0/gameConfig.json", reply);
 			h.Start();
@@ -155,7 +114,7 @@ public class HomeTests
 			Assert.Equal(maxLives == 3, MultiUserPlayerPrefs.HasKey("CachedFilegameConfig"));
 
 			// Next start with the server silent: the stored copy, if any, is served before the bundled one.
-			server.Serve("/1.0.0/gameConfig.json", null);
+			server.Serve("/1.0.0/gameConfig.json", (string)null);
 			Restart(h);
 			h.Run("wait 1");
 			Assert.Equal(maxLives, GameConfigManager.Instance.MaxLivesWithVideosPerDay());
@@ -166,7 +125,7 @@ public class HomeTests
 	public void SaveStoreKeepsKeysAcrossRestartAndMovesOldPrefsOnce()
 	{
 		using (var h = new HostHarness())
-		using (new Loopback())
+		using (Servers())
 		{
 			string prefs = Path.Combine(h.Folder, "PlayerPrefs.json");
 			File.WriteAllText(prefs, "{\"gold\":[\"int\",\"40\"],\"bestWord\":[\"string\",\"CAT\"],\"LevelStars_3\":[\"int\",\"2\"],\"LevelStars_160\":[\"int\",\"1\"]}");
@@ -194,7 +153,7 @@ public class HomeTests
 	public void CountryIsLookedUpAndTheLastOneKept(string reply, string country)
 	{
 		using (var h = new HostHarness())
-		using (var server = new Loopback())
+		using (var server = Servers())
 		{
 			File.WriteAllText(Path.Combine(h.Folder, "data.bw"), "{\"AnonymousUpdatedAllPlayerPrefs\":1,\"AnonymousLastCountryDetected\":\"FR\"}");
 			server.Serve("/csv/", reply);
@@ -209,7 +168,7 @@ public class HomeTests
 	public void ResetWipesTheSaveAndPlayLoadsTheMap()
 	{
 		using (var h = new HostHarness())
-		using (new Loopback())
+		using (Servers())
 		{
 			h.Start();
 			bool hidden = false;
@@ -234,7 +193,7 @@ public class HomeTests
 	public void EventToComeIsRemindedAtItsStart(bool running, int reminders)
 	{
 		using (var h = new HostHarness())
-		using (new Loopback())
+		using (Servers())
 		{
 			h.Start();
 			Messenger.Broadcast<DateTime, bool>("EventComing", DateTime.Now.AddHours(2), running);
