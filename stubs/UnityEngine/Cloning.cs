@@ -82,15 +82,7 @@ namespace UnityEngine
 				{
 					if (c.GetType() != typeof(Transform))
 					{
-						Component.owner = go;
-						try
-						{
-							go.ReplaceTransform((Transform)Activator.CreateInstance(c.GetType(), true));
-						}
-						finally
-						{
-							Component.owner = null;
-						}
+						go.ReplaceTransform((Transform)Component.Create(c.GetType(), go));
 						CopyFields(c, go.transform, map);
 					}
 					go.transform.localPosition = ((Transform)c).localPosition;
@@ -99,17 +91,7 @@ namespace UnityEngine
 					map[c] = go.transform;
 					continue;
 				}
-				Component copy;
-				Component.owner = go;
-				try
-				{
-					copy = (Component)Activator.CreateInstance(c.GetType(), true);
-				}
-				finally
-				{
-					Component.owner = null;
-				}
-				copy.gameObject = go;
+				Component copy = Component.Create(c.GetType(), go);
 				go.components.Add(copy);
 				map[c] = copy;
 			}

@@ -5,13 +5,31 @@ namespace UnityEngine
 {
 	public class Component : Object
 	{
-		[ThreadStatic] internal static GameObject owner;
+		[ThreadStatic] static GameObject owner;
 
 		GameObject go;
 
 		protected Component() { go = owner; }
 
-		public GameObject gameObject { get { return go; } internal set { go = value; } }
+		// A new component of that type on go (its constructor sees go as its GameObject); a constructor's exception is thrown as is.
+		internal static Component Create(Type type, GameObject go)
+		{
+			owner = go;
+			try
+			{
+				return (Component)Activator.CreateInstance(type, true);
+			}
+			catch (System.Reflection.TargetInvocationException e)
+			{
+				throw e.InnerException ?? e;
+			}
+			finally
+			{
+				owner = null;
+			}
+		}
+
+		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go != null ? go.transform : null; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 

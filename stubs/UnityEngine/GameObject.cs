@@ -19,15 +19,7 @@ namespace UnityEngine
 		public GameObject(string name)
 		{
 			this.name = name;
-			Component.owner = this;
-			try
-			{
-				transformValue = new Transform();
-			}
-			finally
-			{
-				Component.owner = null;
-			}
+			transformValue = (Transform)Component.Create(typeof(Transform), this);
 			components.Add(transformValue);
 			Player.objects.Add(this);
 		}
@@ -116,21 +108,7 @@ namespace UnityEngine
 					}
 				}
 			}
-			Component c;
-			Component.owner = this;
-			try
-			{
-				c = (Component)Activator.CreateInstance(type, true);
-			}
-			catch (System.Reflection.TargetInvocationException e)
-			{
-				throw e.InnerException ?? e;
-			}
-			finally
-			{
-				Component.owner = null;
-			}
-			c.gameObject = this;
+			Component c = Component.Create(type, this);
 			if (c is Transform)
 			{
 				ReplaceTransform((Transform)c);
