@@ -143,11 +143,11 @@ public class AnalyticsTests
 		using (HostHarness h = new HostHarness())
 		{
 			h.Start();
-			string line = GameTests.Level(0, 100, 1);
+			string line = GameTests.Level(0, 100, 1, difficulty: 3);
 			List<int> cells = new List<int>();
 			for (int fails = 0; fails < 4; fails++)
 			{
-				Session s = GameTests.Play(line.Substring(0, line.Length - 3) + "3,0", GameTests.Grid, 1, "dog");
+				Session s = GameTests.Play(line, GameTests.Grid, 1, "dog");
 				cells.Add(LevelsManager.Instance.selectedLevel.GetDifficultyForCell(0, 0));
 				Assert.Equal(fails < 3, DifficultyManager.Instance.LettersFrequency(0, 0)["j"] > 0);
 				GameTests.Submit(s, "cat");
@@ -217,8 +217,7 @@ public class AnalyticsTests
 			h.Start();
 			MultiUserPlayerPrefs.SetInt("Analytics_LevelFailed_" + level.ToString("D4"), failed);
 			Assert.Equal(factor, DifficultyManager.Instance.GetDifficultyFactor(level));
-			string line = GameTests.Level();
-			Assert.Equal(cell, LevelData.Deserialize(level + line.Substring(1, line.Length - 4) + "3,0").GetDifficultyForCell(0, 0));
+			Assert.Equal(cell, LevelData.Deserialize(GameTests.Level(number: level, difficulty: 3)).GetDifficultyForCell(0, 0));
 		}
 	}
 }

@@ -8,15 +8,6 @@ using Xunit;
 
 public class DressingTests
 {
-	// A level line of GameTests.Level with its number, type and hard mark.
-	static string Level(int number, int type = 0, bool hard = false)
-	{
-		string[] tokens = GameTests.Level(type).Split(',');
-		tokens[0] = number.ToString();
-		tokens[17] = hard ? "1" : "0";
-		return string.Join(",", tokens);
-	}
-
 	// The sets hold levels 1-4 (Reef) and 5-8 (Wreck), bounds included; any other level has the default set (Sea).
 	[Theory]
 	[InlineData(4, "Reef")]
@@ -27,7 +18,7 @@ public class DressingTests
 	{
 		using (new HostHarness())
 		{
-			Session s = GameTests.Play(Level(number));
+			Session s = GameTests.Play(GameTests.Level(number: number));
 			string[] sets = s.Execute("list Decoration/").Split('\n').Select(l => l.Split(' ')[1]).Where(p => p.Count(c => c == '/') == 2).ToArray();
 			Assert.Equal(new[] { "Game/Decoration/" + set + "(Clone)" }, sets);
 			Assert.NotNull(GameTests.Shown(s, "Decoration/" + set + "(Clone)/Bubble/Wobble/Shape"));
@@ -41,7 +32,7 @@ public class DressingTests
 	{
 		using (new HostHarness())
 		{
-			Session s = GameTests.Play(Level(3, 0, hard));
+			Session s = GameTests.Play(GameTests.Level(number: 3, hard: hard));
 			Assert.Equal(hard ? "Hard level" : null, GameTests.Shown(s, "Hud/HardLevel/Badge"));
 			Assert.Equal(hard ? "" : null, GameTests.Shown(s, "Hud/HardLevel/Skulls"));
 			string suffix = hard ? "Hard" : "";
@@ -59,7 +50,7 @@ public class DressingTests
 		using (new HostHarness())
 		{
 			UnityEngine.Random.InitState(7);
-			GameTests.Play(Level(3, (int)type));
+			GameTests.Play(GameTests.Level((int)type, number: 3));
 			AnimationToPlay[] animations = Object.FindObjectOfType<PlayRandomAnimation>().animationsToPlay;
 			Assert.Equal(4, animations.Length);
 			HashSet<string> played = new HashSet<string>();

@@ -10,11 +10,13 @@ public class GameTests
 	// Rows from the bottom: CATEE / DOGRI / BUNSL / MPHKY / FWVXZ.
 	internal const string Grid = "cateedogribunslmphkyfwvxz";
 
-	// Level 1 of a type with its star scores at goal, goal+50, goal+100; all 19 letter types on but those given.
-	internal static string Level(int type = 0, int goal = 100, int words = 10, int time = 0, string special = "0", params int[] off)
+	// A level of a type with its star scores at goal, goal+50, goal+100, its rescue items, covers, grids, difficulty and hard
+	// mark; all 19 letter types on but those given.
+	internal static string Level(int type = 0, int goal = 100, int words = 10, int time = 0, string special = "0", int number = 1, string rescue = "0",
+		string covers = "0", int grids = 1, int difficulty = 1, bool hard = false, params int[] off)
 	{
 		string types = string.Join("-", Enumerable.Range(0, 19).Select(i => off.Contains(i) ? "0" : "1"));
-		return string.Join(",", 1, 0, 0, type, goal, goal + 50, goal + 100, words, time, 0, special, 0, types, 5, 1, 0, 1, 0);
+		return string.Join(",", number, 0, 0, type, goal, goal + 50, goal + 100, words, time, rescue, special, covers, types, 5, grids, 0, difficulty, hard ? 1 : 0);
 	}
 
 	// The test's part until the map and the start-up lead here: the selected level, the language, the words; the level's

@@ -11,11 +11,7 @@ public class LevelTypeTests
 	// GameTests.Level with the rescue items, covers, grids, rescue looks (0-1), collectibles and golden letters given.
 	static string Line(int type, string special = "0", string covers = "0", string rescue = "0", int grids = 1, string collectibles = "0", string golden = "0", int words = 10)
 	{
-		string[] t = GameTests.Level(type, 100, words, 0, special).Split(',');
-		t[9] = rescue;
-		t[11] = covers;
-		t[14] = grids.ToString();
-		return string.Join(",", t) + ",0-1," + collectibles + "," + golden;
+		return GameTests.Level(type, 100, words, 0, special, rescue: rescue, covers: covers, grids: grids) + ",0-1," + collectibles + "," + golden;
 	}
 
 	static LettersSpawner Grid(int i)

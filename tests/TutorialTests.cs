@@ -11,7 +11,7 @@ public class TutorialTests
 	{
 		MultiUserPlayerPrefs.Init();
 		LocalizationManager.Instance.SetLanguage("EN");
-		return Play(number + Level(type, time: time).Substring(1), null);
+		return Play(Level(type, time: time, number: number), null);
 	}
 
 	const string Level1 = "Tap C, A and T to make a word, then tap the tick to send it.";
