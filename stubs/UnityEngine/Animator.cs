@@ -90,7 +90,7 @@ namespace UnityEngine
 			while (nextEvent < events.Length && events[nextEvent].time <= elapsed + StandIn.Player.Epsilon && play == plays && isActiveAndEnabled)
 			{
 				AnimationEvent e = events[nextEvent++];
-				if (!UnityEngine.Lifecycle.SendEvent(gameObject, e))
+				if (!UnityEngine.Lifecycle.Send(gameObject, e.functionName, true, e.stringParameter))
 				{
 					Debug.LogError("AnimationEvent '" + e.functionName + "' on animator " + name + " has no receiver!");
 				}
@@ -109,8 +109,6 @@ namespace UnityEngine
 	{
 		public string functionName = "";
 		public string stringParameter = "";
-		public float floatParameter;
-		public int intParameter;
 		public float time;
 	}
 }

@@ -86,8 +86,10 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Send(GameObject go, string name, bool hasArg, object arg)
+		// True when a script had the method.
+		internal static bool Send(GameObject go, string name, bool hasArg, object arg)
 		{
+			bool received = false;
 			foreach (Component c in go.components.ToArray())
 			{
 				if (!(c is MonoBehaviour) || c.destroyed)
@@ -98,34 +100,9 @@ namespace UnityEngine
 				if (m != null && Accepts(m.GetParameters()[0].ParameterType, arg))
 				{
 					Call(c, m, new[] { Convert(arg, m.GetParameters()[0].ParameterType) });
-				}
-				else if ((m = FindMethod(c.GetType(), name, 0)) != null)
-				{
-					Call(c, m, null);
-				}
-			}
-		}
-
-		// An animation event: a one-parameter receiver gets the event's value of its parameter type.
-		internal static bool SendEvent(GameObject go, AnimationEvent e)
-		{
-			bool received = false;
-			foreach (Component c in go.components.ToArray())
-			{
-				if (!(c is MonoBehaviour) || c.destroyed)
-				{
-					continue;
-				}
-				MethodInfo m = FindMethod(c.GetType(), e.functionName, 1);
-				if (m != null)
-				{
-					Type p = m.GetParameters()[0].ParameterType;
-					object arg = p == typeof(string) ? e.stringParameter : p == typeof(float) ? e.floatParameter : p == typeof(int) ? (object)e.intParameter
-						: p == typeof(AnimationEvent) ? e : null;
-					Call(c, m, new[] { Convert(arg, p) });
 					received = true;
 				}
-				else if ((m = FindMethod(c.GetType(), e.functionName, 0)) != null)
+				else if ((m = FindMethod(c.GetType(), name, 0)) != null)
 				{
 					Call(c, m, null);
 					received = true;
