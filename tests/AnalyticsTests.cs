@@ -100,10 +100,8 @@ public class AnalyticsTests
 	{
 		using (HostHarness h = new HostHarness())
 		{
-			Func<int, string> at = hours => "\"" + DateTime.Now.AddHours(hours).ToString("yyyy-MM-dd HH:mm:ss") + "\"";
-			System.IO.File.WriteAllText(StandIn.Settings.ParseFile, "{\"EventConfigCarnival\":[{\"objectId\":\"ev1\",\"EventName\":\"EVENT_CARNIVAL\","
-				+ "\"Description\":\"EVENT_CARNIVAL_DESCRIPTION\",\"ActivationDate\":" + at(-24) + ",\"Duration\":" + at(2) + ",\"EventType\":1}]}");
-			System.IO.File.WriteAllText(StandIn.Settings.FacebookFile, "{\"user\":{\"id\":\"1001\",\"first_name\":\"Ann\"}}");
+			EventTests.EventOnServer();
+			System.IO.File.WriteAllText(StandIn.Settings.FacebookFile, Accounts.Account("Ann"));
 			h.Start();
 			MapTests.Win(10);
 			Run(h, "click HomeUI/PlayButton", "wait 1");

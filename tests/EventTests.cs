@@ -14,14 +14,19 @@ public class EventTests
 {
 	const string Popup = "Map/MapUI/EventPopup/";
 
-	// The server's event "ev1" of that type, started a day ago and ending in 2 h (both +30 s, so that minutes read
-	// steadily); the clock moved by hours; mapWon map levels won and the event's levels up to won; then the map.
-	static HostHarness Open(int won, double hours = 0, int type = 1, int mapWon = 10)
+	// The server's event "ev1" of that type, started a day ago and ending in 2 h (both +30 s, so that minutes read steadily).
+	internal static void EventOnServer(int type = 1)
 	{
-		HostHarness h = new HostHarness();
 		Func<double, string> at = add => "\"" + DateTime.Now.AddHours(add).AddSeconds(30).ToString("yyyy-MM-dd HH:mm:ss") + "\"";
 		File.WriteAllText(Settings.ParseFile, "{\"EventConfigCarnival\":[{\"objectId\":\"ev1\",\"EventName\":\"EVENT_CARNIVAL\",\"Description\":\"EVENT_CARNIVAL_DESCRIPTION\","
 			+ "\"ActivationDate\":" + at(-24) + ",\"Duration\":" + at(2) + ",\"EventType\":" + type + "}]}");
+	}
+
+	// The server's event of that type; the clock moved by hours; mapWon map levels won and the event's levels up to won; then the map.
+	static HostHarness Open(int won, double hours = 0, int type = 1, int mapWon = 10)
+	{
+		HostHarness h = new HostHarness();
+		EventOnServer(type);
 		UnbiasedTime.Offset = TimeSpan.FromHours(hours);
 		h.Start();
 		MapTests.Win(mapWon);
@@ -148,7 +153,7 @@ public class EventTests
 	{
 		using (HostHarness h = Open(won))
 		{
-			File.WriteAllText(Settings.FacebookFile, "{\"user\":{\"id\":\"1001\",\"first_name\":\"Ann\"}}");
+			File.WriteAllText(Settings.FacebookFile, Accounts.Account("Ann"));
 			h.Run("click FacebookButton");
 			h.Run("wait 0.5");
 			int gold = GoldManager.Instance.GoldAmount();

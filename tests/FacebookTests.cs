@@ -10,19 +10,11 @@ using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Accounts;
 
 public class FacebookTests
 {
-	const string Ann = "{\"user\":{\"id\":\"1001\",\"first_name\":\"Ann\"},\"friends\":[{\"id\":\"1002\",\"first_name\":\"Bob\"},{\"id\":\"1003\",\"first_name\":\"Dan\"}]}";
-	const string Bob = "{\"user\":{\"id\":\"1002\",\"first_name\":\"Bob\"},\"friends\":[{\"id\":\"1001\",\"first_name\":\"Ann\"}]}";
-
-	// The server's rows: users ("fbId", then key-value pairs) and Ann's scores per level.
-	static void Server(IEnumerable<string> users, params int[] scores)
-	{
-		string rows = string.Join(",", scores.Select((s, i) => "{\"objectId\":\"s" + i + "\",\"level\":" + (i + 1) + ",\"score\":" + s + ",\"user\":{\"__pointer\":\"_User\",\"objectId\":\"u1001\"}}"));
-		IEnumerable<string> userRows = users.Select(u => u.Split(',')[0]).Zip(users, (id, u) => "{\"objectId\":\"u" + id + "\",\"fbId\":\"" + id + "\"" + u.Substring(id.Length) + "}");
-		File.WriteAllText(Settings.ParseFile, "{\"_User\":[" + string.Join(",", userRows) + "],\"Score\":[" + rows + "]}");
-	}
+	static readonly string Ann = Account("Ann", "Bob,Dan"), Bob = Account("Bob", "Ann");
 
 	// A stored best word: its letters as x:y:type:letter:score, each worth 1.
 	static string Word(string word)
@@ -34,19 +26,6 @@ public class FacebookTests
 	static string Shown(HostHarness h, string path)
 	{
 		return HostHarness.Shown(h.Session, "Map/MapUI/" + path);
-	}
-
-	static string Connect(HostHarness h, string account = Ann)
-	{
-		File.WriteAllText(Settings.FacebookFile, account);
-		h.Run("click FacebookButton");
-		h.Run("wait 0.5");
-		return Shown(h, "FacebookButton/Label");
-	}
-
-	static ParseUser User(string fbId)
-	{
-		return ParseUser.Query.WhereEqualTo("fbId", fbId).FindAsync().Result.Single();
 	}
 
 	static Dictionary<int, int> Scores(ParseUser user)
@@ -69,7 +48,7 @@ public class FacebookTests
 			h.Run("click FacebookButton");
 			h.Run("wait 0.5");
 			Assert.Equal("Connect", Shown(h, "FacebookButton/Label"));
-			Assert.Equal("Log out", Connect(h));
+			Assert.Equal("Log out", SignIn(h, Ann));
 			ParseUser ann = ParseUser.CurrentUser;
 			Assert.Equal("1001", ann["fbId"]);
 			Assert.Contains("\"" + ann.ObjectId + "LevelMaxScore_2\"", SecureFileIO.Read("data.bw"));
@@ -83,7 +62,7 @@ public class FacebookTests
 			Assert.Equal(2, Singleton<LevelsManager>.Instance.currentUserLevel);
 
 			// Bob on the same phone: his own save and server rows, Ann's left as they were.
-			Assert.Equal("Log out", Connect(h, Bob));
+			Assert.Equal("Log out", SignIn(h, Bob));
 			Assert.Empty(Scores(ParseUser.CurrentUser));
 			Player.LoadScene("Map");
 			h.Run("wait 0.1");
@@ -104,7 +83,7 @@ public class FacebookTests
 		{
 			Server(new[] { "1001,\"gold\":" + serverGold }, Enumerable.Repeat(serverScore, serverLevels).ToArray());
 			MultiUserPlayerPrefs.SetInt("gold", localGold);
-			Connect(h);
+			SignIn(h, Ann);
 			for (int n = 1; n <= Math.Max(serverLevels, localLevels); n++)
 			{
 				int best = Math.Max(n <= serverLevels ? serverScore : 0, n <= localLevels ? 150 : 0);
@@ -156,7 +135,7 @@ public class FacebookTests
 	{
 		using (HostHarness h = MapTests.OpenMap(0))
 		{
-			Connect(h);
+			SignIn(h, Ann);
 			Host.Session s = GameTests.Play(GameTests.Level(), GameTests.Grid, 1, "dogs");
 			int first = int.Parse(GameTests.Submit(s, "dogs"));
 			Assert.True(GameManager.CurrentInstance.recordWord);
@@ -180,7 +159,7 @@ public class FacebookTests
 		using (HostHarness h = MapTests.OpenMap(won))
 		{
 			Server(new[] { "1001" + (paidBefore ? ",\"FacebookLikeRewardGiven\":1" : "") });
-			Connect(h);
+			SignIn(h, Ann);
 			Player.LoadScene("Map");
 			h.Run("wait 0.1");
 			Assert.Equal(shown, Shown(h, "FacebookLikeButton/" + (paidBefore ? "Like" : "LikeForGold")));
@@ -201,7 +180,7 @@ public class FacebookTests
 		using (Loopback server = new Loopback("graph.facebook.com"))
 		{
 			server.Serve("/1001/picture", "{\"data\":{\"url\":\"http://" + server.Address + "/ann.png\"}}");
-			Connect(h);
+			SignIn(h, Ann);
 			h.Run("click ProfileButton");
 			h.Run("wait 0.2");
 			Image picture = GameObject.Find("Picture").GetComponent<Image>();

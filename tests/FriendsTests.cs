@@ -1,14 +1,12 @@
 // Friends: asking for lives and sending them back, invitations and the server's record of them, Friends Island's chests, message gifts.
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using ElmeNex;
-using Facebook.Unity;
 using Host;
 using Parse;
-using StandIn;
 using Xunit;
+using static Accounts;
 using Record = StandIn.Record;
 
 public class FriendsTests
@@ -19,37 +17,10 @@ public class FriendsTests
 		typeof(NativeMessageAppBinding).GetField("OnGameOpenedByURL", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 	}
 
-	// A settings file: the user, friends and invitable friends named, ids from 1001 in the order Ann, Bob, Dan, Cid, Eve, Fay, Gus.
-	static string Account(string user, string friends, string invitable = "")
-	{
-		string[] names = { "Ann", "Bob", "Dan", "Cid", "Eve", "Fay", "Gus" };
-		Func<string, string> node = n => "{\"id\":\"" + (1001 + Array.IndexOf(names, n)) + "\",\"first_name\":\"" + n + "\"}";
-		Func<string, string> list = l => "[" + string.Join(",", l.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(node)) + "]";
-		return "{\"user\":" + node(user) + ",\"friends\":" + list(friends) + ",\"invitable_friends\":" + list(invitable) + "}";
-	}
-
-	static ParseUser Ann()
-	{
-		return ParseUser.Query.WhereEqualTo("fbId", "1001").FindAsync().Result.Single();
-	}
-
 	// The server's user Ann and her invitations (friend,gift given,chest).
 	static void Invited(string invitations)
 	{
-		File.WriteAllText(Settings.ParseFile, "{\"_User\":[{\"objectId\":\"u1\",\"fbId\":\"1001\",\"friendsInvited\":\"" + invitations + "\"}]}");
-	}
-
-	// The map's Facebook button signs the one before out, then the player of that settings file in.
-	static void SignIn(HostHarness h, string account)
-	{
-		if (FB.IsLoggedIn)
-		{
-			h.Run("click FacebookButton");
-			h.Run("wait 1");
-		}
-		File.WriteAllText(Settings.FacebookFile, account);
-		h.Run("click FacebookButton");
-		h.Run("wait 0.5");
+		Server(new[] { "1001,\"friendsInvited\":\"" + invitations + "\"" });
 	}
 
 	// The id of the object whose line ends so, in what "list TEXT" shows, moved back by the lines given.
@@ -143,7 +114,7 @@ public class FriendsTests
 		{
 			Invited("1004,0,-1;1005,1,2");
 			SignIn(h, Account("Ann", "Bob", "Cid,Gus"));
-			ParseUser other = Ann();
+			ParseUser other = User("1001");
 			other["friendsInvited"] = "1004,1,3;1005,0,-1;1006,0,-1";
 			other.SaveAsync().Wait();
 			h.Run("click ProfileButton");
@@ -155,7 +126,7 @@ public class FriendsTests
 			h.Run("click SendButton");
 			h.Run("wait 0.5");
 			Assert.StartsWith("[Facebook] AppRequest to 100", AppRequest(calls));
-			Assert.Equal("1004,1,3;1005,1,2;1006,0,-1;1007,0,-1", Ann()["friendsInvited"]);
+			Assert.Equal("1004,1,3;1005,1,2;1006,0,-1;1007,0,-1", User("1001")["friendsInvited"]);
 		}
 	}
 
@@ -183,7 +154,7 @@ public class FriendsTests
 			Assert.Equal(1, shown("FriendInvited(Clone)/Picture"));
 			Assert.Equal(new[] { "gold 50 reward:TreasureFacebook0000", "gold 25 reward:TreasureFacebook0001" },
 				Record.Calls.Where(c => c.Contains("TreasureFacebook")).Select(c => c.Substring(c.IndexOf("Source ") + 7)));
-			Assert.Equal("1003,1,1;1004,0,-1", Ann()["friendsInvited"]);
+			Assert.Equal("1003,1,1;1004,0,-1", User("1001")["friendsInvited"]);
 			h.Run("click BackButton");
 			h.Run("wait 1");
 			h.Run("click FriendsIslandButton");
