@@ -47,10 +47,6 @@ namespace UnityEngine
 					return ((Coroutine)waitingFor).done;
 				}
 				bool nextFrame = Player.frameCount > yieldFrame;
-				if (waitingFor is WWW)
-				{
-					return nextFrame && ((WWW)waitingFor).isDone;
-				}
 				return nextFrame && (!(waitingFor is WaitForSeconds) || Time.time >= resumeAt - Player.Epsilon);
 			}
 		}

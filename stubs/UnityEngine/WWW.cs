@@ -51,7 +51,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 
 		// A download is observed as finished within the frame that first asks, so runs do not depend on timing.
-		public bool isDone { get { Finish(); return true; } }
 		public string error { get { Finish(); return errorText; } }
 		public byte[] bytes { get { Finish(); return data ?? new byte[0]; } }
 		public string text { get { Finish(); return data == null ? "" : System.Text.Encoding.UTF8.GetString(data); } }
