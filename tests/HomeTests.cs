@@ -17,14 +17,6 @@ public class HomeTests
 		return new Loopback("game-config.example", "freegeoip.net");
 	}
 
-	// The phone closes the game and opens it again on the same data folder.
-	static void Restart(HostHarness h)
-	{
-		Player.Reset();
-		Messenger.Cleanup();
-		h.Start();
-	}
-
 	[Fact]
 	public void StartUpRunsEachManagerInOrderThenLevelLoaded()
 	{
@@ -115,7 +107,7 @@ public class HomeTests
 
 			// Next start with the server silent: the stored copy, if any, is served before the bundled one.
 			server.Serve("/1.0.0/gameConfig.json", (string)null);
-			Restart(h);
+			h.Restart();
 			h.Run("wait 1");
 			Assert.Equal(maxLives, GameConfigManager.Instance.MaxLivesWithVideosPerDay());
 		}
@@ -140,7 +132,7 @@ public class HomeTests
 
 			MultiUserPlayerPrefs.SetInt("gold", 41);
 			File.WriteAllText(prefs, "{\"gold\":[\"int\",\"99\"]}");
-			Restart(h);
+			h.Restart();
 			Assert.Equal(41, MultiUserPlayerPrefs.GetInt("gold"));
 			Assert.Equal(2, MultiUserPlayerPrefs.GetInt("LevelStars_3"));
 		}

@@ -40,6 +40,13 @@ public sealed class HostHarness : IDisposable
 		return Session;
 	}
 
+	// The phone closes the game and opens it again on the same data folder.
+	public Session Restart()
+	{
+		Reset();
+		return Start();
+	}
+
 	public string Run(string line)
 	{
 		return Session.Execute(line);

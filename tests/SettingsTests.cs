@@ -11,17 +11,6 @@ public class SettingsTests
 {
 	const string Settings = "Map/MapUI/SettingsPopover/";
 
-	// A new start of the game on the same data (the volume as a new process has it).
-	static void Restart(HostHarness h)
-	{
-		Player.Reset();
-		Services.Reset();
-		Messenger.Cleanup();
-		AudioListener.volume = 1f;
-		h.Start();
-		h.Run("wait 0.1");
-	}
-
 	static string[] CallsFrom(int from, string service)
 	{
 		return Record.Calls.Skip(from).Where(c => c.StartsWith("[" + service + "]")).ToArray();
@@ -51,7 +40,8 @@ public class SettingsTests
 			Assert.Equal(0f, AudioListener.volume);
 			Assert.Equal(0, MultiUserPlayerPrefs.GetInt("AudioOn"));
 
-			Restart(h);
+			h.Restart();
+			h.Run("wait 0.1");
 			Assert.Equal(0f, AudioListener.volume);
 			h.Run("click HomeUI/PlayButton");
 			h.Run("wait 0.3");
@@ -155,7 +145,8 @@ public class SettingsTests
 				h.Run("click " + Settings + "GPGSSwitch");
 			}
 			int from = Record.Calls.Count;
-			Restart(h);
+			h.Restart();
+			h.Run("wait 0.1");
 			Assert.Equal("[PlayGames] Authenticate" + (silent ? " (silent)" : "") + " -> signed in", CallsFrom(from, "PlayGames").Last());
 			Assert.True(Social.localUser.authenticated);
 		}

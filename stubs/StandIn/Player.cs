@@ -123,7 +123,9 @@ namespace StandIn
 				frameCount++;
 				keysNow = keysNext;
 				keysNext = new HashSet<KeyCode>();
-				foreach (MonoBehaviour mb in Scripts())
+				// A script added during Start waits for the next frame's Start, as it is not in this list.
+				List<MonoBehaviour> scripts = Scripts();
+				foreach (MonoBehaviour mb in scripts)
 				{
 					if (!mb.started && mb.awoken && Running(mb))
 					{
@@ -131,7 +133,7 @@ namespace StandIn
 						Lifecycle.Message(mb, "Start");
 					}
 				}
-				foreach (MonoBehaviour mb in Scripts())
+				foreach (MonoBehaviour mb in scripts)
 				{
 					if (mb.started && Running(mb))
 					{
@@ -210,6 +212,7 @@ namespace StandIn
 			keysNext.Clear();
 			Resources.Forget();
 			PlayerPrefs.Forget();
+			typeof(AudioListener).GetField("_volume", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, 1f);
 			time = 0f;
 			deltaTime = 0f;
 			frameCount = 0;
