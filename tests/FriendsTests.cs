@@ -1,7 +1,6 @@
 // Friends: asking for lives and sending them back, invitations and the server's record of them, Friends Island's chests, message gifts.
 using System;
 using System.Linq;
-using System.Reflection;
 using ElmeNex;
 using Host;
 using Parse;
@@ -11,12 +10,6 @@ using Record = StandIn.Record;
 
 public class FriendsTests
 {
-	// Player.Reset forgets objects without OnDestroy: earlier tests' gift listeners would stay on the binding's static event.
-	public FriendsTests()
-	{
-		typeof(NativeMessageAppBinding).GetField("OnGameOpenedByURL", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-	}
-
 	// The server's user Ann and her invitations (friend,gift given,chest).
 	static void Invited(string invitations)
 	{

@@ -2,6 +2,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using ElmeNex;
 using Host;
 using StandIn;
 
@@ -32,6 +34,8 @@ public sealed class HostHarness : IDisposable
 		Player.Reset();
 		Services.Reset();
 		Messenger.Cleanup();
+		// Player.Reset forgets objects without OnDestroy: earlier tests' gift listeners would stay on the binding's static event.
+		typeof(NativeMessageAppBinding).GetField("OnGameOpenedByURL", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 	}
 
 	public Session Start(string scene = "Home")
