@@ -79,7 +79,8 @@ public class AnalyticsTests
 		{
 			MultiUserPlayerPrefs.SetInt("TutorialShown1", 1);
 			PowerUpsManager.Instance.UnlockPowerUpsIfNecessary(9);
-			Run(h, "lives 0", "level 1", "click Map/MapUI/LevelWindow/PlayButton", "click Map/MapUI/NoLivesPopover/RefillButton");
+			MapTests.NoLives(h);
+			h.Run("click Map/MapUI/NoLivesPopover/RefillButton");
 			int from = All.Count;
 			Prime31.GoogleIAB.SetNextPurchaseSucceeds(true);
 			Run(h, "click " + h.Run("list Packs/Pack(Clone)").Split(' ')[0], "wait 1", "tap Game/PowerUps/EXTRA_LETTERS/PowerUp");
@@ -107,8 +108,9 @@ public class AnalyticsTests
 			Run(h, "click HomeUI/PlayButton", "wait 1");
 			int from = All.Count;
 			Run(h, "click Map/MapUI/EventButton", "click Map/MapUI/EventPopup/PlayButton", "wait 1", "click BackButton", "wait 1", "click FacebookButton",
-				"wait 0.5", "click ProfileButton", "click Map/MapUI/UserProfilePopover/CloseButton", "lives 0", "level 1",
-				"click Map/MapUI/LevelWindow/PlayButton", "click Map/MapUI/NoLivesPopover/VideoButton", "wait 1");
+				"wait 0.5", "click ProfileButton", "click Map/MapUI/UserProfilePopover/CloseButton");
+			MapTests.NoLives(h);
+			Run(h, "click Map/MapUI/NoLivesPopover/VideoButton", "wait 1");
 			GameTests.Tap(h.Session, "cat");
 			Run(h, "click ConfirmButton", "wait 1");
 			GameTests.Tap(h.Session, "s");

@@ -34,12 +34,7 @@ public class FriendsTests
 	{
 		using (HostHarness h = MapTests.OpenMap(0))
 		{
-			while (Singleton<LivesManager>.Instance.SpendLive())
-			{
-			}
-			SignIn(h, Account("Ann", "Bob"));
-			h.Run("click " + MapTests.IdOf(h, 1));
-			h.Run("click Map/MapUI/LevelWindow/PlayButton");
+			MapTests.NoLives(h, () => SignIn(h, Account("Ann", "Bob")));
 			h.Run("click Map/MapUI/NoLivesPopover/AskFriendsButton");
 			Assert.NotNull(Id(h.Session, "FacebookRequestsPopover", "/Title \"Ask for lives\""));
 			Assert.NotNull(Id(h.Session, "FacebookRequestsFriend(Clone)", "/Name \"Bob\""));

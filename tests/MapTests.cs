@@ -49,6 +49,20 @@ public class MapTests
 		return h.Run("list " + Button).Split('\n').Where(l => l.EndsWith(" " + Button)).ElementAt(n - 1).Split(' ')[0];
 	}
 
+	// Every life spent, then (after the test's part) level 1 opened and Play pressed.
+	internal static void NoLives(HostHarness h, Action before = null)
+	{
+		while (Singleton<LivesManager>.Instance.SpendLive())
+		{
+		}
+		if (before != null)
+		{
+			before();
+		}
+		h.Run("click " + IdOf(h, 1));
+		h.Run("click Map/MapUI/LevelWindow/PlayButton");
+	}
+
 	static void SignIn(string facebookId)
 	{
 		ParseFacebookUtils.LogInAsync(facebookId, "token", DateTime.Now.AddDays(1)).Wait();
@@ -118,11 +132,7 @@ public class MapTests
 
 			Player.LoadScene("Map");
 			h.Run("wait 0.1");
-			while (lives.SpendLive())
-			{
-			}
-			h.Run("click " + IdOf(h, 1));
-			h.Run("click Map/MapUI/LevelWindow/PlayButton");
+			NoLives(h);
 			Assert.Equal("Map", h.Run("scene"));
 			Assert.Contains("Map/MapUI/NoLivesPopover", h.Run("list Popover"));
 			Assert.Equal("", h.Run("list LevelWindow"));

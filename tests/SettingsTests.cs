@@ -84,11 +84,7 @@ public class SettingsTests
 				h.Run("click " + Settings + "SoundSwitch");
 				h.Run("click " + Settings + "CloseButton");
 			}
-			while (Singleton<LivesManager>.Instance.SpendLive())
-			{
-			}
-			h.Run("click " + MapTests.IdOf(h, 1));
-			h.Run("click Map/MapUI/LevelWindow/PlayButton");
+			MapTests.NoLives(h);
 			int from = Record.Calls.Count;
 			Assert.Equal("ok", h.Run("click Map/MapUI/NoLivesPopover/VideoButton"));
 			h.Run("wait 0.5");

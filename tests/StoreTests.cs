@@ -17,15 +17,7 @@ public class StoreTests
 	static HostHarness NoLives(Action before = null)
 	{
 		HostHarness h = MapTests.OpenMap(0);
-		while (Singleton<LivesManager>.Instance.SpendLive())
-		{
-		}
-		if (before != null)
-		{
-			before();
-		}
-		h.Run("click " + MapTests.IdOf(h, 1));
-		h.Run("click Map/MapUI/LevelWindow/PlayButton");
+		MapTests.NoLives(h, before);
 		Assert.Contains("Map/MapUI/NoLivesPopover", h.Run("list NoLivesPopover"));
 		return h;
 	}
