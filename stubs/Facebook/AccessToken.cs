@@ -1,6 +1,5 @@
 // Stand-in for the Facebook SDK's AccessToken: the signed-in user's id, token and expiry.
 using System;
-using System.Collections.Generic;
 
 namespace Facebook.Unity
 {
@@ -10,15 +9,13 @@ namespace Facebook.Unity
 
 		public string TokenString { get; private set; }
 		public DateTime ExpirationTime { get; private set; }
-		public IEnumerable<string> Permissions { get; private set; }
 		public string UserId { get; private set; }
 
-		internal AccessToken(string tokenString, string userId, DateTime expirationTime, IEnumerable<string> permissions)
+		internal AccessToken(string tokenString, string userId, DateTime expirationTime)
 		{
 			TokenString = tokenString;
 			UserId = userId;
 			ExpirationTime = expirationTime;
-			Permissions = permissions;
 		}
 	}
 }

@@ -31,7 +31,7 @@ namespace Facebook.Unity
 			DateTime expires;
 			if (session != null && DateTime.TryParse(Str(session, "expires"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out expires))
 			{
-				AccessToken.CurrentAccessToken = new AccessToken(Str(session, "token"), userId, expires, new List<string>());
+				AccessToken.CurrentAccessToken = new AccessToken(Str(session, "token"), userId, expires);
 			}
 			Record.Add("Facebook", "Init" + (IsLoggedIn ? ": signed in as " + userId : ""));
 			if (onInitComplete != null)
@@ -61,7 +61,7 @@ namespace Facebook.Unity
 			}
 			else
 			{
-				var token = new AccessToken(Guid.NewGuid().ToString("N"), userId, DateTime.Now.AddDays(60), granted);
+				var token = new AccessToken(Guid.NewGuid().ToString("N"), userId, DateTime.Now.AddDays(60));
 				AccessToken.CurrentAccessToken = token;
 				var sessions = Services.ReadJson(SessionsPath) as Dictionary<string, object> ?? new Dictionary<string, object>();
 				sessions[userId] = new Dictionary<string, object> { { "token", token.TokenString }, { "expires", token.ExpirationTime.ToString("o") } };
@@ -132,11 +132,6 @@ namespace Facebook.Unity
 			Record.Add("Facebook", "LogPurchase " + logPurchase.ToString(CultureInfo.InvariantCulture) + " " + currency);
 		}
 
-		public static void LogPurchase(decimal logPurchase, string currency = null, Dictionary<string, object> parameters = null)
-		{
-			Record.Add("Facebook", "LogPurchase " + logPurchase.ToString(CultureInfo.InvariantCulture) + " " + currency);
-		}
-
 		internal static void ResetState()
 		{
 			IsInitialized = false;
@@ -189,7 +184,6 @@ namespace Facebook.Unity
 					requests.Add(request);
 				}
 				Services.WriteJson(RequestsPath, requests);
-				result.RequestID = requestId;
 				result.To = recipients;
 				result.ResultDictionary = new Dictionary<string, object> { { "request", requestId }, { "to", new List<object>(recipients) } };
 				result.RawResult = Json.Serialize(result.ResultDictionary);

@@ -51,7 +51,6 @@ namespace Facebook.Unity
 
 	public interface IAppRequestResult : IResult
 	{
-		string RequestID { get; }
 		IEnumerable<string> To { get; }
 	}
 
@@ -62,7 +61,6 @@ namespace Facebook.Unity
 		public string RawResult { get; set; }
 		public bool Cancelled { get; set; }
 		public AccessToken AccessToken { get; set; }
-		public string RequestID { get; set; }
 		public IEnumerable<string> To { get; set; }
 
 		public override string ToString()

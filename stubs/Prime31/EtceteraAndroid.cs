@@ -18,7 +18,6 @@ namespace Prime31
 			public string extraData;
 			public string largeIcon;
 			public string smallIcon;
-			public DateTime scheduledAt;
 		}
 
 		/// <summary>Stand-in only: the notifications scheduled and not cancelled (one per request code).</summary>
@@ -28,7 +27,7 @@ namespace Prime31
 		{
 			Notifications.RemoveAll(n => n.requestCode == requestCode);
 			Notifications.Add(new ScheduledNotification { requestCode = requestCode, secondsFromNow = secondsFromNow, title = title, subtitle = subtitle, tickerText = tickerText,
-				extraData = extraData, largeIcon = largeIcon, smallIcon = smallIcon, scheduledAt = DateTime.Now });
+				extraData = extraData, largeIcon = largeIcon, smallIcon = smallIcon });
 			Record.Add("EtceteraAndroid", "scheduleNotification #" + requestCode + " in " + secondsFromNow + " s: " + title + " / " + subtitle + " (" + largeIcon + ", " + smallIcon + ")");
 			return requestCode;
 		}

@@ -9,8 +9,6 @@ namespace StandIn
 	{
 		public static readonly List<string> Calls = new List<string>();
 
-		public static bool Print = true;
-
 		public static void Add(string service, string call)
 		{
 			string line = "[" + service + "] " + call;
@@ -18,10 +16,7 @@ namespace StandIn
 			{
 				Calls.Add(line);
 			}
-			if (Print)
-			{
-				Console.Error.WriteLine(line);
-			}
+			Console.Error.WriteLine(line);
 		}
 	}
 }

@@ -146,7 +146,7 @@ namespace UnityEngine
 		public T[] GetComponents<T>()
 		{
 			var list = new List<T>();
-			Collect(list, false, true);
+			Collect(list, true);
 			return list.ToArray();
 		}
 
@@ -162,12 +162,12 @@ namespace UnityEngine
 			var list = new List<T>();
 			if (activeInHierarchy)
 			{
-				Collect(list, false, false);
+				Collect(list, false);
 			}
 			return list.ToArray();
 		}
 
-		void Collect<T>(List<T> list, bool includeInactive, bool selfOnly)
+		void Collect<T>(List<T> list, bool selfOnly)
 		{
 			foreach (Component c in components)
 			{
@@ -182,9 +182,9 @@ namespace UnityEngine
 			}
 			foreach (Transform child in transform.children)
 			{
-				if (includeInactive || child.gameObject.activeSelfValue)
+				if (child.gameObject.activeSelfValue)
 				{
-					child.gameObject.Collect(list, includeInactive, false);
+					child.gameObject.Collect(list, false);
 				}
 			}
 		}

@@ -68,12 +68,5 @@ namespace UnityEngine
 		public void StopAllCoroutines() { Player.StopCoroutines(this); }
 
 		public void Invoke(string methodName, float time) { Player.invokes.Add(new Player.Invocation { target = this, method = methodName, due = Time.time + time }); }
-
-		public void CancelInvoke() { Player.invokes.RemoveAll(i => i.target == this); }
-
-		public void CancelInvoke(string methodName) { Player.invokes.RemoveAll(i => i.target == this && i.method == methodName); }
-
-		public bool IsInvoking(string methodName) { return Player.invokes.Exists(i => i.target == this && i.method == methodName); }
-
 	}
 }

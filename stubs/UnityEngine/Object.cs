@@ -77,10 +77,6 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				if (type.IsInstanceOfType(go))
-				{
-					found.Add(go);
-				}
 				foreach (Component c in go.components)
 				{
 					if (type.IsInstanceOfType(c) && !c.destroyed)
@@ -91,10 +87,6 @@ namespace UnityEngine
 							return found.ToArray();
 						}
 					}
-				}
-				if (first && found.Count > 0)
-				{
-					return found.ToArray();
 				}
 			}
 			return found.ToArray();

@@ -52,7 +52,6 @@ namespace UnityEngine
 
 		// A download is observed as finished within the frame that first asks, so runs do not depend on timing.
 		public string error { get { Finish(); return errorText; } }
-		public byte[] bytes { get { Finish(); return data ?? new byte[0]; } }
 		public string text { get { Finish(); return data == null ? "" : System.Text.Encoding.UTF8.GetString(data); } }
 
 		public Texture2D texture

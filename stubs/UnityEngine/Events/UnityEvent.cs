@@ -30,8 +30,6 @@ namespace UnityEngine.Events
 
 		internal void Remove(Delegate call) { _listeners.Remove(call); }
 
-		internal void RemoveAll() { _listeners.Clear(); }
-
 		// Instantiate's copy: the same event type with the persistent listeners, remapped into the copied objects.
 		internal UnityEventBase CopyPersistent(Dictionary<object, object> map)
 		{
@@ -51,8 +49,6 @@ namespace UnityEngine.Events
 
 		public void RemoveListener(UnityAction call) { Remove(call); }
 
-		public void RemoveAllListeners() { RemoveAll(); }
-
 		public void Invoke()
 		{
 			foreach (UnityAction call in Listeners)
@@ -67,8 +63,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call) { Add(call); }
 
 		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
-
-		public void RemoveAllListeners() { RemoveAll(); }
 
 		public void Invoke(T0 arg0)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI Image: sprite, override sprite and fill amount as values.
+// Stand-in for Unity's UI Image: sprite and override sprite as values.
 namespace UnityEngine.UI
 {
 	public class Image : MaskableGraphic
@@ -6,8 +6,6 @@ namespace UnityEngine.UI
 		Sprite _overrideSprite;
 
 		public Sprite sprite;
-
-		public float fillAmount = 1f;
 
 		public Sprite overrideSprite
 		{
