@@ -58,6 +58,7 @@ namespace Prime31
 		internal static void ResetState()
 		{
 			Notifications.Clear();
+			EtceteraAndroidManager.Clear();
 		}
 	}
 
@@ -67,5 +68,7 @@ namespace Prime31
 		public static event Action alertCancelledEvent;
 
 		internal static void AlertButtonClicked(string button) { alertButtonClickedEvent?.Invoke(button); }
+
+		internal static void Clear() { alertButtonClickedEvent = null; alertCancelledEvent = null; }
 	}
 }

@@ -9,7 +9,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Func<object[], object>> _members = new Dictionary<string, Func<object[], object>>
 		{
 			{ "com.unity3d.player.UnityPlayer.currentActivity", args => new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity") },
-			{ "com.cytera.maleficent.PermissionsActivity.hasAllPermissionsGranted", args => NoodlePermissionGranter.Granted.Count == 2 },
+			{ "com.cytera.maleficent.PermissionsActivity.hasAllPermissionsGranted", args => NoodlePermissionGranter.Granted.Count == Enum.GetValues(typeof(NoodlePermissionGranter.NoodleAndroidPermission)).Length },
 			{ "android.os.Build$VERSION.SDK_INT", args => 28 },
 		};
 

@@ -11,6 +11,7 @@ namespace UnityEngine
 	internal static class Cloning
 	{
 		const BindingFlags Fields = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		static readonly MethodInfo CloneMethod = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		class RefComparer : IEqualityComparer<object>
 		{
@@ -36,7 +37,7 @@ namespace UnityEngine
 			GameObject source = component != null ? component.gameObject : original as GameObject;
 			if (source == null)
 			{
-				Object copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
+				Object copy = (Object)CloneMethod.Invoke(original, null);
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
@@ -181,7 +182,7 @@ namespace UnityEngine
 			{
 				return value;
 			}
-			object clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+			object clone = CloneMethod.Invoke(value, null);
 			map[value] = clone;
 			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 			{
