@@ -84,7 +84,7 @@ public class AnalyticsTests
 			int from = All.Count;
 			Prime31.GoogleIAB.SetNextPurchaseSucceeds(true);
 			Run(h, "click " + h.Run("list Packs/Pack(Clone)").Split(' ')[0], "wait 1", "tap Game/PowerUps/EXTRA_LETTERS/PowerUp");
-			h.Run("click " + h.Run("list ExtraLettersPopover/Letters/ExtraLetter").Split('\n').First(l => l.EndsWith("\"E\"")).Split(' ')[0]);
+			h.Run("click " + HostHarness.Id(h.Session, "ExtraLettersPopover/Letters/ExtraLetter", "\"E\""));
 			Assert.Equal("business EUR 99 Gold Pack:com.peltara.letters.10xgold Lives receipt|Purchases:#:10|Purchases:10:#|dimension01 Minnow|"
 				+ "resource Source gold 10 purchase:Lives|resource Source live 5 map_store:LevelWindow|VirtualCurrency:LivesBought:Level0000|"
 				+ "resource Sink gold 3 refill:LevelWindow|" + Start + "resource Source extraLetters 1 game_store:0001|resource Sink gold 3 powerup:ExtraLetter|"

@@ -6,6 +6,7 @@ using Host;
 using Parse;
 using Xunit;
 using static Accounts;
+using static HostHarness;
 using Record = StandIn.Record;
 
 public class FriendsTests
@@ -14,14 +15,6 @@ public class FriendsTests
 	static void Invited(string invitations)
 	{
 		Server(new[] { "1001,\"friendsInvited\":\"" + invitations + "\"" });
-	}
-
-	// The id of the object whose line ends so, in what "list TEXT" shows, moved back by the lines given.
-	static string Id(Session s, string text, string end, int back = 0)
-	{
-		string[] lines = s.Execute("list " + text).Split('\n');
-		int i = Array.FindIndex(lines, l => l.EndsWith(end));
-		return i < 0 ? null : lines[i - back].Split(' ')[0];
 	}
 
 	static string AppRequest(int from)

@@ -147,7 +147,8 @@ public class HomeTests
 		using (var h = new HostHarness())
 		using (var server = Servers())
 		{
-			File.WriteAllText(Path.Combine(h.Folder, "data.bw"), "{\"AnonymousUpdatedAllPlayerPrefs\":1,\"AnonymousLastCountryDetected\":\"FR\"}");
+			MultiUserPlayerPrefs.Init();
+			MultiUserPlayerPrefs.SetString("LastCountryDetected", "FR");
 			server.Serve("/csv/", reply);
 			h.Start();
 			h.Run("wait 0.5");

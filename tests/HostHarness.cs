@@ -69,6 +69,14 @@ public sealed class HostHarness : IDisposable
 		return line == null ? null : line.Contains("\"") ? line.Split('"')[1] : "";
 	}
 
+	// The id of the object whose line ends so, in what "list TEXT" shows, moved back by the lines given.
+	public static string Id(Session s, string text, string end, int back = 0)
+	{
+		string[] lines = s.Execute("list " + text).Split('\n');
+		int i = Array.FindIndex(lines, l => l.EndsWith(end));
+		return i < 0 ? null : lines[i - back].Split(' ')[0];
+	}
+
 	public void Dispose()
 	{
 		Reset();

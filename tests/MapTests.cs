@@ -285,8 +285,7 @@ public class MapTests
 		using (HostHarness h = new HostHarness())
 		{
 			h.Start();
-			var added = new List<string>();
-			Messenger.AddListener<PowerUpType, int, string>("PowerUpsAdded", (type, amount, from) => added.Add(type + " " + amount + " " + from));
+			List<string> added = PowerUpTests.Record();
 			PowerUpsManager powerUps = Singleton<PowerUpsManager>.Instance;
 			powerUps.AddExtraLetter(given, 2, "reward", "Treasure0003");
 			powerUps.AddExtraLetter(asked, 1, "gift", "iMessage");

@@ -28,7 +28,7 @@ public class PowerUpTests
 		return string.Concat(GameTests.Letters(s).Select(l => l.Split('"')[1]));
 	}
 
-	static List<string> Record()
+	internal static List<string> Record()
 	{
 		List<string> heard = new List<string>();
 		Messenger.AddListener<PowerUpType, int, string>("PowerUpsAdded", (t, n, from) => heard.Add(t + " " + n + " " + from));
@@ -95,7 +95,7 @@ public class PowerUpTests
 			Assert.Equal("ok", s.Execute("tap Game/PowerUps/EXTRA_LETTERS/PowerUp"));
 			string[] slots = s.Execute("list ExtraLettersPopover/Letters/ExtraLetter").Split('\n').Where(l => l.Contains("/ExtraLetter \"")).ToArray();
 			Assert.Equal(26, slots.Length);
-			string e = slots.First(l => l.EndsWith("\"E\"")).Split(' ')[0];
+			string e = HostHarness.Id(s, "ExtraLettersPopover/Letters/ExtraLetter", "\"E\"");
 			ExtraLetter slot = Object.FindObjectsOfType(typeof(ExtraLetter)).Cast<ExtraLetter>().First(x => x.letter == "E");
 			Assert.Equal(stock == null ? "" : "1", slot.more.GetComponentInChildren<TMPro.TextMeshPro>().text);
 			Assert.Equal("ok", s.Execute("click " + e));

@@ -25,8 +25,7 @@ public class StoreTests
 	// The row of the gold store's pack with that much gold, as a player picks it from "list".
 	static string Pack(HostHarness h, int gold)
 	{
-		string[] lines = h.Run("list Packs/Pack(Clone)").Split('\n');
-		return lines[Array.FindIndex(lines, l => l.EndsWith("/Gold \"" + gold + "\"")) - 1].Split(' ')[0];
+		return Id(h.Session, "Packs/Pack(Clone)", "/Gold \"" + gold + "\"", 1);
 	}
 
 	static int Gold()
