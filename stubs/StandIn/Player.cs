@@ -212,7 +212,7 @@ namespace StandIn
 			keysNext.Clear();
 			Resources.Forget();
 			PlayerPrefs.Forget();
-			typeof(AudioListener).GetField("_volume", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, 1f);
+			AudioListener._volume = 1f;
 			time = 0f;
 			deltaTime = 0f;
 			frameCount = 0;

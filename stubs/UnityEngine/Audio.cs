@@ -36,7 +36,7 @@ namespace UnityEngine
 
 	public class AudioListener : Behaviour
 	{
-		static float _volume = 1f;
+		internal static float _volume = 1f;
 
 		public static float volume
 		{
