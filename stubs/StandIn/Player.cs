@@ -82,7 +82,7 @@ namespace StandIn
 			}
 			foreach (GameObject go in objects.ToArray())
 			{
-				if (!go.destroyed && go.transform.parent == null && !go.isPrefab && !go.keepOnLoad)
+				if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad)
 				{
 					Lifecycle.DestroyNow(go);
 				}
