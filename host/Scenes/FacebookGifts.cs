@@ -16,7 +16,7 @@ namespace Host
 			GameObject root = Build.Obj("FacebookGifts");
 			Build.Add<Camera>(Build.Obj("MainCamera", root.transform));
 			Build.Add<EventSystem>(Build.Obj("EventSystem", root.transform));
-			GameObject ui = Inactive("Island", root.transform);
+			GameObject ui = Build.Obj("Island", root.transform);
 			FacebookGiftsManager manager = Build.Add<FacebookGiftsManager>(ui);
 			manager.treasureToOpenTarget = Build.Obj("OpenTarget", ui.transform).transform;
 			manager.friendPictureTarget = Build.Obj("PictureTarget", ui.transform).transform;
@@ -32,7 +32,7 @@ namespace Host
 			popUp.name = Build.Add<TextMeshPro>(Build.Obj("Name", popUp.transform));
 			DebugButton("CollectButton", "Collect", popUp.transform).GetComponent<DefaultButton>().EvtOnPressUp += button => popUp.CollectButtonPushed();
 
-			GameObject footer = Inactive("Footer", ui.transform);
+			GameObject footer = Build.Obj("Footer", ui.transform);
 			FacebookGiftsScrollManager strip = manager.bottomScrollManager = Build.Add<FacebookGiftsScrollManager>(footer);
 			strip.footer = Build.Add<RectTransform>(footer);
 			strip.footer.anchoredPosition = new Vector2(0f, -200f);
@@ -44,19 +44,17 @@ namespace Host
 			strip.prefabContentElement = Build.Add<ScrollContentElement>(Player.Prefab("FriendInvited"));
 			strip.prefabContentElement.profileImage = Picture(strip.prefabContentElement.transform);
 			Build.UIButton("InviteButton", "Invite friends", footer.transform, manager.InviteClicked);
-			footer.SetActive(true);
 
 			manager.facebookRequestsPopover = FriendsPopover(ui.transform);
 			manager.facebookLoadingPopover = Build.Add<Popover>(Inactive("FacebookLoadingPopover", ui.transform));
 			Build.Label("Text", "Connecting to Facebook", manager.facebookLoadingPopover.transform);
 			Build.UIButton("BackButton", "Back", ui.transform, manager.ReturnToMapScene);
-			ui.SetActive(true);
 		}
 
 		// A chest: the friend's photo with its check, and the chest that flies to the open place and shows its contents.
 		static TreasureInIsland IslandChest(int index, Transform parent, Transform openTarget)
 		{
-			GameObject go = Inactive("Chest" + index, parent);
+			GameObject go = Build.Obj("Chest" + index, parent);
 			TreasureInIsland chest = Build.Add<TreasureInIsland>(go);
 			chest.chestPhoto = Build.Add<ChestPhoto>(Build.Obj("ChestPhoto", go.transform));
 			chest.chestPhoto.picture = SpritePicture(chest.chestPhoto.transform);
@@ -77,7 +75,6 @@ namespace Host
 			chest.gold = Content("Gold", chest.anim.transform);
 			chest.placeHoldersX2 = Enumerable.Range(1, 2).Select(i => Build.Obj("PlaceX2_" + i, chest.anim.transform).transform).ToList();
 			chest.placeHoldersX3 = Enumerable.Range(1, 3).Select(i => Build.Obj("PlaceX3_" + i, chest.anim.transform).transform).ToList();
-			go.SetActive(true);
 			return chest;
 		}
 

@@ -426,22 +426,19 @@ namespace Host
 			decoration.DefaultContainerPrefabName = "Sea";
 			decoration.decorations = new[] { new DecorationSet { ContainerPrefabName = "Reef", fromLevel = 1, toLevel = 4 },
 				new DecorationSet { ContainerPrefabName = "Wreck", fromLevel = 5, toLevel = 8 } };
-			// Built off and turned on once filled, as a scene object wakes with its fields set.
-			GameObject background = Inactive("Background", root);
+			GameObject background = Build.Obj("Background", root);
 			background.transform.position = new Vector3(0, 0, 10);
 			HardLevelSpritesOverride backgroundOverride = Build.Add<HardLevelSpritesOverride>(background);
 			backgroundOverride.sRenderer = Build.Add<SpriteRenderer>(background);
 			backgroundOverride.sRenderer.sprite = Placeholder("Background");
 			backgroundOverride.hardLevelSprite = Placeholder("BackgroundHard");
 			Transform hud = game.scoreContainer.transform.parent;
-			HardLevelsObjectsManager hard = Build.Add<HardLevelsObjectsManager>(Inactive("HardLevel", hud));
+			HardLevelsObjectsManager hard = Build.Add<HardLevelsObjectsManager>(Build.Obj("HardLevel", hud));
 			hard.circle = Build.Add<SpriteRenderer>(Build.Obj("Circle", game.scoreContainer.transform));
 			hard.circle.sprite = Placeholder("Circle");
 			hard.circleHard = Placeholder("CircleHard");
 			hard.hardLevelsObjects = new List<GameObject> { Text("Badge", hard.transform, true).gameObject, Build.Obj("Skulls", hard.transform) };
 			hard.hardLevelsObjects[0].GetComponent<TextMeshPro>().text = "Hard level";
-			background.SetActive(true);
-			hard.gameObject.SetActive(true);
 			GameObject ground = Build.Obj("Ground", root);
 			ground.transform.position = game.letterSpawners[0].transform.position + new Vector3(0, -1, 1);
 			Build.Add<SpriteRenderer>(ground).sprite = Placeholder("Ground");

@@ -41,14 +41,12 @@ namespace Host
 			manager.levelButtonPrefab = LevelButtonTemplate();
 			mapUI.rankSpriteTarget = Build.Obj("RankTarget", ui.transform).transform;
 			mapUI.levelWindow = LevelWindowPopover(ui.transform, mapUI);
-			mapUI.noLivesPopover = Build.Add<NoLivesPopover>(Build.Obj("NoLivesPopover", ui.transform));
-			mapUI.noLivesPopover.gameObject.SetActive(false);
-			mapUI.settingsPopover = Build.Add<Popover>(Build.Obj("SettingsPopover", ui.transform));
+			mapUI.noLivesPopover = Build.Add<NoLivesPopover>(Inactive("NoLivesPopover", ui.transform));
+			mapUI.settingsPopover = Build.Add<Popover>(Inactive("SettingsPopover", ui.transform));
 			Build.UIButton("ResetButton", "Reset", mapUI.settingsPopover.transform, mapUI.OnClickResetButton);
 			Build.UIButton("ContactButton", "Contact", mapUI.settingsPopover.transform, mapUI.OnContactButtonClick);
 			Build.UIButton("FAQButton", "FAQ", mapUI.settingsPopover.transform, mapUI.OnFAQButtonClick);
 			Build.UIButton("CloseButton", "Close", mapUI.settingsPopover.transform, mapUI.settingsPopover.OnClickCloseButton);
-			mapUI.settingsPopover.gameObject.SetActive(false);
 			Build.UIButton("SettingsButton", "Settings", ui.transform, mapUI.OnSettingsButtonClick);
 			MapStore(mapUI, ui.transform);
 			MapFacebook(ui.transform);
@@ -129,7 +127,7 @@ namespace Host
 		}
 
 		// The event button (its time left under it) and the event popup: name, description, rewards, the time to the start,
-		// Play into the event map; EventManager wakes once joined to them, as on a scene load.
+		// Play into the event map.
 		static void MapEventButton(MapUIManager mapUI, Transform ui)
 		{
 			PopUpEventController popUp = Build.Add<PopUpEventController>(Build.Obj("EventPopup", ui));
@@ -154,7 +152,7 @@ namespace Host
 			popUp.play = Build.UIButton("PlayButton", "Play", t, mapUI.OnClickEventButton);
 			Build.UIButton("CloseButton", "Close", t, popUp.Close);
 
-			EventManager events = Build.Add<EventManager>(Inactive("EventManager", ui));
+			EventManager events = Build.Add<EventManager>(Build.Obj("EventManager", ui));
 			events.popUp = popUp;
 			events.popUpImage = Build.Add<Image>(popUp.gameObject);
 			events.eventButton = Build.UIButton("EventButton", "Event", ui, popUp.Open);
@@ -166,7 +164,6 @@ namespace Host
 			events.powerUpMoves = Placeholder("Shuffle");
 			events.rankVisual = Placeholder("Rank");
 			events.configs = new[] { 2, 3 }.Select(type => new EventTypeConfig { eventType = type, buttonSprite = Placeholder("EventButton" + type), popUpSprite = Placeholder("EventPopup" + type) }).ToArray();
-			events.gameObject.SetActive(true);
 		}
 
 		// The store's part of the map: the gold store, the no-lives popover's buttons, the special offer and its button.
@@ -231,13 +228,12 @@ namespace Host
 			facebook.text = Build.Add<TextMeshPro>(Build.Obj("Label", connect.transform));
 			facebook.containerName = "Map";
 
-			FacebookLikeButton like = Build.Add<FacebookLikeButton>(Inactive("FacebookLikeButton", ui));
+			FacebookLikeButton like = Build.Add<FacebookLikeButton>(Build.Obj("FacebookLikeButton", ui));
 			Build.Add<BoxCollider2D>(like.gameObject);
 			like.defaultLayout = Build.Add<TextMeshPro>(Build.Obj("Like", like.transform)).gameObject;
 			like.defaultLayout.GetComponent<TextMeshPro>().text = "Like us";
 			like.incentiviseLayout = Build.Add<TextMeshPro>(Build.Obj("LikeForGold", like.transform)).gameObject;
 			like.incentiviseLayout.GetComponent<TextMeshPro>().text = "Like us for gold";
-			like.gameObject.SetActive(true);
 
 			UserProfilePopover profile = Build.Add<UserProfilePopover>(Inactive("UserProfilePopover", ui));
 			Transform t = profile.transform;
@@ -275,9 +271,8 @@ namespace Host
 			profile.facebookRequestsPopover = mapUI.noLivesPopover.facebookRequestsPopover;
 			Build.Add<Animator>(profile.gameObject).AddClip("Hide", 0.5f);
 			Build.UIButton("InviteButton", "Invite friends", profile.invite.transform, profile.OnInviteClicked);
-			FacebookGiftMapButton island = Build.Add<FacebookGiftMapButton>(Inactive("FacebookGiftMapButton", ui));
+			FacebookGiftMapButton island = Build.Add<FacebookGiftMapButton>(Build.Obj("FacebookGiftMapButton", ui));
 			island.fbButton = Build.UIButton("FriendsIslandButton", "Friends Island", island.transform, mapUI.OnClickFacebookGiftsButton).gameObject;
-			island.gameObject.SetActive(true);
 			Build.Add<MessagesShareButton>(DebugButton("MessagesShareButton", "Share", ui));
 			NotificationsPopover popover = Build.Add<NotificationsPopover>(Inactive("NotificationsPopover", ui));
 			popover.noDataMessage = Build.Label("NoData", "No notifications", popover.transform).gameObject;
@@ -361,14 +356,13 @@ namespace Host
 
 		static LevelWindow LevelWindowPopover(Transform parent, MapUIManager mapUI)
 		{
-			LevelWindow window = Build.Add<LevelWindow>(Build.Obj("LevelWindow", parent));
+			LevelWindow window = Build.Add<LevelWindow>(Inactive("LevelWindow", parent));
 			window.levelNumber = Build.Add<TextMeshPro>(Build.Obj("Number", window.transform));
 			window.description = Build.Add<TextMeshPro>(Build.Obj("Description", window.transform));
 			window.stars = StarsOf(window.transform);
 			Button play = Build.UIButton("PlayButton", "Play", window.transform, mapUI.OnClickPlayButton);
 			Build.UIButton("CloseButton", "Close", window.transform, mapUI.OnClickCloseButton);
 			MapEventDressing(window, play.gameObject);
-			window.gameObject.SetActive(false);
 			return window;
 		}
 
@@ -399,7 +393,7 @@ namespace Host
 			TravelParticle travel = Build.Add<TravelParticle>(holder);
 			travel.particleInfo = "Gift";
 			travel.timeToDie = -1;
-			GiftFromChest gift = button.gift = Build.Add<GiftFromChest>(Build.Obj("Gift", holder.transform));
+			GiftFromChest gift = button.gift = Build.Add<GiftFromChest>(Inactive("Gift", holder.transform));
 			Build.Add<AnimationEvents>(gift.gameObject);
 			Animator animator = Build.Add<Animator>(gift.gameObject);
 			animator.AddClip("Show", 2f, new AnimationEvent { functionName = "Broadcast", stringParameter = "CollectGift", time = 2f });
@@ -414,30 +408,25 @@ namespace Host
 			Build.Add<TravelParticle>(gift.rankVisual.gameObject).particleInfo = "Rank";
 			gift.placeHoldersX2 = Enumerable.Range(1, 2).Select(i => Build.Obj("PlaceX2_" + i, gift.transform).transform).ToList();
 			gift.placeHoldersX3 = Enumerable.Range(1, 3).Select(i => Build.Obj("PlaceX3_" + i, gift.transform).transform).ToList();
-			gift.background = Build.Obj("Background", gift.transform);
-			gift.background.SetActive(false);
+			gift.background = Inactive("Background", gift.transform);
 			gift.subT = Build.Add<TextMeshPro>(Build.Obj("Subtitle", gift.transform));
 			gift.bannerText = Build.Add<TextMeshPro>(Build.Obj("Banner", gift.transform));
 			gift.spriteChangers = new SpriteChanger[0];
-			gift.gameObject.SetActive(false);
 			return go;
 		}
 
 		static VisualTreasureContent Content(string name, Transform parent)
 		{
-			VisualTreasureContent content = Build.Add<VisualTreasureContent>(Build.Obj(name, parent));
-			content.amountContainer = Build.Obj("AmountContainer", content.transform);
+			VisualTreasureContent content = Build.Add<VisualTreasureContent>(Inactive(name, parent));
+			content.amountContainer = Inactive("AmountContainer", content.transform);
 			content.amountText = Build.Add<TextMeshPro>(Build.Obj("Amount", content.amountContainer.transform));
-			content.amountContainer.SetActive(false);
-			content.gameObject.SetActive(false);
 			return content;
 		}
 
 		static Stars StarsOf(Transform parent)
 		{
 			Stars stars = Build.Add<Stars>(Build.Obj("Stars", parent));
-			stars.stars = Enumerable.Range(1, 3).Select(i => Build.Obj("Star" + i, stars.transform)).ToArray();
-			Array.ForEach(stars.stars, star => star.SetActive(false));
+			stars.stars = Enumerable.Range(1, 3).Select(i => Inactive("Star" + i, stars.transform)).ToArray();
 			return stars;
 		}
 
