@@ -16,7 +16,6 @@ namespace Host
 	{
 		readonly Dictionary<GameObject, int> ids = new Dictionary<GameObject, int>(ReferenceEqualityComparer.Instance);
 		readonly Dictionary<int, GameObject> objects = new Dictionary<int, GameObject>();
-		static readonly Dictionary<Type, bool> tapReceivers = new Dictionary<Type, bool>();
 		string missing;
 
 		public bool Done { get; private set; }
@@ -168,7 +167,7 @@ namespace Host
 			go.SendMessage("OnTap", gesture);
 			foreach (GameObject other in Player.AllObjects.ToList())
 			{
-				if ((object)other != go && other != null && other.activeInHierarchy && other.GetComponents<Component>().Any(c => c != null && HasOnTap(c.GetType())))
+				if ((object)other != go && other != null && other.activeInHierarchy)
 				{
 					other.SendMessage("OnTap", gesture);
 				}
@@ -195,20 +194,6 @@ namespace Host
 			return colliders.Length == 0 || colliders.Any(c => c.enabled) && !Player.AllObjects.Any(o => o != null && o.activeInHierarchy
 				&& o.layer != 2 && o.transform.position.z < p.z && o.GetComponents<BoxCollider2D>().Any(b => b.enabled
 				&& Mathf.Abs(b.bounds.center.x - p.x) <= b.bounds.extents.x && Mathf.Abs(b.bounds.center.y - p.y) <= b.bounds.extents.y));
-		}
-
-		static bool HasOnTap(Type type)
-		{
-			bool has;
-			if (!tapReceivers.TryGetValue(type, out has))
-			{
-				for (Type t = type; t != null && !has; t = t.BaseType)
-				{
-					has = t.GetMethod("OnTap", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null;
-				}
-				tapReceivers[type] = has;
-			}
-			return has;
 		}
 
 		GameObject Find(string key)
