@@ -23,10 +23,6 @@ namespace Host
 		public static Session Start(string scene)
 		{
 			Scenes.Register();
-			if (Application.targetFrameRate <= 0)
-			{
-				Application.targetFrameRate = 30;
-			}
 			Player.LoadScene(scene);
 			Player.Frame();
 			return new Session();
