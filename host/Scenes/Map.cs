@@ -237,10 +237,7 @@ namespace Host
 
 			UserProfilePopover profile = Build.Add<UserProfilePopover>(Inactive("UserProfilePopover", ui));
 			Transform t = profile.transform;
-			Image picture = Build.Add<Image>(Build.Obj("Picture", t));
-			profile.facebookPicture = Build.Add<FacebookPicture>(picture.gameObject);
-			profile.facebookPicture.defaultSprite = picture.sprite = Placeholder("DefaultPicture");
-			profile.facebookPicture.defaultSpriteUI = picture;
+			profile.facebookPicture = Picture(t);
 			profile.userName = Build.Label("UserName", "", t);
 			profile.rankName = Build.Label("RankName", "", t);
 			profile.levelText = Build.Label("Level", "", t);
