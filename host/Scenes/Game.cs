@@ -29,13 +29,13 @@ namespace Host
 			GameGrid(game, root.transform);
 			GameHud(game, root.transform);
 			GameBlockers(game, root.transform);
-			GameWord(game, root.transform);
+			GameObject wordLetter = GameWord(game, root.transform);
 			GamePopovers(game, root.transform);
 			GameTutorial(game, tutorial, root.transform, camera);
 			GoldStorePopover store = GoldStore(root.transform);
-			GameEnd(game, root.transform, store);
-			GamePowerUps(game, root.transform, store);
-			GameDressing(game, root.transform);
+			GameEnd(game, root.transform, store, wordLetter);
+			Crab crab = GamePowerUps(game, root.transform, store);
+			GameDressing(game, root.transform, crab);
 		}
 
 		// The grid: letters fall into 1-unit cells above the spawner; bonus letters carry their type's object.
@@ -194,7 +194,7 @@ namespace Host
 		}
 
 		// The word above the grid (its letters from the pool, out of the grid's rays), the confirm and delete buttons.
-		static void GameWord(GameManager game, Transform root)
+		static GameObject GameWord(GameManager game, Transform root)
 		{
 			WordContainer word = Build.Add<WordContainer>(Build.Obj("Word", root));
 			word.transform.position = new Vector3(0, 3, 0);
@@ -215,6 +215,7 @@ namespace Host
 			buttons.okButton = confirm;
 			buttons.deleteButton = Build.Obj("DeleteButton", buttons.transform);
 			buttons.deleteAllButton = Build.Obj("DeleteAllButton", buttons.transform);
+			return word.letterPrefab;
 		}
 
 		// The goal panel (click hides it; its hide clip sends "GoalHidden"), the goal banner (its clip ends in OnHide) and the praise banner.
@@ -280,7 +281,7 @@ namespace Host
 
 		// The level's end: the bonus sequence, the won panel (score, stars, longest word), the lost and retry popups with
 		// the gold store and no-lives popups they open, pause (button and back key) and the exit popup.
-		static void GameEnd(GameManager game, Transform root, GoldStorePopover store)
+		static void GameEnd(GameManager game, Transform root, GoldStorePopover store, GameObject wordLetter)
 		{
 			Build.Add<LevelFinishedAnimations>(game.gameObject);
 			LevelFinishedPopOut won = game.levelFinishedPopOut = Build.Add<LevelFinishedPopOut>(Build.Obj("LevelFinishedPopOut", root));
@@ -292,7 +293,7 @@ namespace Host
 			best.thisSpriteRenderer = Build.Add<SpriteRenderer>(best.gameObject);
 			Build.Add<BoxCollider2D>(best.gameObject).size = new Vector2(5, 1);
 			best.lettersContainer = Build.Obj("Letters", best.transform).transform;
-			best.letterPrefab = UnityEngine.Object.FindObjectOfType<LettersPool>().letterPrefab;
+			best.letterPrefab = wordLetter;
 			best.words = Build.Add<TextMeshPro>(Build.Obj("Length", best.transform));
 			best.bestRecord = Inactive("Record", best.transform);
 			best.gapBetweenLetters = 0.1f;
@@ -326,7 +327,7 @@ namespace Host
 
 		// The power-up bar under the grid and its crab (the burst clip sends CrabExplodedBubble, then its end), the
 		// extra-letters popover (29 letter slots), the hint button and its popover (6, 7, 8 letters), out of the grid's rays.
-		static void GamePowerUps(GameManager game, Transform root, GoldStorePopover store)
+		static Crab GamePowerUps(GameManager game, Transform root, GoldStorePopover store)
 		{
 			Popover gold = Build.Add<Popover>(Inactive("GoldContainer", root));
 			PowerUpsBar bar = Build.Add<PowerUpsBar>(Build.Obj("PowerUps", root));
@@ -411,12 +412,13 @@ namespace Host
 			Build.Add<DefaultButton>(hint.gameObject);
 			hint.hintsPopover = hints;
 			hint.tutorialManager = game.tutorialManager;
+			return bar.crab;
 		}
 
 		// Dressing: the level's decoration set (DecorationsPrefabs/, by level range), the background and score circle that change on
 		// hard levels with the hard-level badge, the ground shown under the camera after its first move, the twister over the grid,
 		// the bars and counter, the mascot's blinking eyes and its animations meant for a level type (their clips end back on it).
-		static void GameDressing(GameManager game, Transform root)
+		static void GameDressing(GameManager game, Transform root, Crab crab)
 		{
 			foreach (string name in new[] { "Sea", "Reef", "Wreck" })
 			{
@@ -455,7 +457,6 @@ namespace Host
 			Build.Add<TextMesh>(counter);
 			Build.Add<AnimatedCounter>(counter);
 
-			Crab crab = UnityEngine.Object.FindObjectOfType<Crab>();
 			BlinkingEyes eyes = Build.Add<BlinkingEyes>(Build.Obj("Eyes", crab.transform));
 			Build.Add<SpriteRenderer>(eyes.gameObject).sprite = Placeholder("EyesOpen");
 			eyes.blinkSprite = Placeholder("EyesClosed");

@@ -49,9 +49,9 @@ namespace Host
 			Build.UIButton("CloseButton", "Close", mapUI.settingsPopover.transform, mapUI.settingsPopover.OnClickCloseButton);
 			Build.UIButton("SettingsButton", "Settings", ui.transform, mapUI.OnSettingsButtonClick);
 			MapStore(mapUI, ui.transform);
-			MapFacebook(ui.transform);
+			UserProfilePopover profile = MapFacebook(ui.transform);
 			MapEventButton(mapUI, ui.transform);
-			MapFriends(mapUI, ui.transform);
+			MapFriends(mapUI, ui.transform, profile);
 			MapDebug(mapUI, ui.transform);
 			MapSettings(mapUI, manager, ui.transform);
 			MapDressing(scroll);
@@ -219,7 +219,7 @@ namespace Host
 		}
 
 		// Facebook on the map: the connect button (it starts the SDK), the like button, the profile button and popover with the word ranking.
-		static void MapFacebook(Transform ui)
+		static UserProfilePopover MapFacebook(Transform ui)
 		{
 			GameObject connect = Build.Obj("FacebookButton", ui);
 			Build.Add<BoxCollider2D>(connect);
@@ -257,14 +257,14 @@ namespace Host
 			Build.UIButton("LongestWordsTab", "Longest words", t, () => profile.UpdateRanking(false));
 			Build.UIButton("CloseButton", "Close", t, profile.OnClickCloseButton);
 			Build.UIButton("ProfileButton", "Profile", ui, profile.Show);
+			return profile;
 		}
 
 		// Friends on the map: the friends list the no-lives popover asks (lives) and the profile's Invite opens (its popover hides
 		// by a clip first), the notifications button with its badge and popover, the Friends Island button, the message share button.
-		static void MapFriends(MapUIManager mapUI, Transform ui)
+		static void MapFriends(MapUIManager mapUI, Transform ui, UserProfilePopover profile)
 		{
 			mapUI.noLivesPopover.facebookRequestsPopover = FriendsPopover(ui);
-			UserProfilePopover profile = Enumerable.Range(0, ui.childCount).Select(i => ui.GetChild(i).GetComponent<UserProfilePopover>()).First(p => p != null);
 			profile.facebookRequestsPopover = mapUI.noLivesPopover.facebookRequestsPopover;
 			Build.Add<Animator>(profile.gameObject).AddClip("Hide", 0.5f);
 			Build.UIButton("InviteButton", "Invite friends", profile.invite.transform, profile.OnInviteClicked);
