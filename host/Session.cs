@@ -101,7 +101,7 @@ namespace Host
 		string List(string filter)
 		{
 			var lines = new List<string>();
-			foreach (GameObject go in Player.AllObjects.ToList())
+			foreach (GameObject go in Player.AllObjects)
 			{
 				if (go == null || !go.activeInHierarchy)
 				{
@@ -143,7 +143,7 @@ namespace Host
 				}
 				go.SendMessage("OnFingerDown", new FingerDownEvent { Selection = go });
 				go.SendMessage("OnFingerUp", new FingerUpEvent { Selection = go });
-				return Tap(go);
+				return SendTap(go);
 			}
 			else
 			{
@@ -159,9 +159,14 @@ namespace Host
 			{
 				return "not tappable";
 			}
+			return SendTap(go);
+		}
+
+		string SendTap(GameObject go)
+		{
 			TapGesture gesture = new TapGesture { Selection = go };
 			go.SendMessage("OnTap", gesture);
-			foreach (GameObject other in Player.AllObjects.ToList())
+			foreach (GameObject other in Player.AllObjects)
 			{
 				if ((object)other != go && other != null && other.activeInHierarchy)
 				{

@@ -11,8 +11,6 @@ namespace Host
 {
 	public static partial class Scenes
 	{
-		static readonly LevelType[] levelTypes = (LevelType[])Enum.GetValues(typeof(LevelType));
-
 		static void Game()
 		{
 			GameObject root = Build.Obj("Game");
@@ -26,9 +24,9 @@ namespace Host
 			LevelData level = LevelsManager.Instance.selectedLevel;
 			GameManager game = level != null && level.isEvent ? Build.Add<GameManagerEvent>(managerObject) : Build.Add<GameManager>(managerObject);
 			game.scheduler = Build.Add<Scheduler>(game.gameObject);
-			GameGrid(game, root.transform);
+			LettersSpawner grid = GameGrid(game, root.transform);
 			GameHud(game, root.transform);
-			GameBlockers(game, root.transform);
+			GameBlockers(game, root.transform, grid);
 			GameObject wordLetter = GameWord(game, root.transform);
 			GamePopovers(game, root.transform);
 			GameTutorial(game, tutorial, root.transform, camera);
@@ -38,17 +36,15 @@ namespace Host
 			GameDressing(game, root.transform, crab);
 		}
 
-		// The grid: letters fall into 1-unit cells above the spawner; bonus letters carry their type's object.
-		static void GameGrid(GameManager game, Transform root)
+		// The grid: letters fall into 1-unit cells above the spawner.
+		static LettersSpawner GameGrid(GameManager game, Transform root)
 		{
 			LettersSpawner grid = Build.Add<LettersSpawner>(Build.Obj("Grid", root));
 			grid.transform.position = new Vector3(0, -3, 0);
 			grid.letterPrefab = LetterTemplate("Letter", 0).GetComponent<Letter>();
-			LetterType[] bonuses = { LetterType.DOUBLE, LetterType.TRIPLE, LetterType.DOUBLEWORD, LetterType.VERTICAL, LetterType.BOMB, LetterType.CROSS };
-			grid.typePrefabs = Array.ConvertAll(bonuses, t => new BreakableLetterData { type = t, prefab = Effect(t.ToString(), false) });
-			game.letterSpawners = new[] { grid };
 			game.letterTapRecognizer = Build.Add<LetterTapRecognizer>(grid.gameObject);
 			game.shuffle = Build.Add<Shuffle>(grid.gameObject);
+			return grid;
 		}
 
 		// The HUD: score and bar (with the word's preview), words or time left, the level's goal, and the bonus effects.
@@ -113,27 +109,29 @@ namespace Host
 		}
 
 		// Level types: grids stacked above the first for multi-grid levels (a floor under each stops the neighbour rays),
-		// the blocker, golden and rescue item objects (the level names the rescue looks), the cover, the goal icons and
-		// their flying effect, the rescue counter.
-		static void GameBlockers(GameManager game, Transform root)
+		// the bonus, blocker, golden and rescue item objects (the level names the rescue looks), the cover, the goal icons
+		// and their flying effect, the rescue counter.
+		static void GameBlockers(GameManager game, Transform root, LettersSpawner first)
 		{
-			LettersSpawner first = game.letterSpawners[0];
+			LetterType[] bonuses = { LetterType.DOUBLE, LetterType.TRIPLE, LetterType.DOUBLEWORD, LetterType.VERTICAL, LetterType.BOMB, LetterType.CROSS };
+			BreakableLetterData[] bonusTypes = Array.ConvertAll(bonuses, t => new BreakableLetterData { type = t, prefab = Effect(t.ToString(), false) });
 			Cover cover = Build.Add<Cover>(Player.Prefab("Cover"));
 			cover.particles = Played("CoverParticles", cover.transform);
 			GameObject ice = Effect("ICE", false);
 			ice.GetComponent<Animator>().AddClip("Crack", 0.3f);
 			ice.GetComponent<BonusLetter>().animationsToPlayPerType = new[] { LetterType.ICE, LetterType.ICE_BROKEN }.Select(t =>
 				new BonusLetterAnimation { animator = ice.GetComponent<Animator>(), animation = t == LetterType.ICE ? "Crack" : "Play", type = t }).ToArray();
+			GameObject rescue1 = Effect("RESCUE1", false), rescue2 = Effect("RESCUE2", false);
 			var objects = new (LetterType, GameObject)[] { (LetterType.COCONUT, Breakable("COCONUT", 2)), (LetterType.DOUBLEROCK, Breakable("DOUBLEROCK", 3)),
 				(LetterType.ICE, ice), (LetterType.ICE_BROKEN, ice), (LetterType.INK, Effect("INK", false)), (LetterType.DOUBLE_INK, Effect("DOUBLE_INK", false)),
 				(LetterType.LIFE_PRESERVER, Effect("LIFE_PRESERVER", false)), (LetterType.ANCHOR, Player.Prefab("ANCHOR")), (LetterType.GOLDEN, Player.Prefab("GOLDEN")),
-				(LetterType.RESCUE1, Effect("RESCUE1", false)), (LetterType.RESCUE2, Effect("RESCUE2", false)) };
-			foreach (GameObject item in new[] { objects[9].Item2, objects[10].Item2 })
+				(LetterType.RESCUE1, rescue1), (LetterType.RESCUE2, rescue2) };
+			foreach (GameObject item in new[] { rescue1, rescue2 })
 			{
 				Build.Add<SpriteRenderer>(item);
 				Build.Add<TravelParticle>(item);
 			}
-			BreakableLetterData[] types = first.typePrefabs.Concat(objects.Select(o => new BreakableLetterData { type = o.Item1, prefab = o.Item2 })).ToArray();
+			BreakableLetterData[] types = bonusTypes.Concat(objects.Select(o => new BreakableLetterData { type = o.Item1, prefab = o.Item2 })).ToArray();
 			RescueSpriteButtonConfiguration[] looks = { new RescueSpriteButtonConfiguration { type = RescueSprite.SPRITE1, sprite = Placeholder("Rescue1") },
 				new RescueSpriteButtonConfiguration { type = RescueSprite.SPRITE2, sprite = Placeholder("Rescue2") } };
 			game.letterSpawners = new LettersSpawner[3];
@@ -158,7 +156,7 @@ namespace Host
 			goal.effects.glow = Particles("Glow");
 			goal.effects.trail = Particles("Trail");
 			goal.effects.travelCurve = goal.effects.goDownCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
-			goal.effects.configurations = Array.ConvertAll((LetterType[])Enum.GetValues(typeof(LetterType)), t => new GoalIndicatorEffectsConfig { type = t, color = Color.white });
+			goal.effects.configurations = Array.ConvertAll(Values<LetterType>(), t => new GoalIndicatorEffectsConfig { type = t, color = Color.white });
 			game.rescueCounter.counters = new[] { Text("Rescue1", game.rescueCounter.transform, true), Text("Rescue2", game.rescueCounter.transform, true) };
 		}
 
@@ -223,7 +221,7 @@ namespace Host
 		{
 			GoalContainer panel = Build.Add<GoalContainer>(Inactive("GoalPanel", root));
 			panel.text = Build.Add<TextMeshPro>(panel.gameObject);
-			panel.goals = Array.ConvertAll(levelTypes, t => new Goal { type = t, sprite = Build.Obj(t.ToString(), panel.transform) });
+			panel.goals = Array.ConvertAll(Values<LevelType>(), t => new Goal { type = t, sprite = Build.Obj(t.ToString(), panel.transform) });
 			Build.Add<AnimationEvents>(panel.gameObject);
 			Animator animator = Build.Add<Animator>(panel.gameObject);
 			animator.AddClip("Show", 0.5f);
@@ -232,7 +230,7 @@ namespace Host
 			game.goalContainer = panel;
 			GoalAccomplished done = Build.Add<GoalAccomplished>(Build.Obj("GoalAccomplished", root));
 			done.message = Build.Add<TextMeshPro>(done.gameObject);
-			done.icons = Array.ConvertAll(levelTypes, t => new GoalAccomplishedIcon { type = t, icon = Build.Obj(t.ToString(), done.transform) });
+			done.icons = Array.ConvertAll(Values<LevelType>(), t => new GoalAccomplishedIcon { type = t, icon = Build.Obj(t.ToString(), done.transform) });
 			done.animator = Build.Add<Animator>(done.gameObject);
 			done.animator.AddClip("GoalAccomplished", 2, Event("OnHide", 2, ""));
 			game.goalAccomplished = done;

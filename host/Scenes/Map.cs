@@ -1,5 +1,4 @@
 // The "Map" scene: MapUIManager and MapManager, the level button template, LevelWindow, NoLivesPopover, the settings popover (sound and Play Games switches, help pages), the scroll and its parallax, the ranks, the store, Facebook, the event button and popup, support and the rate prompt, the debug buttons, the dressing.
-using System;
 using System.Linq;
 using StandIn;
 using TMPro;
@@ -347,7 +346,7 @@ namespace Host
 			view.letterText = Build.Label("Letter", "", letter.transform);
 			view.scoreContainer = Build.Obj("Score", letter.transform);
 			view.scoreText = Build.Label("Text", "", view.scoreContainer.transform);
-			view.sprites = Enum.GetValues(typeof(LetterType)).Cast<LetterType>().Select(type => new BestWordLetterViewSprite { type = type, background = Build.Obj(type + "Background", letter.transform) }).ToArray();
+			view.sprites = Values<LetterType>().Select(type => new BestWordLetterViewSprite { type = type, background = Build.Obj(type + "Background", letter.transform) }).ToArray();
 			return row;
 		}
 
@@ -376,7 +375,7 @@ namespace Host
 			button.bubbleShadow = Build.Obj("BubbleShadow", go.transform);
 			button.levelNumber = Build.Add<TextMeshPro>(Build.Obj("Number", go.transform));
 			button.iconRenderer = Build.Add<SpriteRenderer>(Build.Obj("Icon", go.transform));
-			button.icons = Enum.GetValues(typeof(LevelType)).Cast<LevelType>().Select(type => new LevelButtonIcon
+			button.icons = Values<LevelType>().Select(type => new LevelButtonIcon
 				{ type = type, defaultSprite = Placeholder(type + "Icon"), wonSprite = Placeholder(type + "WonIcon"), hardLevelSprite = Placeholder(type + "HardIcon") }).ToArray();
 			button.stars = StarsOf(go.transform);
 			button.chest = Build.Obj("Chest", go.transform);
