@@ -227,7 +227,7 @@ namespace StandIn
 		/// <summary>Input.GetKeyUp(key) answers true during the next frame only.</summary>
 		public static void PressKey(KeyCode key) { keysNext.Add(key); }
 
-		/// <summary>A new prefab template: an object outside the scene, whose components get no messages; Instantiate makes live copies.</summary>
+		/// <summary>A new prefab template of the scene being built: an object its components get no messages in, gone with its scene; Instantiate makes live copies.</summary>
 		public static GameObject Prefab(string name)
 		{
 			var go = new GameObject(name);
