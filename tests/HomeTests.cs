@@ -180,6 +180,23 @@ public class HomeTests
 		}
 	}
 
+	// The loading screen built with Home and kept: hidden, shown as Play leaves Home, hidden again once the map is in.
+	[Fact]
+	public void ASceneChangeShowsTheLoadingScreenAndHidesItOnceTheSceneIsIn()
+	{
+		using (var h = new HostHarness())
+		{
+			h.Start();
+			Transform screen = UnityEngine.Object.FindObjectOfType<LoadingScreen>().transform;
+			Assert.Equal(Vector3.zero, screen.localScale);
+			h.Run("click HomeUI/PlayButton");
+			Assert.Equal("Map", h.Run("scene"));
+			Assert.Equal(Vector3.one, screen.localScale);
+			h.Run("wait 0.1");
+			Assert.Equal(Vector3.zero, screen.localScale);
+		}
+	}
+
 	[Theory]
 	[InlineData(false, 1)]
 	[InlineData(true, 0)]

@@ -1,4 +1,5 @@
-// The "Home" scene: the HomeUI root with HomeUIManager and its Play and Reset buttons; the AudioManager and the music, kept across scenes.
+// The "Home" scene: the HomeUI root with HomeUIManager and its Play and Reset buttons; the AudioManager and the music, kept across scenes;
+// the loading screen, hidden, kept across scenes as the LoadingManager that shows and hides it at each scene change.
 using UnityEngine;
 
 namespace Host
@@ -14,6 +15,9 @@ namespace Host
 			GameObject audio = Build.Obj("AudioManager");
 			Build.Add<AudioManager>(audio);
 			Music(audio.transform);
+			GameObject loading = Build.Obj("LoadingScreen");
+			Build.Add<LoadingScreen>(loading).transform.localScale = Vector3.zero;
+			Object.DontDestroyOnLoad(loading);
 		}
 
 		// The music, kept across scenes with the AudioManager: two tracks played one after another, over and over.
