@@ -2,7 +2,8 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// Loads scenes behind the loading screen; kept across scenes.
+// Loads scenes behind the loading screen; kept across scenes. A played level left for a map asks for the level-end
+// interstitial.
 public class LoadingManager : MonoBehaviour
 {
 	static LoadingManager _instance;
@@ -35,6 +36,10 @@ public class LoadingManager : MonoBehaviour
 		if (screen != null)
 		{
 			screen.transform.localScale = Vector3.one;
+		}
+		if (loadedLevel == "Game" && sceneName != "Game")
+		{
+			Singleton<AdsManager>.Instance.OpenInterstitialWindow("LevelEnd");
 		}
 		yield return null;
 		if (toDestroy != null)

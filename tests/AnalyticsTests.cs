@@ -28,16 +28,16 @@ public class AnalyticsTests
 			while (command == "lives 0" && LivesManager.Instance.SpendLive())
 			{
 			}
-			h.Run(command == "level 1" ? "click " + MapTests.IdOf(h, 1) : command);
+			h.Run(command);
 		}
 	}
 
-	// Level 1 from the map, that goal and one word: its drawn grid's first three letters (made a word) sent.
-	static void Play(HostHarness h, int goal)
+	// Level n (1 unless given) from the map, that goal and one word: its drawn grid's first three letters (made a word) sent.
+	internal static void Play(HostHarness h, int goal, int n = 1)
 	{
-		LevelsManager.Instance.levels[0].scoreGoal = goal;
-		LevelsManager.Instance.levels[0].wordsLimit = 1;
-		Run(h, "level 1", "click Map/MapUI/LevelWindow/PlayButton", "wait 1");
+		LevelsManager.Instance.levels[n - 1].scoreGoal = goal;
+		LevelsManager.Instance.levels[n - 1].wordsLimit = 1;
+		Run(h, "click " + MapTests.IdOf(h, n), "click Map/MapUI/LevelWindow/PlayButton", "wait 1");
 		string word = string.Concat(GameTests.Letters(h.Session).Take(3).Select(l => l.Split('"')[1])).ToLower();
 		WordsManager.Instance.words[word] = true;
 		GameTests.Submit(h.Session, word);

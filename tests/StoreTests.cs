@@ -219,6 +219,29 @@ public class StoreTests
 		}
 	}
 
+	// Each level left for the map asks for "LevelEnd" (0.25 a time below level 10, from 0.5 counted before): the lost level's
+	// exit brings 0.75, the won level's continue 1.0, and the interstitial shows, named after the level.
+	[Fact]
+	public void ALevelLeftForTheMapLostOrWonAsksForTheLevelEndInterstitial()
+	{
+		using (HostHarness h = MapTests.OpenMap(0))
+		{
+			MultiUserPlayerPrefs.SetInt("TutorialShown1", 1);
+			MultiUserPlayerPrefs.SetFloat("LevelEndAccum", 0.5f);
+			AnalyticsTests.Play(h, 1000);
+			h.Run("click Game/LevelFailedPopover/NoThanksButton");
+			h.Run("click Game/RetryPopover/ExitButton");
+			h.Run("wait 0.5");
+			Assert.Equal(0.75f, MultiUserPlayerPrefs.GetFloat("LevelEndAccum"));
+			AnalyticsTests.Play(h, 1);
+			h.Run("wait 5");
+			h.Run("click Game/LevelFinishedPopOut/ContinueButton");
+			h.Run("wait 0.5");
+			Assert.Equal("Map", h.Run("scene"));
+			Assert.Single(GameAnalyticsSDK.GameAnalytics.Events, "design Interstitials:Show:Level0001");
+		}
+	}
+
 	// The debug toggle flips fake purchases: the special offer then gives its gold without the store; the gold store still asks it.
 	[Fact]
 	public void TheInAppsDebugToggleMakesOnlyTheSpecialOfferFree()
