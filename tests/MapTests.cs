@@ -77,7 +77,7 @@ public class MapTests
 			List<LevelButtonEvent> buttons = Buttons();
 			Assert.Equal(Singleton<LevelsManager>.Instance.levels.Count, buttons.Count);
 			Assert.Equal(1, Singleton<LevelsManager>.Instance.currentUserLevel);
-			// 11 and 12 lie past the next rank's first level (10).
+			// 11 to 15 lie past the next rank's first level (10).
 			Assert.Equal(Enumerable.Range(1, 10).Select(n => n.ToString()), buttons.Where(b => b.gameObject.activeSelf).Select(b => b.levelNumber.text));
 			Assert.Equal(new[] { "ScoreWonIcon", "CountdownIcon", "BreakerIcon", "GoldenLettersHardIcon" }, new[] { 0, 1, 2, 8 }.Select(i => buttons[i].iconRenderer.sprite.name));
 			Assert.Equal(new[] { true, true, false }, buttons[0].stars.stars.Select(s => s.activeSelf));
@@ -94,7 +94,7 @@ public class MapTests
 			Assert.Equal(-5f, levels.localPosition.y, 3);
 			Assert.True(cloud.localPosition.y < cloudY);
 			h.Run("drag Map/Scroll -9600");
-			Assert.Equal(-14f, levels.localPosition.y, 3);
+			Assert.Equal(-20f, levels.localPosition.y, 3);
 		}
 	}
 

@@ -126,6 +126,20 @@ public class SettingsTests
 		}
 	}
 
+	// The save holding levels 1-14 won: level 15, played and won from the map, completes the first achievement.
+	[Fact]
+	public void WinningLevel15CompletesTheFirstAchievement()
+	{
+		using (HostHarness h = MapTests.OpenMap(14))
+		{
+			AnalyticsTests.Play(h, 1, 15);
+			h.Run("wait 5");
+			h.Run("click Game/LevelFinishedPopOut/ContinueButton");
+			h.Run("wait 0.5");
+			Assert.Contains("YOUR_ACHIEVEMENT_ID_LEVEL15\t100", File.ReadAllLines(Path.Combine(h.Folder, "achievements.txt")));
+		}
+	}
+
 	// The switch's taps before the restart: none (only the start's sign-in), out and in, out and in and out.
 	[Theory]
 	[InlineData(0, false)]

@@ -22,7 +22,7 @@ namespace Host
 			Build.Add<BoxCollider2D>(scrollObject).size = new Vector2(6f, 10f);
 			VScroll scroll = Build.Add<VScroll>(scrollObject);
 			scroll.calculateBoundsAutomatically = false;
-			scroll.minY = -14f;
+			scroll.minY = -20f;
 			scroll.container = Build.Obj("Levels", scrollObject.transform).transform;
 			GameObject marker = Build.Obj("Marker", scroll.container);
 			Build.Add<SpriteRenderer>(marker).sprite = Placeholder("Marker");
