@@ -1,4 +1,5 @@
 // Scene-building helpers for the host's scene builders: objects, components and UI as the inspector would set them.
+using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -22,11 +23,24 @@ namespace Host
 			return go.AddComponent<T>();
 		}
 
+		// A fixed caption is given by its strings.csv key, which LocalizedText replaces by the language's text at Start;
+		// an empty text is the scripts' to fill.
 		public static Text Label(string name, string text, Transform parent)
 		{
 			Text label = Add<Text>(Obj(name, parent));
 			label.text = text;
+			if (text != "")
+			{
+				Add<LocalizedText>(label.gameObject);
+			}
 			return label;
+		}
+
+		// A fixed caption on a TextMesh Pro text: its strings.csv key, replaced at Start.
+		public static void Caption(TMP_Text text, string key)
+		{
+			text.text = key;
+			Add<LocalizedText>(text.gameObject);
 		}
 
 		public static Button UIButton(string name, string label, Transform parent, UnityAction onClick)

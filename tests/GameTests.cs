@@ -24,7 +24,7 @@ public class GameTests
 	internal static Session Play(string level, string grid = Grid, float wait = 1, params string[] words)
 	{
 		MultiUserPlayerPrefs.Init();
-		LocalizationManager.Instance.language = "EN";
+		LocalizationManager.Instance.SetLanguage("EN");
 		WordsManager.Instance.words = words.Concat(new[] { "cat" }).ToDictionary(w => w, w => true);
 		LevelData data = LevelsManager.Instance.selectedLevel = LevelData.Deserialize(level);
 		if (grid != null)

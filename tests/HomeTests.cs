@@ -6,7 +6,6 @@ using System.Linq;
 using Prime31;
 using StandIn;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class HomeTests
@@ -48,10 +47,10 @@ public class HomeTests
 	}
 
 	[Theory]
-	[InlineData(SystemLanguage.English, "EN", "You", "abandon")]
-	[InlineData(SystemLanguage.Spanish, "ES", "Tú", "hola")]
-	[InlineData(SystemLanguage.French, "EN", "You", "abandon")]
-	public void LanguageWithAWordListIsChosenElseEnglish(SystemLanguage device, string language, string you, string word)
+	[InlineData(SystemLanguage.English, "EN", "Play", "abandon")]
+	[InlineData(SystemLanguage.Spanish, "ES", "Jugar", "hola")]
+	[InlineData(SystemLanguage.French, "EN", "Play", "abandon")]
+	public void LanguageWithAWordListIsChosenElseEnglish(SystemLanguage device, string language, string play, string word)
 	{
 		string resources = Player.ResourcesFolder;
 		SystemLanguage before = Application.systemLanguage;
@@ -66,16 +65,12 @@ public class HomeTests
 					File.Copy(f, Path.Combine(folder, Path.GetFileName(f)));
 				}
 				File.WriteAllText(Path.Combine(folder, "rawDictionaryES.txt"), "hola\r\nadios\r\n\r\n");
-				File.WriteAllText(Path.Combine(folder, "strings.csv"), "KEY,EN,ES\nYOU,You,Tú\nSENT_LIVE_PLURAL,\"{0}, and friends, sent {1}\",\"{0} y amigos, {1}\"\n\nLATE,After the blank line,Tarde\n");
+				File.WriteAllText(Path.Combine(folder, "strings.csv"), "KEY,EN,ES\nPLAY_BUTTON,Play,Jugar\nSENT_LIVE_PLURAL,\"{0}, and friends, sent {1}\",\"{0} y amigos, {1}\"\n\nLATE,After the blank line,Tarde\n");
 				Player.ResourcesFolder = folder;
 				Application.systemLanguage = device;
 				h.Start();
-				GameObject label = new GameObject("Label");
-				label.AddComponent<Text>().text = "YOU";
-				label.AddComponent<LocalizedText>();
-				h.Run("wait 0.1");
 				Assert.Equal(language, LocalizationManager.Instance.language);
-				Assert.Equal(you, label.GetComponent<Text>().text);
+				Assert.Equal(play, HostHarness.Shown(h.Session, "HomeUI/PlayButton/Text"));
 				Assert.StartsWith("Ann", LocalizationManager.Instance.GetFormattedText("SENT_LIVE_PLURAL", "Ann", 3));
 				Assert.EndsWith("3", LocalizationManager.Instance.GetFormattedText("SENT_LIVE_PLURAL", "Ann", 3));
 				Assert.Equal("", LocalizationManager.Instance.GetText("LATE"));

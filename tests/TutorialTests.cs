@@ -9,8 +9,6 @@ public class TutorialTests
 	// Level n of a type as a player first meets it: its tutorials not seen yet, no preset grid.
 	static Session First(int number, int type = 0, int time = 0)
 	{
-		MultiUserPlayerPrefs.Init();
-		LocalizationManager.Instance.SetLanguage("EN");
 		return Play(Level(type, time: time, number: number), null);
 	}
 

@@ -30,25 +30,25 @@ namespace Host
 			popUp.picture = SpritePicture(popUp.photo);
 			popUp.tutorialProfileImage = Placeholder("TutorialPicture");
 			popUp.name = Build.Add<TextMeshPro>(Build.Obj("Name", popUp.transform));
-			DebugButton("CollectButton", "Collect", popUp.transform).GetComponent<DefaultButton>().EvtOnPressUp += button => popUp.CollectButtonPushed();
+			DebugButton("CollectButton", "COLLECT_BUTTON", popUp.transform).GetComponent<DefaultButton>().EvtOnPressUp += button => popUp.CollectButtonPushed();
 
 			GameObject footer = Build.Obj("Footer", ui.transform);
 			FacebookGiftsScrollManager strip = manager.bottomScrollManager = Build.Add<FacebookGiftsScrollManager>(footer);
 			strip.footer = Build.Add<RectTransform>(footer);
 			strip.footer.anchoredPosition = new Vector2(0f, -200f);
 			strip.title = Build.Add<TextMeshProUGUI>(Build.Obj("Title", footer.transform));
-			strip.title.text = "Friends invited";
-			strip.suggestion = Build.Label("Suggestion", "Invite friends: a chest opens for each who joins", footer.transform).gameObject;
+			Build.Caption(strip.title, "FRIENDS_INVITED_TITLE");
+			strip.suggestion = Build.Label("Suggestion", "FRIENDS_INVITED_SUGGESTION", footer.transform).gameObject;
 			strip.scroll = Build.Add<ScrollRect>(Build.Obj("Scroll", footer.transform));
 			strip.scroll.content = Build.Add<RectTransform>(Build.Obj("Content", strip.scroll.transform));
 			strip.prefabContentElement = Build.Add<ScrollContentElement>(Player.Prefab("FriendInvited"));
 			strip.prefabContentElement.profileImage = Picture(strip.prefabContentElement.transform);
-			Build.UIButton("InviteButton", "Invite friends", footer.transform, manager.InviteClicked);
+			Build.UIButton("InviteButton", "INVITE_FRIENDS_WINDOW_TITLE", footer.transform, manager.InviteClicked);
 
 			manager.facebookRequestsPopover = FriendsPopover(ui.transform);
 			manager.facebookLoadingPopover = Build.Add<Popover>(Inactive("FacebookLoadingPopover", ui.transform));
-			Build.Label("Text", "Connecting to Facebook", manager.facebookLoadingPopover.transform);
-			Build.UIButton("BackButton", "Back", ui.transform, manager.ReturnToMapScene);
+			Build.Label("Text", "CONNECTING_FACEBOOK", manager.facebookLoadingPopover.transform);
+			Build.UIButton("BackButton", "BACK_BUTTON", ui.transform, manager.ReturnToMapScene);
 		}
 
 		// A chest: the friend's photo with its check, and the chest that flies to the open place and shows its contents.

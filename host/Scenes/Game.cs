@@ -207,7 +207,7 @@ namespace Host
 			Build.Add<DefaultButton>(confirm);
 			Build.Add<Animator>(confirm);
 			Popover suggest = Build.Add<Popover>(Inactive("SuggestWordPopover", root));
-			Build.UIButton("CloseButton", "Close", suggest.transform, suggest.OnClickCloseButton);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", suggest.transform, suggest.OnClickCloseButton);
 			Build.Add<ConfirmButton>(confirm).suggestWordPopover = suggest;
 			OkTapRecognizer buttons = Build.Add<OkTapRecognizer>(Build.Obj("Buttons", root));
 			buttons.okButton = confirm;
@@ -242,7 +242,7 @@ namespace Host
 			Build.Add<Animator>(phrases.gameObject).AddClip("Show", 1, Event("Broadcast", 0.95f, "RewardPhraseAnimationFinished"), Event("Deactivate", 1, ""));
 			game.rewardPhrases = phrases;
 			game.levelWindowEvent = Build.Add<LevelWindowEvent>(Inactive("LevelWindowEvent", root));
-			Build.UIButton("MapButton", "Map", game.levelWindowEvent.transform, game.OnExitEvent);
+			Build.UIButton("MapButton", "MAP_BUTTON", game.levelWindowEvent.transform, game.OnExitEvent);
 			game.uIBlocker = Inactive("UIBlocker", root);
 			// In front of the whole screen: once the level is won, taps reach it instead of the letters and buttons.
 			game.uIBlocker.transform.position = new Vector3(0, 0, -5);
@@ -295,32 +295,32 @@ namespace Host
 			best.words = Build.Add<TextMeshPro>(Build.Obj("Length", best.transform));
 			best.bestRecord = Inactive("Record", best.transform);
 			best.gapBetweenLetters = 0.1f;
-			Build.UIButton("ContinueButton", "Continue", won.transform, won.OnClickContinue);
+			Build.UIButton("ContinueButton", "CONTINUE_BUTTON", won.transform, won.OnClickContinue);
 
 			LevelFailedPopover failed = game.levelFailedPopover = Build.Add<LevelFailedPopover>(Inactive("LevelFailedPopover", root));
 			failed.description = Build.Add<TextMeshPro>(Build.Obj("Description", failed.transform));
 			failed.goldStore = store;
-			Build.UIButton("ContinueButton", "Continue", failed.transform, failed.OnClickContinue);
-			Build.UIButton("NoThanksButton", "No thanks", failed.transform, failed.OnClickCloseButton).onClick.AddListener(game.OnContinueExit);
+			Build.UIButton("ContinueButton", "CONTINUE_BUTTON", failed.transform, failed.OnClickContinue);
+			Build.UIButton("NoThanksButton", "NO_THANKS_BUTTON", failed.transform, failed.OnClickCloseButton).onClick.AddListener(game.OnContinueExit);
 			RetryPopover retry = game.retryPopover = Build.Add<RetryPopover>(Inactive("RetryPopover", root));
 			retry.levelNumber = Build.Add<TextMeshPro>(Build.Obj("Number", retry.transform));
 			retry.score = Build.Add<TextMeshPro>(Build.Obj("Score", retry.transform));
 			retry.noLivesPopover = Build.Add<NoLivesPopover>(Inactive("NoLivesPopover", root));
 			NoLivesButtons(retry.noLivesPopover, store);
 			retry.noLivesPopover.facebookRequestsPopover = FriendsPopover(root);
-			Build.UIButton("RetryButton", "Retry", retry.transform, retry.OnClickRetry);
-			Build.UIButton("ExitButton", "Exit", retry.transform, game.OnExit);
+			Build.UIButton("RetryButton", "RETRY_BUTTON", retry.transform, retry.OnClickRetry);
+			Build.UIButton("ExitButton", "EXIT_BUTTON", retry.transform, game.OnExit);
 
 			// Active at the load, so that its back-key action stands from the level's start (the popover hides once started).
 			ExitPopover exit = Build.Add<ExitPopover>(Build.Obj("ExitPopover", root));
-			Build.UIButton("ExitButton", "Exit", exit.transform, game.OnExit);
-			Build.UIButton("CloseButton", "Close", exit.transform, exit.OnClickCloseButton);
+			Build.UIButton("ExitButton", "EXIT_BUTTON", exit.transform, game.OnExit);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", exit.transform, exit.OnClickCloseButton);
 			PausePopover pause = Build.Add<PausePopover>(Inactive("PausePopover", root));
-			Build.UIButton("ContinueButton", "Continue", pause.transform, pause.OnClickCloseButton);
-			Build.UIButton("ContactButton", "Contact", pause.transform, pause.OnContactButtonClick);
-			Build.UIButton("FAQButton", "FAQ", pause.transform, pause.OnFAQButtonClick);
-			Build.UIButton("ExitButton", "Exit", pause.transform, exit.Show);
-			Build.Add<PauseButton>(Build.UIButton("PauseButton", "Pause", root, pause.Show).gameObject).pausePopover = pause;
+			Build.UIButton("ContinueButton", "CONTINUE_BUTTON", pause.transform, pause.OnClickCloseButton);
+			Build.UIButton("ContactButton", "CONTACT_BUTTON", pause.transform, pause.OnContactButtonClick);
+			Build.UIButton("FAQButton", "FAQ_BUTTON", pause.transform, pause.OnFAQButtonClick);
+			Build.UIButton("ExitButton", "EXIT_BUTTON", pause.transform, exit.Show);
+			Build.Add<PauseButton>(Build.UIButton("PauseButton", "PAUSE_BUTTON", root, pause.Show).gameObject).pausePopover = pause;
 		}
 
 		// The power-up bar under the grid and its crab (the burst clip sends CrabExplodedBubble, then its end), the
@@ -382,7 +382,7 @@ namespace Host
 				Build.Add<SpriteRenderer>(Build.Obj("Back", letter.more.transform));
 				Build.Add<SpriteRenderer>(Build.Obj("Plus", letter.more.transform));
 			}
-			Build.UIButton("CloseButton", "Close", extra.transform, extra.OnClickCloseButton);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", extra.transform, extra.OnClickCloseButton);
 			bar.extraLettersPopover = extra;
 			game.tutorialManager.powerUp2Popover = extra;
 			HintsPopover hints = Build.Add<HintsPopover>(Inactive("HintsPopover", root));
@@ -403,7 +403,7 @@ namespace Host
 			hints.octopusButton = buttons[0];
 			hints.fishButton = buttons[1];
 			hints.jellyButton = buttons[2];
-			Build.UIButton("CloseButton", "Close", hints.transform, hints.OnClickCloseButton);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", hints.transform, hints.OnClickCloseButton);
 			WordSuggestionButton hint = Build.Add<WordSuggestionButton>(Build.Obj("HintButton", root));
 			hint.transform.position = new Vector3(10, -5, 0);
 			Build.Add<BoxCollider2D>(hint.gameObject);
@@ -438,7 +438,7 @@ namespace Host
 			hard.circle.sprite = Placeholder("Circle");
 			hard.circleHard = Placeholder("CircleHard");
 			hard.hardLevelsObjects = new List<GameObject> { Text("Badge", hard.transform, true).gameObject, Build.Obj("Skulls", hard.transform) };
-			hard.hardLevelsObjects[0].GetComponent<TextMeshPro>().text = "Hard level";
+			Build.Caption(hard.hardLevelsObjects[0].GetComponent<TextMeshPro>(), "HARD_LEVEL");
 			GameObject ground = Build.Obj("Ground", root);
 			ground.transform.position = game.letterSpawners[0].transform.position + new Vector3(0, -1, 1);
 			Build.Add<SpriteRenderer>(ground).sprite = Placeholder("Ground");

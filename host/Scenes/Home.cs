@@ -10,8 +10,8 @@ namespace Host
 		{
 			GameObject ui = Build.Obj("HomeUI");
 			HomeUIManager manager = Build.Add<HomeUIManager>(ui);
-			Build.UIButton("PlayButton", "Play", ui.transform, manager.OnClickPlayButton);
-			Build.UIButton("ResetButton", "Reset", ui.transform, manager.OnClickResetButton);
+			Build.UIButton("PlayButton", "PLAY_BUTTON", ui.transform, manager.OnClickPlayButton);
+			Build.UIButton("ResetButton", "RESET_BUTTON", ui.transform, manager.OnClickResetButton);
 			GameObject audio = Build.Obj("AudioManager");
 			Build.Add<AudioManager>(audio);
 			Music(audio.transform);

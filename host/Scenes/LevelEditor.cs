@@ -11,8 +11,9 @@ namespace Host
 	{
 		static void LevelEditor()
 		{
-			// Started on its own, without Home's start-up: the save store the levels' progress is read from.
+			// Started on its own, without Home's start-up: the save store the levels' progress is read from, and the texts of its captions.
 			MultiUserPlayerPrefs.Init();
+			Singleton<LocalizationManager>.Instance.Init();
 			Transform t = Build.Obj("LevelEditor").transform;
 			LevelTypeButton type = Build.Add<LevelTypeButton>(Icon("TypeButton", t));
 			type.icon = type.GetComponent<Image>();
@@ -26,8 +27,8 @@ namespace Host
 			item.orderText = Build.Label("Order", "", item.transform);
 			item.button = RescueSpriteIcon("Sprite", item.transform);
 			item.movesInputField = Build.Add<InputField>(Build.Obj("Moves", item.transform));
-			Build.UIButton("RemoveButton", "Remove", item.transform, item.Remove);
-			Build.UIButton("AddButton", "Add", items.transform, items.Add);
+			Build.UIButton("RemoveButton", "REMOVE_BUTTON", item.transform, item.Remove);
+			Build.UIButton("AddButton", "ADD_BUTTON", items.transform, items.Add);
 
 			GridEditorController grid = Build.Add<GridEditorController>(Build.Obj("Grid", t));
 			grid.grid = Build.Obj("Cells", grid.transform).transform;

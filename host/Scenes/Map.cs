@@ -42,11 +42,11 @@ namespace Host
 			mapUI.levelWindow = LevelWindowPopover(ui.transform, mapUI);
 			mapUI.noLivesPopover = Build.Add<NoLivesPopover>(Inactive("NoLivesPopover", ui.transform));
 			mapUI.settingsPopover = Build.Add<Popover>(Inactive("SettingsPopover", ui.transform));
-			Build.UIButton("ResetButton", "Reset", mapUI.settingsPopover.transform, mapUI.OnClickResetButton);
-			Build.UIButton("ContactButton", "Contact", mapUI.settingsPopover.transform, mapUI.OnContactButtonClick);
-			Build.UIButton("FAQButton", "FAQ", mapUI.settingsPopover.transform, mapUI.OnFAQButtonClick);
-			Build.UIButton("CloseButton", "Close", mapUI.settingsPopover.transform, mapUI.settingsPopover.OnClickCloseButton);
-			Build.UIButton("SettingsButton", "Settings", ui.transform, mapUI.OnSettingsButtonClick);
+			Build.UIButton("ResetButton", "RESET_BUTTON", mapUI.settingsPopover.transform, mapUI.OnClickResetButton);
+			Build.UIButton("ContactButton", "CONTACT_BUTTON", mapUI.settingsPopover.transform, mapUI.OnContactButtonClick);
+			Build.UIButton("FAQButton", "FAQ_BUTTON", mapUI.settingsPopover.transform, mapUI.OnFAQButtonClick);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", mapUI.settingsPopover.transform, mapUI.settingsPopover.OnClickCloseButton);
+			Build.UIButton("SettingsButton", "SETTINGS_BUTTON", ui.transform, mapUI.OnSettingsButtonClick);
 			MapStore(mapUI, ui.transform);
 			UserProfilePopover profile = MapFacebook(ui.transform);
 			MapEventButton(mapUI, ui.transform);
@@ -60,9 +60,9 @@ namespace Host
 		// toggle (InAppsActivationButton) stays out of the scene: with it a player would get the special offer's gold unpaid.
 		static void MapDebug(MapUIManager mapUI, Transform ui)
 		{
-			Build.Add<WinLevelDebugButton>(DebugButton("WinLevelButton", "Win level", ui));
-			Build.Add<WinAllLevelsDebugButton>(DebugButton("WinAllLevelsButton", "Win all levels", ui));
-			Build.UIButton("AddPowerUpsButton", "Add power-ups", ui, mapUI.OnClickAddPowerUpsButton);
+			Build.Add<WinLevelDebugButton>(DebugButton("WinLevelButton", "WIN_LEVEL_BUTTON", ui));
+			Build.Add<WinAllLevelsDebugButton>(DebugButton("WinAllLevelsButton", "WIN_ALL_LEVELS_BUTTON", ui));
+			Build.UIButton("AddPowerUpsButton", "ADD_POWERUPS_BUTTON", ui, mapUI.OnClickAddPowerUpsButton);
 		}
 
 		static GameObject DebugButton(string name, string label, Transform parent)
@@ -70,7 +70,7 @@ namespace Host
 			GameObject go = Build.Obj(name, parent);
 			Build.Add<BoxCollider2D>(go);
 			Build.Add<DefaultButton>(go);
-			Build.Add<TextMeshPro>(Build.Obj("Label", go.transform)).text = label;
+			Build.Caption(Build.Add<TextMeshPro>(Build.Obj("Label", go.transform)), label);
 			return go;
 		}
 
@@ -79,24 +79,24 @@ namespace Host
 		static void MapSettings(MapUIManager mapUI, MapManager manager, Transform ui)
 		{
 			Transform settings = mapUI.settingsPopover.transform;
-			SwitchButton sound = Switch("SoundSwitch", "Sound: on", "Sound: off", settings);
+			SwitchButton sound = Switch("SoundSwitch", "SOUND_ON", "SOUND_OFF", settings);
 			sound.prefsKey = "AudioOn";
 			sound.message = "SwitchOnAudio";
-			Build.Add<GPGSSignInButton>(Switch("GPGSSwitch", "Google Play Games: sign in", "Google Play Games: sign out", settings).gameObject);
+			Build.Add<GPGSSignInButton>(Switch("GPGSSwitch", "GPGS_SIGN_IN", "GPGS_SIGN_OUT", settings).gameObject);
 			HelpPopover help = Build.Add<HelpPopover>(Inactive("HelpPopover", ui));
-			string[] pages = { "Tap touching letters to make a word", "Reach the level's goal to win it", "Power-ups help when you are stuck" };
+			string[] pages = { "HELP_PAGE_1", "HELP_PAGE_2", "HELP_PAGE_3" };
 			help.pages = pages.Select((text, i) => Build.Label("Page" + (i + 1), text, help.transform).gameObject).ToArray();
 			help.indicators = pages.Select((text, i) => Build.Obj("Indicator" + (i + 1), help.transform)).ToArray();
-			Build.UIButton("PrevButton", "Previous", help.transform, help.Prev);
-			Build.UIButton("NextButton", "Next", help.transform, help.Next);
-			Build.UIButton("CloseButton", "Close", help.transform, help.OnClickCloseButton);
-			Build.UIButton("HelpButton", "Help", settings, help.Show);
+			Build.UIButton("PrevButton", "PREVIOUS_BUTTON", help.transform, help.Prev);
+			Build.UIButton("NextButton", "NEXT_BUTTON", help.transform, help.Next);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", help.transform, help.OnClickCloseButton);
+			Build.UIButton("HelpButton", "HELP_BUTTON", settings, help.Show);
 
 			RateAppPopover rate = Build.Add<RateAppPopover>(Inactive("RateAppPopover", ui));
-			Build.Label("Text", "Enjoying the game? Rate it!", rate.transform);
-			Build.UIButton("RateButton", "Rate", rate.transform, rate.OnClickRate);
-			Build.UIButton("LaterButton", "Later", rate.transform, rate.OnClickCloseButton);
-			Button support = Build.UIButton("SupportButton", "Support", ui, null);
+			Build.Label("Text", "RATE_APP_MESSAGE", rate.transform);
+			Build.UIButton("RateButton", "RATE_BUTTON", rate.transform, rate.OnClickRate);
+			Build.UIButton("LaterButton", "LATER_BUTTON", rate.transform, rate.OnClickCloseButton);
+			Button support = Build.UIButton("SupportButton", "SUPPORT_BUTTON", ui, null);
 			HelpshiftButton helpshift = manager.helpshiftButton = Build.Add<HelpshiftButton>(support.gameObject);
 			support.onClick.AddListener(helpshift.ShowFAQ);
 			helpshift.badge = Inactive("Badge", support.transform);
@@ -112,8 +112,8 @@ namespace Host
 			Build.Add<BoxCollider2D>(go);
 			SwitchButton button = Build.Add<SwitchButton>(go);
 			TextMeshPro on = Text("On", go.transform, true), off = Text("Off", go.transform, true);
-			on.text = onText;
-			off.text = offText;
+			Build.Caption(on, onText);
+			Build.Caption(off, offText);
 			button.on = on.gameObject;
 			button.off = off.gameObject;
 			return button;
@@ -146,15 +146,15 @@ namespace Host
 			popUp.award2Count = Build.Label("Count", "", awards[1].transform);
 			popUp.award3Count = Build.Label("Count", "", awards[2].transform);
 			Transform coming = Build.Obj("Coming", t).transform;
-			popUp.titleInactiveInfo = Build.Label("Title", "Starts in", coming);
+			popUp.titleInactiveInfo = Build.Label("Title", "EVENT_STARTS_IN", coming);
 			popUp.inactiveInfo = Build.Label("Countdown", "", coming);
-			popUp.play = Build.UIButton("PlayButton", "Play", t, mapUI.OnClickEventButton);
-			Build.UIButton("CloseButton", "Close", t, popUp.Close);
+			popUp.play = Build.UIButton("PlayButton", "PLAY_BUTTON", t, mapUI.OnClickEventButton);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", t, popUp.Close);
 
 			EventManager events = Build.Add<EventManager>(Build.Obj("EventManager", ui));
 			events.popUp = popUp;
 			events.popUpImage = Build.Add<Image>(popUp.gameObject);
-			events.eventButton = Build.UIButton("EventButton", "Event", ui, popUp.Open);
+			events.eventButton = Build.UIButton("EventButton", "EVENT_BUTTON", ui, popUp.Open);
 			events.buttonImage = events.eventButton.image;
 			events.timeR = Build.Label("Time", "", events.eventButton.transform);
 			events.powerUpGold = Placeholder("Gold");
@@ -178,9 +178,9 @@ namespace Host
 			offer.specialOfferView = new SpecialOfferView { objectToActivate = content, countDown = Text("CountDown", content.transform, true),
 				discount = Text("Discount", content.transform, true), goldAmount = Text("Gold", content.transform, true),
 				price = Text("Price", content.transform, true), oldPrice = Text("OldPrice", content.transform, true) };
-			Build.UIButton("BuyButton", "Buy", content.transform, offer.OnClickBuy);
-			Build.UIButton("CloseButton", "Close", offer.transform, offer.OnClickCloseButton);
-			Build.UIButton("SpecialOfferButton", "Special offer", ui, offer.Show);
+			Build.UIButton("BuyButton", "BUY_BUTTON", content.transform, offer.OnClickBuy);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", offer.transform, offer.OnClickCloseButton);
+			Build.UIButton("SpecialOfferButton", "SPECIAL_OFFER_BUTTON", ui, offer.Show);
 		}
 
 		// The no-lives popover's buttons and the store popovers it opens (map and game).
@@ -189,14 +189,14 @@ namespace Host
 			noLives.goldStore = store;
 			noLives.loading = store.storeLoading;
 			noLives.errorPopover = store.errorPopover;
-			Build.UIButton("RefillButton", "Refill: 3 gold", noLives.transform, noLives.OnClickBuyRefill);
-			Build.UIButton("MoreLivesButton", "More lives: 24 gold", noLives.transform, noLives.OnClickBuyMoreLives);
+			Build.UIButton("RefillButton", "REFILL_LIVES_BUTTON", noLives.transform, noLives.OnClickBuyRefill);
+			Build.UIButton("MoreLivesButton", "MORE_LIVES_BUTTON", noLives.transform, noLives.OnClickBuyMoreLives);
 			noLives.videoAdsButton = Build.Obj("VideoButton", noLives.transform);
 			Build.Add<BoxCollider2D>(noLives.videoAdsButton);
-			Build.Add<TextMeshPro>(noLives.videoAdsButton).text = "Watch a video: 1 life";
+			Build.Caption(Build.Add<TextMeshPro>(noLives.videoAdsButton), "WATCH_VIDEO_BUTTON");
 			Build.Add<DefaultButton>(noLives.videoAdsButton).EvtOnPressUp += button => noLives.OnClickWatchVideo();
-			Build.UIButton("AskFriendsButton", "Ask friends", noLives.transform, noLives.OnClickAskFriends);
-			Build.UIButton("CloseButton", "Close", noLives.transform, noLives.OnClickCloseButton);
+			Build.UIButton("AskFriendsButton", "ASK_FRIENDS_BUTTON", noLives.transform, noLives.OnClickAskFriends);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", noLives.transform, noLives.OnClickCloseButton);
 		}
 
 		// The gold store (a pack row template: gold and price), with the loading and message popovers it shows.
@@ -209,11 +209,11 @@ namespace Host
 			store.packTemplate = Build.Add<DefaultButton>(pack);
 			Text("Gold", pack.transform, true);
 			Text("Price", pack.transform, true);
-			Build.UIButton("CloseButton", "Close", store.transform, store.OnClickCloseButton);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", store.transform, store.OnClickCloseButton);
 			store.storeLoading = Build.Add<Popover>(Inactive("StoreLoading", parent));
 			store.errorPopover = Build.Add<ErrorPopover>(Inactive("ErrorPopover", parent));
 			store.errorPopover.text = Text("Text", store.errorPopover.transform, true);
-			Build.UIButton("CloseButton", "OK", store.errorPopover.transform, store.errorPopover.OnClickCloseButton);
+			Build.UIButton("CloseButton", "OK_BUTTON", store.errorPopover.transform, store.errorPopover.OnClickCloseButton);
 			return store;
 		}
 
@@ -230,9 +230,9 @@ namespace Host
 			FacebookLikeButton like = Build.Add<FacebookLikeButton>(Build.Obj("FacebookLikeButton", ui));
 			Build.Add<BoxCollider2D>(like.gameObject);
 			like.defaultLayout = Build.Add<TextMeshPro>(Build.Obj("Like", like.transform)).gameObject;
-			like.defaultLayout.GetComponent<TextMeshPro>().text = "Like us";
+			Build.Caption(like.defaultLayout.GetComponent<TextMeshPro>(), "LIKE_US");
 			like.incentiviseLayout = Build.Add<TextMeshPro>(Build.Obj("LikeForGold", like.transform)).gameObject;
-			like.incentiviseLayout.GetComponent<TextMeshPro>().text = "Like us for gold";
+			Build.Caption(like.incentiviseLayout.GetComponent<TextMeshPro>(), "LIKE_US_FOR_GOLD");
 
 			UserProfilePopover profile = Build.Add<UserProfilePopover>(Inactive("UserProfilePopover", ui));
 			Transform t = profile.transform;
@@ -246,16 +246,16 @@ namespace Host
 			profile.rankSlider = Build.Add<Slider>(Build.Obj("RankSlider", t));
 			profile.badgeContainer = Build.Obj("Badges", t);
 			profile.badgeContainerGPGS = Build.Obj("BadgesGPGS", t);
-			Build.UIButton("AchievementsButton", "Achievements", profile.badgeContainerGPGS.transform, profile.OnAchievementsClicked);
+			Build.UIButton("AchievementsButton", "ACHIEVEMENTS_BUTTON", profile.badgeContainerGPGS.transform, profile.OnAchievementsClicked);
 			profile.rankingContainer = Build.Obj("Ranking", t).transform;
 			profile.highScorePrefab = RankingRowTemplate();
 			profile.noFacebook = Build.Obj("NoFacebook", profile.rankingContainer);
-			Build.UIButton("ConnectButton", "Connect", profile.noFacebook.transform, profile.OnConnectClicked);
+			Build.UIButton("ConnectButton", "CONNECT_FACEBOOK_BUTTON", profile.noFacebook.transform, profile.OnConnectClicked);
 			profile.invite = Build.Obj("Invite", profile.rankingContainer);
-			Build.UIButton("BestWordsTab", "Best words", t, () => profile.UpdateRanking(true));
-			Build.UIButton("LongestWordsTab", "Longest words", t, () => profile.UpdateRanking(false));
-			Build.UIButton("CloseButton", "Close", t, profile.OnClickCloseButton);
-			Build.UIButton("ProfileButton", "Profile", ui, profile.Show);
+			Build.UIButton("BestWordsTab", "BEST_WORDS_TAB", t, () => profile.UpdateRanking(true));
+			Build.UIButton("LongestWordsTab", "LONGEST_WORDS_TAB", t, () => profile.UpdateRanking(false));
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", t, profile.OnClickCloseButton);
+			Build.UIButton("ProfileButton", "PROFILE_BUTTON", ui, profile.Show);
 			return profile;
 		}
 
@@ -266,14 +266,14 @@ namespace Host
 			mapUI.noLivesPopover.facebookRequestsPopover = FriendsPopover(ui);
 			profile.facebookRequestsPopover = mapUI.noLivesPopover.facebookRequestsPopover;
 			Build.Add<Animator>(profile.gameObject).AddClip("Hide", 0.5f);
-			Build.UIButton("InviteButton", "Invite friends", profile.invite.transform, profile.OnInviteClicked);
+			Build.UIButton("InviteButton", "INVITE_FRIENDS_WINDOW_TITLE", profile.invite.transform, profile.OnInviteClicked);
 			FacebookGiftMapButton island = Build.Add<FacebookGiftMapButton>(Build.Obj("FacebookGiftMapButton", ui));
-			island.fbButton = Build.UIButton("FriendsIslandButton", "Friends Island", island.transform, mapUI.OnClickFacebookGiftsButton).gameObject;
-			Build.Add<MessagesShareButton>(DebugButton("MessagesShareButton", "Share", ui));
+			island.fbButton = Build.UIButton("FriendsIslandButton", "FRIENDS_ISLAND_BUTTON", island.transform, mapUI.OnClickFacebookGiftsButton).gameObject;
+			Build.Add<MessagesShareButton>(DebugButton("MessagesShareButton", "SHARE_BUTTON", ui));
 			NotificationsPopover popover = Build.Add<NotificationsPopover>(Inactive("NotificationsPopover", ui));
-			popover.noDataMessage = Build.Label("NoData", "No notifications", popover.transform).gameObject;
+			popover.noDataMessage = Build.Label("NoData", "NO_NOTIFICATIONS", popover.transform).gameObject;
 			popover.noFacebookMessage = Build.Obj("NoFacebook", popover.transform);
-			Build.UIButton("ConnectButton", "Connect", popover.noFacebookMessage.transform, popover.OnFacebookButtonClicked);
+			Build.UIButton("ConnectButton", "CONNECT_FACEBOOK_BUTTON", popover.noFacebookMessage.transform, popover.OnFacebookButtonClicked);
 			popover.messagesContainer = Build.Obj("Messages", popover.transform).transform;
 			GameObject row = popover.notificationPrefab = Player.Prefab("Notification");
 			Notification notification = Build.Add<Notification>(row);
@@ -281,9 +281,9 @@ namespace Host
 			notification.message = Build.Label("Message", "", row.transform);
 			notification.button = Build.UIButton("Button", "", row.transform, notification.OnButtonClicked);
 			notification.buttonText = notification.button.transform.GetChild(0).GetComponent<Text>();
-			Build.UIButton("CloseButton", "Close", popover.transform, popover.OnClickCloseButton);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", popover.transform, popover.OnClickCloseButton);
 
-			Button open = Build.UIButton("NotificationsButton", "Notifications", ui, null);
+			Button open = Build.UIButton("NotificationsButton", "NOTIFICATIONS_BUTTON", ui, null);
 			NotificationsButton button = Build.Add<NotificationsButton>(open.gameObject);
 			button.badge = Build.Obj("Badge", open.transform);
 			button.numNotifications = Build.Add<TextMeshPro>(button.badge);
@@ -300,7 +300,7 @@ namespace Host
 			// Hidden by its clip: "invite more friends" reopens it as the invite list once the clip ends.
 			Build.Add<Animator>(popover.gameObject).AddClip("Hide", 0.3f);
 			popover.titleText = Build.Label("Title", "", t);
-			popover.noFriendsPlayingText = Build.Label("NoFriends", "None of your friends plays yet", t).gameObject;
+			popover.noFriendsPlayingText = Build.Label("NoFriends", "NO_FRIENDS_PLAYING", t).gameObject;
 			popover.scrollView = Build.Add<ScrollRect>(Build.Obj("Scroll", t));
 			popover.scrollView.content = Build.Add<RectTransform>(Build.Obj("Content", popover.scrollView.transform));
 			popover.scrollViewContent = popover.scrollView.content;
@@ -315,10 +315,10 @@ namespace Host
 			friend.inviteIcon = Build.Obj("InviteIcon", row.transform);
 			friend.liveIcon = Build.Obj("LifeIcon", row.transform);
 			popover.moreFriendsGameObject = Inactive("MoreFriends", t);
-			Build.UIButton("InviteMoreButton", "Invite more friends", popover.moreFriendsGameObject.transform, popover.OnClickInviteMoreFriends);
-			popover.selectAllTick = Build.Obj("SelectAllTick", Build.UIButton("SelectAllButton", "Select all", t, popover.OnClickSelectAllButton).transform);
+			Build.UIButton("InviteMoreButton", "INVITE_MORE_FRIENDS_BUTTON", popover.moreFriendsGameObject.transform, popover.OnClickInviteMoreFriends);
+			popover.selectAllTick = Build.Obj("SelectAllTick", Build.UIButton("SelectAllButton", "SELECT_ALL_BUTTON", t, popover.OnClickSelectAllButton).transform);
 			popover.confirmButtonText = Build.UIButton("SendButton", "", t, popover.OnClickSendButton).transform.GetChild(0).GetComponent<Text>();
-			Build.UIButton("CloseButton", "Close", t, popover.OnClickCloseButton);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", t, popover.OnClickCloseButton);
 			return popover;
 		}
 
@@ -356,8 +356,8 @@ namespace Host
 			window.levelNumber = Build.Add<TextMeshPro>(Build.Obj("Number", window.transform));
 			window.description = Build.Add<TextMeshPro>(Build.Obj("Description", window.transform));
 			window.stars = StarsOf(window.transform);
-			Button play = Build.UIButton("PlayButton", "Play", window.transform, mapUI.OnClickPlayButton);
-			Build.UIButton("CloseButton", "Close", window.transform, mapUI.OnClickCloseButton);
+			Button play = Build.UIButton("PlayButton", "PLAY_BUTTON", window.transform, mapUI.OnClickPlayButton);
+			Build.UIButton("CloseButton", "CLOSE_BUTTON", window.transform, mapUI.OnClickCloseButton);
 			MapEventDressing(window, play.gameObject);
 			return window;
 		}

@@ -62,9 +62,9 @@ namespace Host
 		{
 			ConfigureForEvent configure = Build.Add<ConfigureForEvent>(window.gameObject);
 			configure.title = Text("Title", window.transform, false);
-			configure.title.text = "Event level";
+			Build.Caption(configure.title, "EVENT_LEVEL_TITLE");
 			configure.subTitle = Text("SubTitle", window.transform, false);
-			configure.subTitle.text = "Win it to go down the river";
+			Build.Caption(configure.subTitle, "EVENT_LEVEL_SUBTITLE");
 			configure.button = play;
 			configure.halo = Build.Add<SpriteRenderer>(Build.Obj("Halo", window.transform));
 			configure.halo.sprite = Placeholder("Halo");
