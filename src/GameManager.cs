@@ -74,7 +74,7 @@ public class GameManager : MonoBehaviour {
 
         WordsManager.Instance.Reset();
 
-        level = LevelsManager.Instance.selectedLevel;
+        level = LevelsManager.Instance.selectedLevel.Copy();
         limitContainer.SetLimitForLevel(level);
         letterTapRecognizer.enabled = false;
 

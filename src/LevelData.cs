@@ -169,6 +169,11 @@ public class LevelData{
 		return difficultyFounded;
 	}
 
+	// A play's own copy: what the play changes (a continue's words) is not kept for the next play of the level.
+	public LevelData Copy(){
+		return (LevelData)MemberwiseClone();
+	}
+
 	public void UpdateWithLocalData(){
 		// Missing keys read as 0 stars and a best score of 0, which the map treats as unplayed.
 		stars = MultiUserPlayerPrefs.HasKey("LevelStars_" + number) ?  MultiUserPlayerPrefs.GetInt("LevelStars_" + number) : 0;

@@ -73,9 +73,11 @@ public class LevelsManager : Singleton<LevelsManager>
 		return list;
 	}
 
+	// A play saves its own copy of the level: the event's levels are read again, with the progress saved.
 	public void SaveLevelEvent(LevelData level)
 	{
 		level.SaveLocallyEvent();
+		_levelsEvent = null;
 	}
 
 	// Back to a checkpoint: the event levels from number checkpoint up to the given level are no longer won.
