@@ -29,6 +29,8 @@ public class MapManager : MonoBehaviour
 		}
 		UpdateLevelButtons();
 		Messenger.AddListener("LoadingHiding", OnLoadingHiding);
+		// A sign-in merged the server's progress into the save (FacebookManager.SyncUserProgress): the map shows it.
+		Messenger.AddListener("ParseLogInSuccess", UpdateLevelButtons);
 		Messenger.Broadcast("LevelLoaded");
 		Singleton<PowerUpsManager>.Instance.UnlockPowerUpsIfNecessary(Singleton<LevelsManager>.Instance.currentUserLevel);
 		helpshiftButton.ShowRateAppIfPossible();
@@ -37,6 +39,7 @@ public class MapManager : MonoBehaviour
 	void OnDestroy()
 	{
 		Messenger.RemoveListener("LoadingHiding", OnLoadingHiding);
+		Messenger.RemoveListener("ParseLogInSuccess", UpdateLevelButtons);
 	}
 
 	// A rank reached: the levels up to the next rank's first level come out.
