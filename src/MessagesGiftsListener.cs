@@ -12,7 +12,7 @@ public class MessagesGiftsListener : Singleton<MessagesGiftsListener>
 
     public void Init()
     {
-        messagesRequests = new List<MessagesRequest>();
+        UpdateMessagesRequests();
         ElmeNex.NativeMessageAppBinding.OnGameOpenedByURL += OnGameOpenedByURL;
     }
 
