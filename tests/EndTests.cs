@@ -82,7 +82,7 @@ public class EndTests
 		using (HostHarness h = new HostHarness())
 		{
 			Session s = Play(h, GameTests.Level(0, 15, 4));
-			LevelData level = LevelsManager.Instance.selectedLevel;
+			LevelData level = GameManager.CurrentInstance.level;
 			level.maxScore = best;
 			level.stars = 3;
 			Win(s);
@@ -135,6 +135,29 @@ public class EndTests
 				GameTests.Submit(s, "dog");
 				Assert.Equal("4", GameTests.Shown(s, "Hud/Limit"));
 			}
+		}
+	}
+
+	// A continue's words are that game's: back on the map the level reads and plays as configured (here the test's 1 word).
+	[Fact]
+	public void AContinuesWordsStayWithTheGameBought()
+	{
+		using (HostHarness h = MapTests.OpenMap(0))
+		{
+			MultiUserPlayerPrefs.SetInt("TutorialShown1", 1);
+			AnalyticsTests.Play(h, 1000);
+			GoldManager.Instance.Add(9);
+			h.Run("click Game/LevelFailedPopover/ContinueButton");
+			Assert.Equal("5", GameTests.Shown(h.Session, "Hud/Limit"));
+			h.Run("click Game/PauseButton");
+			h.Run("click Game/PausePopover/ExitButton");
+			h.Run("click Game/ExitPopover/ExitButton");
+			h.Run("wait 0.5");
+			h.Run("click " + MapTests.IdOf(h, 1));
+			Assert.Equal("Score 1000 points in 1 words", HostHarness.Shown(h.Session, "Map/MapUI/LevelWindow/Description"));
+			h.Run("click Map/MapUI/LevelWindow/PlayButton");
+			h.Run("wait 1");
+			Assert.Equal("1", GameTests.Shown(h.Session, "Hud/Limit"));
 		}
 	}
 

@@ -100,6 +100,22 @@ public class FacebookTests
 		}
 	}
 
+	// Signed in on a second device: the map shows at once the progress merged from the server (levels, the player's level).
+	[Fact]
+	public void AtLoginTheMapShowsTheMergedProgress()
+	{
+		using (HostHarness h = MapTests.OpenMap(0))
+		{
+			Server(new[] { "1001" }, Enumerable.Repeat(200, 10).ToArray());
+			SignIn(h, Ann);
+			h.Run("click " + MapTests.IdOf(h, 11));
+			Assert.Equal("11", Shown(h, "LevelWindow/Number"));
+			h.Run("click Map/MapUI/LevelWindow/CloseButton");
+			h.Run("click ProfileButton");
+			Assert.Equal("10", Shown(h, "UserProfilePopover/Level"));
+		}
+	}
+
 	[Fact]
 	public void TheProfileRanksFriendsAndThePlayerByBestScoreOrByLength()
 	{

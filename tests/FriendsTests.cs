@@ -170,6 +170,25 @@ public class FriendsTests
 		}
 	}
 
+	// Gifts kept while lives are full are still in the inbox after a restart, and claimed there.
+	[Fact]
+	public void KeptGiftsOutlastARestart()
+	{
+		using (HostHarness h = MapTests.OpenMap(0))
+		{
+			h.Run("open words://sendgift?gift=life&amount=2&id=abc");
+			h.Restart();
+			h.Run("click HomeUI/PlayButton");
+			h.Run("wait 0.3");
+			Assert.NotNull(Id(h.Session, "NotificationsButton", "/Badge \"2\""));
+			Singleton<LivesManager>.Instance.SpendLive();
+			h.Run("click NotificationsButton");
+			h.Run("click " + Id(h.Session, "Notification(Clone)", "/Button"));
+			Assert.Equal(5, Singleton<LivesManager>.Instance.livesAvailable);
+			Assert.Equal("1abc", MultiUserPlayerPrefs.GetString("PendingMessagesRequests"));
+		}
+	}
+
 	// Gifts kept while lives are full wait in the inbox: each claimed gives a life until the maximum and leaves the list,
 	// the rest stay. The share button sends its message through the binding, which reports it sent.
 	[Fact]
