@@ -37,7 +37,8 @@ public class LevelsManager : Singleton<LevelsManager>
 		StartCoroutine(Singleton<FacebookManager>.Instance.SaveUserScore(level));
 	}
 
-	// The current event's levels ("levelsConfigEvent", "levelsConfigEvent2" or "levelsConfigEvent3" by its type), read again when the event changes.
+	// The current event's levels ("levelsConfigEvent", "levelsConfigEvent2" or "levelsConfigEvent3" by its type), read again when the event changes
+	// or a level of it is saved.
 	public List<LevelData> levelsEvent
 	{
 		get
