@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class BestWordLetter
 {
@@ -8,15 +9,15 @@ public class BestWordLetter
   public int score;
 
   /// <summary>
-  /// Format is "x:y:type:letter:score". A letter that is ':' or a culture that writes decimals with
-  /// something other than '.' would break parsing.
+  /// Format is "x:y:type:letter:score", x and y with a '.' decimal point whatever the device's
+  /// language. A letter that is ':' would break parsing.
   /// </summary>
   public static BestWordLetter Deserialize( string serialized )
   {
     BestWordLetter bestWordLetter = new BestWordLetter();
     string[] words = serialized.Split( ":".ToCharArray() );
 
-    bestWordLetter.position = new Vector2( float.Parse( words[ 0 ] ), float.Parse( words[ 1 ] ) );
+    bestWordLetter.position = new Vector2( float.Parse( words[ 0 ], CultureInfo.InvariantCulture ), float.Parse( words[ 1 ], CultureInfo.InvariantCulture ) );
     bestWordLetter.type = (LetterType)int.Parse( words[ 2 ] );
     bestWordLetter.letter = words[ 3 ];
     bestWordLetter.score = int.Parse( words[ 4 ] );
@@ -28,8 +29,8 @@ public class BestWordLetter
   {
     string serialized = string.Empty;
 
-    serialized += position.x.ToString();
-    serialized += ":" + position.y.ToString();
+    serialized += position.x.ToString( CultureInfo.InvariantCulture );
+    serialized += ":" + position.y.ToString( CultureInfo.InvariantCulture );
     serialized += ":" + ((int)type).ToString();
     serialized += ":" + letter;
     serialized += ":" + score;

@@ -22,8 +22,15 @@ public class BestWordScore : MonoBehaviour
     if( (GameManager.CurrentInstance != null) &&
         !string.IsNullOrEmpty(GameManager.CurrentInstance.bestW) )
     {
-      // Letters are appended on every enable and _lettersInScene is never cleared here, so
-      // re-enabling grows the list.
+      // The letters of an earlier enable go back to the pool first, so re-enabling shows the word once.
+      if (_lettersInScene != null)
+      {
+        foreach (GameObject letter in _lettersInScene)
+        {
+          LettersPool.Instance.AddLetter( letter );
+        }
+        _lettersInScene.Clear();
+      }
       foreach (char c in GameManager.CurrentInstance.bestW)
       {
         AddLetter( c.ToString() );

@@ -409,8 +409,8 @@ public class GameManager : MonoBehaviour {
     {
         if (letters != null)
         {
-            // Keeps the longest word; ties replace the earlier one. On length alone, ExtraLetter
-            // entries count toward the best word.
+            // Keeps the longest word and its serialized letters (BestWS); ties replace the earlier
+            // one. On length alone, ExtraLetter entries count toward the best word.
             if (letters.Count >= bestW.Length)
             {
                 bestW = string.Empty;
@@ -425,38 +425,37 @@ public class GameManager : MonoBehaviour {
                         bestW += (l as ExtraLetter).letter;
                     }
                 }
-            }
 
-
-            BestWord bW = new BestWord();
-            // Indices past letters.Count point into extraLetters. With 4 letters and 2 extras, i =
-            // 4 and 5 read extraLetters[0] and [1].
-            for (int i = 0; i < letters.Count + extraLetters.Count; i++) 
-            {
-                UnityEngine.Object l = (i >= letters.Count) ? extraLetters[i - letters.Count] : letters[i];
-                BestWordLetter bWL = new BestWordLetter();
-                if (l is Letter) 
+                BestWord bW = new BestWord();
+                // Indices past letters.Count point into extraLetters. With 4 letters and 2 extras, i =
+                // 4 and 5 read extraLetters[0] and [1].
+                for (int i = 0; i < letters.Count + extraLetters.Count; i++) 
                 {
-                    Letter ll = (Letter)l;
-                    bWL.position = new Vector2(ll.transform.position.x, ll.transform.position.y);
-                    bWL.type = ll.type;
-                    bWL.letter = ll.letter;
-                    bWL.score = ll.score;
+                    UnityEngine.Object l = (i >= letters.Count) ? extraLetters[i - letters.Count] : letters[i];
+                    BestWordLetter bWL = new BestWordLetter();
+                    if (l is Letter) 
+                    {
+                        Letter ll = (Letter)l;
+                        bWL.position = new Vector2(ll.transform.position.x, ll.transform.position.y);
+                        bWL.type = ll.type;
+                        bWL.letter = ll.letter;
+                        bWL.score = ll.score;
+                    }
+                    else 
+                    {
+                        ExtraLetter ll = (ExtraLetter)l;
+                        bWL.position = new Vector2(ll.transform.position.x, ll.transform.position.y);
+                        bWL.type = LetterType.DEFAULT;
+                        bWL.letter = ll.letter;
+                        bWL.score = 0;
+                    }
+                    if (i >= letters.Count)
+                        bW.extraLetters.Add(bWL);
+                    else
+                        bW.letters.Add(bWL);
                 }
-                else 
-                {
-                    ExtraLetter ll = (ExtraLetter)l;
-                    bWL.position = new Vector2(ll.transform.position.x, ll.transform.position.y);
-                    bWL.type = LetterType.DEFAULT;
-                    bWL.letter = ll.letter;
-                    bWL.score = 0;
-                }
-                if (i >= letters.Count)
-                    bW.extraLetters.Add(bWL);
-                else
-                    bW.letters.Add(bWL);
+                BestWS = bW.Serialize();
             }
-            BestWS = bW.Serialize();
         }
     }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// One level's settings plus the player's stars and best score. Stored as one comma-separated line.
@@ -34,8 +35,9 @@ public class LevelData{
 		// default.
 		try{
 			data.number = int.Parse(tokens[0]);
-			float x = float.Parse(tokens[1]);
-			float y = float.Parse(tokens[2]);
+			// The position is written with a '.' decimal point whatever the device's language.
+			float x = float.Parse(tokens[1], CultureInfo.InvariantCulture);
+			float y = float.Parse(tokens[2], CultureInfo.InvariantCulture);
 			data.position = new Vector2(x, y);
 			data.type = (LevelType)int.Parse(tokens[3]);
 			data.scoreGoal = int.Parse(tokens[4]);
@@ -102,8 +104,8 @@ public class LevelData{
 	/// </summary>
 	public static string Serialize(LevelData data){
 		string serializedString = string.Empty + data.number;
-		serializedString += "," + data.position.x;
-		serializedString += "," + data.position.y;
+		serializedString += "," + data.position.x.ToString(CultureInfo.InvariantCulture);
+		serializedString += "," + data.position.y.ToString(CultureInfo.InvariantCulture);
 		serializedString += "," + (int)data.type;
 		serializedString += "," + data.scoreGoal;
 		serializedString += "," + data.scoreSecondStar;

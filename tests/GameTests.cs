@@ -1,5 +1,6 @@
 // Level play on the "Game" scene: a level line and a preset grid set by the test, played with the host's commands.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Host;
 using StandIn;
@@ -186,6 +187,32 @@ public class GameTests
 			Submit(s, word);
 			string[] bonuses = s.Execute("list Grid/Letter/").Split('\n').Where(l => !l.Contains("\"") && l.Length > 0).ToArray();
 			Assert.Equal(bonus == null ? new string[0] : new[] { "Game/Grid/Letter/" + bonus }, bonuses.Select(l => l.Split(' ')[1]));
+		}
+	}
+
+	// The best word's letters are kept for the longest word played, not for a shorter one after it; their positions are
+	// written with a '.' also where the device's language writes a decimal comma (the kept best word reads back).
+	[Theory]
+	[InlineData("en-US")]
+	[InlineData("de-DE")]
+	public void TheLongestWordIsKeptWithItsLetters(string language)
+	{
+		CultureInfo before = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo(language);
+		try
+		{
+			using (new HostHarness())
+			{
+				Session s = Play(Level(), Grid, 1, "cate", "dog");
+				Submit(s, "cate");
+				Submit(s, "dog");
+				Assert.Equal("cate", BestWord.Deserialize(GameManager.CurrentInstance.BestWS).word);
+				Assert.Equal("cate", BestWord.Deserialize(MultiUserPlayerPrefs.GetString("bestWord")).word);
+			}
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = before;
 		}
 	}
 
