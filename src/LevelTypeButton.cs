@@ -20,7 +20,11 @@ public class LevelTypeButton : MonoBehaviour
 
 	void Start ()
 	{
-		Next();
+		// A type already set (SetType by the editor, whose Start may run first) stays.
+		if (_currentIndex < 0)
+		{
+			Next();
+		}
 		GetComponent<Button>().onClick.AddListener(Next);
 	}
 

@@ -83,6 +83,7 @@ public class RescueItemsController : MonoBehaviour {
 		// Unsubscribes before destroying so the handler is not left on a dead item.
 		rescueItem.OnRescueItemRemoved -= OnRescueItemRemoved;
 		Destroy(rescueItem.gameObject);
+		UpdateOrders();
 	}
 
 	void UpdateOrders(){

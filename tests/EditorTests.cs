@@ -57,7 +57,7 @@ public class EditorTests
 			h.Run("click " + HostHarness.Lines(h.Session, Items + "Item(Clone)/RemoveButton")[0].Split(' ')[0]);
 			h.Run("click " + HostHarness.Lines(h.Session, Items + "Item/RemoveButton")[0].Split(' ')[0]);
 			h.Run("wait 0.1");
-			Assert.Equal(new[] { "3", "4" }, HostHarness.Lines(h.Session, Items + "Item(Clone)/Order").Select(l => l.Split('"')[1]));
+			Assert.Equal(new[] { "2", "3" }, HostHarness.Lines(h.Session, Items + "Item(Clone)/Order").Select(l => l.Split('"')[1]));
 			Assert.Single(HostHarness.Lines(h.Session, Items + "Item"));
 		}
 	}
