@@ -239,7 +239,7 @@ public class DictionaryManager : Singleton<DictionaryManager>
 			dictionaryNode.available = false;
 			num -= dictionaryNode.availableWords;
 		}
-		node.availableWords += num;
+		node.availableWords = num;
 		return num;
 	}
 }

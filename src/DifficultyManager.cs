@@ -32,6 +32,7 @@ public class DifficultyData
 	{
 		DifficultyData difficultyData2 = new DifficultyData();
 		difficultyData2.language = language;
+		difficultyData2.level = level;
 		difficultyData2.lettersFrequency = CreateFrequenciesDictionary(difficultyData["lettersFrequency"]);
 		difficultyData2.vocalsFrequency = CreateFrequenciesDictionary(difficultyData["vocalsFrequency"]);
 		difficultyData2.blockingLettersFrequency = CreateFrequenciesDictionary(difficultyData["blockingLettersFrequency"]);

@@ -126,9 +126,8 @@ public class GoalIndicator : MonoBehaviour
                     textSingle.text = _remaining[firstType].ToString();
                 }
                 textSingle.gameObject.SetActive(_remaining[firstType] > 0);
-                // Unlike the double layout, the single check appears only at exactly zero, not
-                // below it.
-                checkSingle.SetActive(_remaining[firstType] == 0);
+                // As in the double layout, the check shows once nothing remains (zero or below).
+                checkSingle.SetActive(_remaining[firstType] <= 0);
             }
         }
         else 

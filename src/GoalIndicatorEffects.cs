@@ -43,8 +43,7 @@ public class GoalIndicatorEffects : MonoBehaviour
 
        if(configuration != null)
        {
-            // Only one callback is held; starting a new effect before the last ends replaces the
-            // earlier callback.
+            // Each effect takes the callback held at its start, so overlapping effects call their own.
             _callback = callback;
             StartCoroutine(DoEffect(configuration, originalPosition.position, goalIndicatorPosition));
        }
@@ -52,6 +51,7 @@ public class GoalIndicatorEffects : MonoBehaviour
 
     IEnumerator DoEffect(GoalIndicatorEffectsConfig configuration, Vector3 originalPosition, Transform goalIndicatorPosition)
     {
+        Action callback = _callback;
         GameObject glowInstance = Instantiate(this.glow);
         glowInstance.transform.position = goalIndicatorPosition.position;
 
@@ -89,15 +89,20 @@ public class GoalIndicatorEffects : MonoBehaviour
             trailInstance.transform.position = new Vector3(xCoord, yCoord, trailInstance.transform.position.z);
         }
 
-        // The trail is removed at arrival; the glow is left 2 seconds to play out.
+        // The trail is removed at arrival, with the material copies its tint made; the glow is left
+        // 2 seconds to play out.
+        foreach (ParticleSystem p in trailInstance.GetComponentsInChildren<ParticleSystem>())
+        {
+            Destroy(p.GetComponent<Renderer>().material);
+        }
         Destroy(trailInstance);
 
         glowInstance.GetComponent<ParticleSystem>().Play();
         Destroy(glowInstance, 2.0f);
 
-        if(_callback != null)
+        if(callback != null)
         {
-            _callback();
+            callback();
         }
     }
 

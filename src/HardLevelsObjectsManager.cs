@@ -6,6 +6,7 @@ public class HardLevelsObjectsManager : MonoBehaviour {
 	public List<GameObject> hardLevelsObjects;
 	public Sprite circleHard;
 	public SpriteRenderer circle;
+	Sprite _circleNormal;
 
 	void OnEnable()
 	{
@@ -18,9 +19,14 @@ public class HardLevelsObjectsManager : MonoBehaviour {
 				hardLevelsObjects[i].SetActive(selectedLevel.isHardLevel);
 			}
 
-			if(selectedLevel.isHardLevel && circle != null && circleHard != null)
+			if(circle != null && circleHard != null)
 			{
-				circle.sprite = circleHard;
+				// The circle's own sprite is kept, for a normal level after a hard one.
+				if(_circleNormal == null)
+				{
+					_circleNormal = circle.sprite;
+				}
+				circle.sprite = selectedLevel.isHardLevel ? circleHard : _circleNormal;
 			}
 		}
 		else

@@ -120,6 +120,7 @@ public class TutorialManager : MonoBehaviour
 			tutorialIndex = 0;
 			levelTutorials = tutorials["HintsTutorial"];
 			isActive = true;
+			tutorialStartTimestamp = Time.realtimeSinceStartup;
 
 			this.gameObject.SetActive(true);
 

@@ -12,7 +12,11 @@ public class WinLevelDebugButton : MonoBehaviour {
 	
 	private void HandleEvtOnPressUp (DefaultButton button)
 	{
-		// currentUserLevel is used directly as the index into levels.
+		// currentUserLevel is used directly as the index into levels; past the last level there is none to win.
+		if (Singleton<LevelsManager>.Instance.currentUserLevel >= Singleton<LevelsManager>.Instance.levels.Count)
+		{
+			return;
+		}
 		LevelData level = Singleton<LevelsManager>.Instance.levels[Singleton<LevelsManager>.Instance.currentUserLevel];
 		level.maxScore = 512;
 		level.stars = 3;
