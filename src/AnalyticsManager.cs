@@ -131,15 +131,15 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
 	}
 
 	void OnApplicationFocus(bool focusStatus) {
-		if (focusStatus) {
-			// Regaining focus only records the moment. The correction is applied when focus is
-			// lost, so the start timestamp and the pause timestamp have to stay in this order of
+		if (!focusStatus) {
+			// Losing focus only records the moment. The correction is applied when focus is
+			// regained, so the start timestamp and the pause timestamp have to stay in this order of
 			// updates.
 			_pauseTimestamp = Time.realtimeSinceStartup;
 		} else {
-			// When focus is lost, the level start timestamp is shifted so that the time since the
-			// last regain counts toward the scene timing. Example: start at 10, focus regained at
-			// 40, focus lost at 100 gives a new start of 100 - (40 - 10) = 70.
+			// When focus is regained, the level start timestamp is shifted so that only the time
+			// before the loss counts toward the scene timing. Example: start at 10, focus lost at
+			// 40, focus regained at 100 gives a new start of 100 - (40 - 10) = 70.
 			_previousLoadedLevelTimestamp = Time.realtimeSinceStartup - (_pauseTimestamp - _previousLoadedLevelTimestamp);
 		}
 	}

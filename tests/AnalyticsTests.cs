@@ -122,6 +122,22 @@ public class AnalyticsTests
 		}
 	}
 
+	// A minute away from the app (another app in front, then back) on the map is left out of the map's time.
+	[Fact]
+	public void TimeAwayFromTheAppIsLeftOutOfTheScenesTime()
+	{
+		using (HostHarness h = MapTests.OpenMap(0))
+		{
+			h.Run("wait 2");
+			StandIn.Player.Focus(false);
+			h.Run("wait 60");
+			StandIn.Player.Focus(true);
+			Run(h, "wait 1", "click " + MapTests.IdOf(h, 1), "click Map/MapUI/LevelWindow/PlayButton", "wait 1");
+			string timing = All.Last(e => e.StartsWith("design Timing:Map "));
+			Assert.InRange(float.Parse(timing.Split(' ').Last(), System.Globalization.CultureInfo.InvariantCulture), 3f, 4f);
+		}
+	}
+
 	// A stored game config cut short: each read of it reports the bug.
 	[Fact]
 	public void AConfigThatFailsToParseIsReportedAsABug()

@@ -227,6 +227,18 @@ namespace StandIn
 		/// <summary>Input.GetKeyUp(key) answers true during the next frame only.</summary>
 		public static void PressKey(KeyCode key) { keysNext.Add(key); }
 
+		/// <summary>The app loses or regains focus (another app in front and back): OnApplicationFocus(focus) to the scripts of each active object.</summary>
+		public static void Focus(bool focus)
+		{
+			foreach (GameObject go in AllObjects)
+			{
+				if (go.activeInHierarchy)
+				{
+					Lifecycle.Send(go, "OnApplicationFocus", true, focus);
+				}
+			}
+		}
+
 		/// <summary>A new prefab template of the scene being built: an object its components get no messages in, gone with its scene; Instantiate makes live copies.</summary>
 		public static GameObject Prefab(string name)
 		{
