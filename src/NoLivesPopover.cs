@@ -16,6 +16,7 @@ public class NoLivesPopover : Popover {
 	private Action _callback;
 	private int _goldSpent;
 	private bool _waitingForVideoRequest;
+	private bool _showingVideo;
 	// Use this for initialization
 	override public void Start () {
 		base.Start();
@@ -178,6 +179,11 @@ public class NoLivesPopover : Popover {
 	}
 	
 	private void OnRewardedVideoWatched() {
+		// Only a video this popover showed gives its life.
+		if (!_showingVideo) {
+			return;
+		}
+		_showingVideo = false;
 		Messenger.Broadcast<string>("VideoWatched", "OneLive");
 		Singleton<LivesManager>.Instance.AddLive();
 		CountVideoWatched();
@@ -190,6 +196,7 @@ public class NoLivesPopover : Popover {
 	private void OnRewardedVideoAvailable() {
 		if (_waitingForVideoRequest) {
 			_waitingForVideoRequest = false;
+			_showingVideo = true;
 			Singleton<AdsManager>.Instance.ShowVideo();
 			Messenger.Broadcast("VideoShown");
 			// Invoke looks up Hide by name, half a second later.

@@ -137,7 +137,7 @@ public class MapTests
 			Assert.Contains("Map/MapUI/NoLivesPopover", h.Run("list Popover"));
 			Assert.Equal("", h.Run("list LevelWindow"));
 			// A life won in the popover (here a watched video) runs Play's callback.
-			Messenger.Broadcast("RewardedVideoWatched");
+			h.Run("click Map/MapUI/NoLivesPopover/VideoButton");
 			h.Run("wait 0.5");
 			Assert.Equal("Game", h.Run("scene"));
 			Assert.Equal(0, lives.livesAvailable);

@@ -101,6 +101,19 @@ public class StoreTests
 		}
 	}
 
+	// A finished video the popover did not show (asked for elsewhere) gives it no life and no count.
+	[Fact]
+	public void AVideoThePopoverDidNotShowGivesNoLife()
+	{
+		using (HostHarness h = NoLives())
+		{
+			Messenger.Broadcast("RewardedVideoWatched");
+			h.Run("wait 0.5");
+			Assert.Equal("Map", h.Run("scene"));
+			Assert.Equal(0, MultiUserPlayerPrefs.GetInt("LivesWithVideosToday", 0));
+		}
+	}
+
 	// Not before and, and before or; parentheses; || && ! spellings; {currentLevel} from the highest level won, {payer}; malformed is false.
 	[Theory]
 	[InlineData("True or False and False", 0, null, true)]
