@@ -15,10 +15,11 @@ public class LocalizationManager : Singleton<LocalizationManager>
 
     public void Init()
     {
-        // English is used when no table exists for the system language.
+        // The language saved by SetLanguage or an earlier Init is kept, else the system language is
+        // taken. English is used when no table exists for it.
         string result = "EN";
 
-        string shortLanguage = LanguageHelper.Get2LetterISOCodeFromSystemLanguage();
+        string shortLanguage = MultiUserPlayerPrefs.HasKey("AppLanguage") ? MultiUserPlayerPrefs.GetString("AppLanguage") : LanguageHelper.Get2LetterISOCodeFromSystemLanguage();
         TextAsset resource = Resources.Load("rawDictionary" + shortLanguage) as TextAsset;
         if (resource != null)
         {

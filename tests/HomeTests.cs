@@ -50,7 +50,7 @@ public class HomeTests
 	[InlineData(SystemLanguage.English, "EN", "Play", "abandon")]
 	[InlineData(SystemLanguage.Spanish, "ES", "Jugar", "hola")]
 	[InlineData(SystemLanguage.French, "EN", "Play", "abandon")]
-	public void LanguageWithAWordListIsChosenElseEnglish(SystemLanguage device, string language, string play, string word)
+	public void LanguageWithAWordListIsChosenElseEnglishAndAChosenOneIsKept(SystemLanguage device, string language, string play, string word)
 	{
 		string resources = Player.ResourcesFolder;
 		SystemLanguage before = Application.systemLanguage;
@@ -76,6 +76,11 @@ public class HomeTests
 				Assert.Equal("", LocalizationManager.Instance.GetText("LATE"));
 				Assert.True(WordsManager.Instance.words.ContainsKey(word));
 				Assert.Equal(language, MultiUserPlayerPrefs.GetString("AppLanguage"));
+				// The player's choice of the other language outlasts a restart.
+				string other = language == "EN" ? "ES" : "EN";
+				Assert.True(LocalizationManager.Instance.SetLanguage(other));
+				h.Restart();
+				Assert.Equal(other, LocalizationManager.Instance.language);
 			}
 		}
 		finally
