@@ -39,10 +39,11 @@ public class AndroidBackButtonManager : Singleton<AndroidBackButtonManager>
           _callbacks.Count > 0 &&
           _callbacks[0] != null)
       {
-        // The callback runs before it is removed, so a callback that pushes a new one must expect
-        // its own entry to be removed.
-        _callbacks[ 0 ]();
-        _callbacks.RemoveAt( 0 );
+        // The callback runs before it is removed, and is removed by itself, so one it pushes stays
+        // on top, and a callback that popped itself takes no other with it.
+        Action callback = _callbacks[ 0 ];
+        callback();
+        _callbacks.Remove( callback );
       }
     }
     catch (Exception e)

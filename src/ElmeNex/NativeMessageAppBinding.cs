@@ -82,7 +82,7 @@ namespace ElmeNex
 			bool res = false;
 			if (NativeMessageAppBinding.implementation != null)
                 res = NativeMessageAppBinding.implementation.IsAvailable();
-            return true;
+            return res;
 		}
 
 		public void GameReady()
