@@ -106,6 +106,7 @@ public class ConfigFilesManager : Singleton<ConfigFilesManager>
             _cache[configName].fileContent = www.text;
             MultiUserPlayerPrefs.SetString("CachedFile" + configName, www.text);
         }
+        www.Dispose();
     }
 
     /// <summary>

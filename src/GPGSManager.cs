@@ -67,7 +67,7 @@ public class GPGSManager : Singleton<GPGSManager>  {
             Debug.Log("[GPGS] Calling authenticate");
             GooglePlayGames.PlayGamesPlatform.Instance.Authenticate((bool success) =>
 				{
-                    PlayerPrefs.SetInt("LoggedInGPGS", 1);
+                    if (success) PlayerPrefs.SetInt("LoggedInGPGS", 1);
 					Messenger.Broadcast<bool>("GPGSSignIn", success);
 					if (success) CheckAchievements();
 				}, false);
@@ -161,7 +161,8 @@ public class GPGSManager : Singleton<GPGSManager>  {
             }
 
 			// Ceil rounds fractional percentages up. Level 16 gives 6.67, which is reported as 7.
-			Social.ReportProgress(id, Mathf.Ceil(progress), (bool success) =>
+			// Past level 240 no achievement is left, so nothing is reported.
+			if (id != string.Empty) Social.ReportProgress(id, Mathf.Ceil(progress), (bool success) =>
                 {
                 });
         }

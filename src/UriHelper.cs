@@ -9,10 +9,12 @@ public static class UriHelper
 		if (uri == null || uri.Query.Length == 0)
 			return new Dictionary<string, string>();
 		
-		// Drops the leading '?'. Values stay encoded; a name without '=' maps to null.
+		// Drops the leading '?' and empty parts. Values stay encoded and may hold '='; a name without
+		// '=' maps to null; a name given twice keeps its first value.
 		return uri.Query.Substring(1)
-			.Split('&')
-			.Select(q => q.Split('='))
-			.ToDictionary(q => q.FirstOrDefault(), q => q.Skip(1).FirstOrDefault());
+			.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries)
+			.Select(q => q.Split(new[] { '=' }, 2))
+			.GroupBy(q => q[0])
+			.ToDictionary(g => g.Key, g => g.First().Skip(1).FirstOrDefault());
 	}
 }
