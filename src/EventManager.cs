@@ -169,12 +169,17 @@ public class EventManager : MonoBehaviour {
 
                 isAvtiveEvent = _active;
 
-                popUp.eventName.text = Singleton<LocalizationManager>.Instance.GetText (Convert.ToString (parseObject["EventName"]));
-                popUp.description.text = Singleton<LocalizationManager>.Instance.GetText (Convert.ToString (parseObject["Description"]));
+                // The inspector's flag at Awake comes with no event data: the texts stay until the lookup answers.
+                if (parseObject != null) {
+                    popUp.eventName.text = Singleton<LocalizationManager>.Instance.GetText (Convert.ToString (parseObject["EventName"]));
+                    popUp.description.text = Singleton<LocalizationManager>.Instance.GetText (Convert.ToString (parseObject["Description"]));
+                }
 
                 Debug.LogWarning ("EventComing active");
                 Messenger.Broadcast<System.DateTime, bool> ("EventComing", (System.DateTime)_RTime, _active);
             } else {
+                isAvtiveEvent = _active;
+
                 string eventName, eventDescription;
 
                 // With no event data the button is hidden, so the countdown below is not started.
@@ -208,6 +213,8 @@ public class EventManager : MonoBehaviour {
                 RTime = (System.DateTime)_RTime;
             }
 
+            // One countdown at a time: the one for the state before stops.
+            StopAllCoroutines ();
             if (eventButton.gameObject.activeSelf) {
                 StartCoroutine (TimeR ());
             }

@@ -123,6 +123,34 @@ public class EventTests
 		}
 	}
 
+	// Signed in (a second lookup), past the active event's end with the next one 1 h away: that one is coming (no Play,
+	// its countdown); past its start it is active. Each time passed is looked up once.
+	[Fact]
+	public void PastItsEndTheNextEventIsComingThenActive()
+	{
+		using (HostHarness h = Open(0))
+		{
+			Func<double, string> at = add => "\"" + DateTime.Now.AddHours(add).ToString("yyyy-MM-dd HH:mm:ss") + "\"";
+			File.WriteAllText(Settings.ParseFile, File.ReadAllText(Settings.ParseFile).Replace("}]}", "},{\"objectId\":\"ev2\",\"EventName\":\"EVENT_CARNIVAL\","
+				+ "\"Description\":\"EVENT_CARNIVAL_DESCRIPTION\",\"ActivationDate\":" + at(4) + ",\"Duration\":" + at(30) + ",\"EventType\":1}]}"));
+			File.WriteAllText(Settings.FacebookFile, Accounts.Account("Ann"));
+			h.Run("click FacebookButton");
+			h.Run("wait 0.5");
+			foreach (int hours in new[] { 3, 5 })
+			{
+				UnbiasedTime.Offset = TimeSpan.FromHours(hours);
+				int calls = StandIn.Record.Calls.Count;
+				h.Run("wait 2");
+				Assert.Single(StandIn.Record.Calls.Skip(calls), c => c.StartsWith("[Parse] find EventConfigCarnival"));
+				h.Run("click Map/MapUI/EventButton");
+				Assert.Equal(hours == 5, Shown(h.Session, Popup + "PlayButton") != null);
+				Assert.StartsWith(hours == 5 ? "" : "00:59:", Shown(h.Session, Popup + "Coming/Countdown") ?? "");
+				h.Run("click " + Popup + "CloseButton");
+				h.Run("wait 1");
+			}
+		}
+	}
+
 	// The type's levels file and layout; the river shown up to the last won level (type 2 has none); the marker on the next.
 	[Theory]
 	[InlineData(1, 100)]
