@@ -269,9 +269,9 @@ public class FacebookGiftsManager : MonoBehaviour
 		{
 			//open gift for a friend who accepted the facebook request
             _currentFriendInvitation = _cachedInvitationsNotRewarded[0];
-            // Example: with 3 accepted and 1 not yet rewarded, chest index 3 opens. This assumes
-            // the pending invitation is the latest acceptance.
-            _currentIndexTreasure = _cachedNumInvitationsAccepted;
+            // The next chest after those of the friends already rewarded (0 is the first-time one):
+            // with 3 accepted and 2 not yet rewarded, chest 2 opens, then chest 3.
+            _currentIndexTreasure = _cachedNumInvitationsAccepted - _cachedInvitationsNotRewarded.Count + 1;
 			_currentTreasure = GetTreasureForFriendsInvited();
 			
 			Invoke("initOpenGiftFlow", 0.25f);
@@ -369,7 +369,8 @@ public class FacebookGiftsManager : MonoBehaviour
     private void collectGiftReward()
 	{
 		TreasureContent tcontent = null;
-		for(int i = 0; i < _currentTreasure.contents.Count; i++)
+		// A chest with no treasure in the config opens empty: nothing to add, the gift is still recorded.
+		for(int i = 0; _currentTreasure != null && i < _currentTreasure.contents.Count; i++)
 		{
 			tcontent = _currentTreasure.contents[i];
 			switch(tcontent.type) 

@@ -53,7 +53,7 @@ public class TreasureInIsland : MonoBehaviour
 	}
 	public void GoToOpenPositionAnimationAndOpen(Treasure treasure, Transform OpenTreasurePlaceHolder, Action finishedCallback){
 		//Setting texts
-		bannerText.text = treasure.GetBannerText();
+		bannerText.text = treasure != null ? treasure.GetBannerText() : string.Empty;
 
 		OnGoToOpenPositionAnimationAndOpenCalback = finishedCallback;
 		//Enable first visualContent

@@ -17,6 +17,12 @@ public class FriendsTests
 		Server(new[] { "1001,\"friendsInvited\":\"" + invitations + "\"" });
 	}
 
+	// The chests' gifts given since that record: what and from which chest.
+	static string Given(int from)
+	{
+		return string.Join(",", Record.Calls.Skip(from).Where(c => c.Contains("TreasureFacebook")).Select(c => c.Substring(c.IndexOf("Source ") + 7)));
+	}
+
 	static string AppRequest(int from)
 	{
 		return Record.Calls.Skip(from).FirstOrDefault(c => c.StartsWith("[Facebook] AppRequest"));
@@ -121,6 +127,7 @@ public class FriendsTests
 			Invited("1003,0,-1;1004,0,-1");
 			SignIn(h, Account("Ann", "Bob,Dan"));
 			Func<string, int> shown = text => h.Run("list " + text).Split('\n', StringSplitOptions.RemoveEmptyEntries).Length;
+			int calls = Record.Calls.Count;
 			h.Run("click FriendsIslandButton");
 			h.Run("wait 3.5");
 			Assert.Equal("FacebookGifts", h.Run("scene"));
@@ -133,8 +140,7 @@ public class FriendsTests
 			h.Run("click CollectButton");
 			h.Run("wait 1");
 			Assert.Equal(1, shown("FriendInvited(Clone)/Picture"));
-			Assert.Equal(new[] { "gold 50 reward:TreasureFacebook0000", "gold 25 reward:TreasureFacebook0001" },
-				Record.Calls.Where(c => c.Contains("TreasureFacebook")).Select(c => c.Substring(c.IndexOf("Source ") + 7)));
+			Assert.Equal("gold 50 reward:TreasureFacebook0000,gold 25 reward:TreasureFacebook0001", Given(calls));
 			Assert.Equal("1003,1,1;1004,0,-1", User("1001")["friendsInvited"]);
 			h.Run("click BackButton");
 			h.Run("wait 1");
@@ -142,6 +148,37 @@ public class FriendsTests
 			h.Run("wait 3.5");
 			Assert.Equal(2, shown("ChestPhoto/Picture"));
 			Assert.Equal(0, shown("FacebookPopUpGift"));
+			h.Run("click BackButton");
+			h.Run("wait 1");
+			Assert.Equal("Map", h.Run("scene"));
+		}
+	}
+
+	// Dan and Cid joined since (the first-time chest given): chests 1 then 2, each its own fbInviteGifts entry, recorded in
+	// that order; with the config listing only chest 0, both open empty and are recorded all the same; then back to the map.
+	[Theory]
+	[InlineData(null, "gold 25 reward:TreasureFacebook0001,pincer 1 reward:TreasureFacebook0002,gold 25 reward:TreasureFacebook0002")]
+	[InlineData("Welcome|0-50", "")]
+	public void EachFriendWhoJoinedOpensTheNextChest(string gifts, string given)
+	{
+		using (HostHarness h = new HostHarness())
+		using (Loopback server = new Loopback("game-config.example"))
+		{
+			server.Serve("/1.0.0/fbInviteGifts.txt", gifts);
+			Server(new[] { "1001,\"FirstFacebookInviteChestGiven\":1,\"friendsInvited\":\"1003,0,-1;1004,0,-1\"" });
+			h.Start();
+			h.Run("click HomeUI/PlayButton");
+			h.Run("wait 0.3");
+			SignIn(h, Account("Ann", "Bob,Dan,Cid"));
+			int calls = Record.Calls.Count;
+			h.Run("click FriendsIslandButton");
+			h.Run("wait 3.5");
+			h.Run("click CollectButton");
+			h.Run("wait 4.5");
+			h.Run("click CollectButton");
+			h.Run("wait 1");
+			Assert.Equal(given, Given(calls));
+			Assert.Equal("1003,1,1;1004,1,2", User("1001")["friendsInvited"]);
 			h.Run("click BackButton");
 			h.Run("wait 1");
 			Assert.Equal("Map", h.Run("scene"));
