@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class MessagesShareButton : MonoBehaviour 
 {
@@ -17,6 +18,13 @@ public class MessagesShareButton : MonoBehaviour
 	void OnPressUp(DefaultButton button)
 	{
 		Debug.LogWarning("[IMessageShareButton] OnPressUp");
+		StartCoroutine(ShareScreen());
+	}
+	
+	// The screen is read once the frame is drawn: ReadPixels outside the drawing reads no picture.
+	IEnumerator ShareScreen()
+	{
+		yield return new WaitForEndOfFrame();
 		
         Texture2D tex = new Texture2D(Screen.width, Screen.height);
         tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
@@ -24,6 +32,7 @@ public class MessagesShareButton : MonoBehaviour
 		
 		ElmeNex.NativeMessageAppBinding.Message message = new ElmeNex.NativeMessageAppBinding.Message();
 		message.imageData = tex.EncodeToJPG();	
+		Destroy(tex);
 		
 		ElmeNex.NativeMessageAppBinding.Instance.Send(message);
 	}

@@ -227,7 +227,7 @@ public class FriendsTests
 	}
 
 	// Gifts kept while lives are full wait in the inbox: each claimed gives a life until the maximum and leaves the list,
-	// the rest stay. The share button sends its message through the binding, which reports it sent.
+	// the rest stay. The share button sends its message, the screen read once drawn, through the binding, which reports it sent.
 	[Fact]
 	public void KeptGiftsAreClaimedUpToTheMaximum()
 	{
@@ -253,6 +253,7 @@ public class FriendsTests
 			h.Run("click MessagesShareButton");
 			NativeMessageAppBinding.OnDone -= done;
 			Assert.Equal(NativeMessageAppBinding.Result.Sent, result);
+			Assert.DoesNotContain("[Texture2D] ReadPixels outside a drawing frame", Record.Calls);
 		}
 	}
 }

@@ -31,6 +31,8 @@ namespace StandIn
 		internal static int buildFirst = int.MaxValue;
 		internal static bool building;
 		internal static int frameCount;
+		// The end of a frame, once drawn: routines waiting for it run, and the screen can be read.
+		internal static bool drawing;
 		internal static float time;
 		internal static float deltaTime;
 		internal static string activeScene = "";
@@ -163,12 +165,23 @@ namespace StandIn
 						}
 					}
 				}
+				drawing = true;
+				foreach (Coroutine co in coroutines.ToArray())
+				{
+					if (!co.done && !Object.IsNull(co.owner) && co.owner.gameObject.activeInHierarchy && co.Ready)
+					{
+						co.Step();
+					}
+				}
+				drawing = false;
+				coroutines.RemoveAll(co => co.done);
 				RunDestroys();
 				keysNow.Clear();
 			}
 			finally
 			{
 				inFrame = false;
+				drawing = false;
 			}
 			if (pendingScene != null)
 			{

@@ -21,6 +21,11 @@ namespace UnityEngine
 	{
 	}
 
+	/// <summary>Resumes at the end of the frame, once it is drawn (StandIn.Player.drawing).</summary>
+	public sealed class WaitForEndOfFrame : YieldInstruction
+	{
+	}
+
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;
@@ -42,6 +47,11 @@ namespace UnityEngine
 		{
 			get
 			{
+				// Routines waiting for the end of the frame go on then, and only they do.
+				if (Player.drawing || waitingFor is WaitForEndOfFrame)
+				{
+					return Player.drawing && waitingFor is WaitForEndOfFrame;
+				}
 				if (waitingFor is Coroutine)
 				{
 					return ((Coroutine)waitingFor).done;

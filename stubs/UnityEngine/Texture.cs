@@ -16,8 +16,13 @@ namespace UnityEngine
 			this.height = height;
 		}
 
+		/// <summary>Outside a frame's drawing (WaitForEndOfFrame) Unity reads no picture and logs an error: recorded.</summary>
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
+			if (!StandIn.Player.drawing)
+			{
+				StandIn.Record.Add("Texture2D", "ReadPixels outside a drawing frame");
+			}
 		}
 
 		public void Apply()
