@@ -127,7 +127,7 @@ public class FacebookManager : Singleton<FacebookManager> {
 		// On failure nothing is merged or saved, and the ids passed in are dropped without a
 		// retry.
 		if (currentUserFetchTask.IsFaulted || currentUserFetchTask.IsCanceled) {
-			Debug.Log ("Error while updating friends invitations. Exception fired: " + currentUserFetchTask.Exception.ToString ());
+			Debug.Log ("Error while updating friends invitations. Exception fired: " + currentUserFetchTask.Exception);
 		} else {
 			Debug.Log ("updateFriendsInvitations_cor 2: " + userProfile);
 			
@@ -732,8 +732,9 @@ public class FacebookManager : Singleton<FacebookManager> {
 		}
 		
 		if (t.IsFaulted || t.IsCanceled) {
-			Debug.LogError ("Registration failed! " + t.Exception.Message);
-			foreach (var e in t.Exception.InnerExceptions) {
+			// A cancelled task has no exception, so no inner errors to list.
+			Debug.LogError ("Registration failed! " + (t.IsFaulted ? t.Exception.Message : "cancelled"));
+			foreach (var e in t.IsFaulted ? t.Exception.InnerExceptions : new List<Exception> ().AsReadOnly ()) {
 				ParseException parseException = (ParseException)e;
 				UnityEngine.Debug.Log ("Error message " + parseException.Message);
 				UnityEngine.Debug.Log ("Error code: " + parseException.Code);
@@ -767,6 +768,8 @@ public class FacebookManager : Singleton<FacebookManager> {
 	
 	void OnLoggedIn ()
 	{
+		// This login's queries are yet to finish: a logout waits for them, not for an earlier session's.
+		_facebookReady = _parseReady = false;
 		Messenger.Broadcast ("UserLoggedOnFacebook");
 		StartCoroutine (ParseLogIn (delegate() {
 			// Requested only after backend login, because the callbacks write to
@@ -792,6 +795,8 @@ public class FacebookManager : Singleton<FacebookManager> {
 	{
 		if (!ReferenceEquals (null, result.Error)) {
 			UnityEngine.Debug.Log ("FBError " + result.Error);
+			// No friend scores are queried, so nothing is left for a logout to wait for.
+			_facebookReady = true;
 			return;
 		}
 		
@@ -823,9 +828,11 @@ public class FacebookManager : Singleton<FacebookManager> {
 				this.userProfile.friends.Add (userProfile);
 			}
 					
-			// Friend scores are queried only when a friends list came back, and _facebookReady is
-			// set only by that query.
+			// Friend scores are queried only when a friends list came back, and that query sets
+			// _facebookReady; with no list it is set here.
 			Invoke ("InvokedFindUserScores", .1f);
+		} else {
+			_facebookReady = true;
 		}
 
 		userProfile.invitableFriends = new List<FacebookProfile> ();
@@ -958,8 +965,9 @@ public class FacebookManager : Singleton<FacebookManager> {
 			}
 			
 			if (friendScoresTask.IsCanceled || friendScoresTask.IsFaulted) {
-				Debug.LogError ("Friend scores query failed! " + friendScoresTask.Exception.Message);
-				foreach (var e in friendScoresTask.Exception.InnerExceptions) {
+				// A cancelled task has no exception, so no inner errors to list.
+				Debug.LogError ("Friend scores query failed! " + (friendScoresTask.IsFaulted ? friendScoresTask.Exception.Message : "cancelled"));
+				foreach (var e in friendScoresTask.IsFaulted ? friendScoresTask.Exception.InnerExceptions : new List<Exception> ().AsReadOnly ()) {
 					ParseException parseException = (ParseException)e;
 					UnityEngine.Debug.Log ("Error message " + parseException.Message);
 					UnityEngine.Debug.Log ("Error code: " + parseException.Code);
@@ -996,7 +1004,7 @@ public class FacebookManager : Singleton<FacebookManager> {
 					
 				foreach (int key in levelScores.Keys) {
 					// Sorted highest score first; equal scores keep no fixed order.
-					levelScores[key].Sort((x, y) => {if(x.score > y.score){return -1;} return 1;});
+					levelScores[key].Sort((x, y) => y.score.CompareTo(x.score));
 				}
 				
 				UpdateFriendsProfilesWithScores(friendScoresTask.Result);

@@ -71,6 +71,21 @@ public class FacebookTests
 		}
 	}
 
+	// The profile not read at login (Graph answers an error: the device's account is now Bob's): logging out still signs out.
+	[Fact]
+	public void LogoutSignsOutAlsoWhenTheProfileWasNotRead()
+	{
+		using (HostHarness h = MapTests.OpenMap(0))
+		{
+			Messenger.AddListener("UserLoggedOnFacebook", () => File.WriteAllText(Settings.FacebookFile, Bob));
+			Assert.Equal("Log out", SignIn(h, Ann));
+			h.Run("click FacebookButton");
+			h.Run("wait 1");
+			Assert.False(FB.IsLoggedIn);
+			Assert.Equal("Connect", Shown(h, "FacebookButton/Label"));
+		}
+	}
+
 	// Progress decides the gold: the side further ahead wins, equal progress keeps the larger amount; scores take the best of both.
 	[Theory]
 	[InlineData(3, 160, 5, 1, 60, 5)]
