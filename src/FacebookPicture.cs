@@ -29,8 +29,15 @@ public class FacebookPicture : MonoBehaviour {
 	}
 
 	public void LoadDefaultImage() {
+		// A load still running would put its picture over the default one.
+		StopAllCoroutines();
 		if (!object.ReferenceEquals(defaultSprite, null)) {
-			GetComponent<SpriteRenderer>().sprite = defaultSprite;
+			Image image = GetComponent<Image>();
+			if(image != null){
+				image.overrideSprite = defaultSprite;
+			}else{
+				GetComponent<SpriteRenderer>().sprite = defaultSprite;
+			}
 		}
 	}
 
@@ -39,6 +46,8 @@ public class FacebookPicture : MonoBehaviour {
 		// Stops any earlier load so a slower, older download cannot overwrite the picture for the
 		// new user.
 		StopAllCoroutines();
+		// Until the new picture is in place, the one shown is not this user's.
+		imageIsSet = false;
 		if(string.IsNullOrEmpty(pictureUrl)){
 			StartCoroutine(LoadUserImageWithUserIDCoroutine(userId));
 		}else{
