@@ -143,18 +143,7 @@ namespace StandIn
 					}
 				}
 				RunInvokes();
-				foreach (Coroutine co in coroutines.ToArray())
-				{
-					if (!co.done && (Object.IsNull(co.owner) || !co.owner.gameObject.activeInHierarchy))
-					{
-						co.done = true;
-					}
-					if (!co.done && co.Ready)
-					{
-						co.Step();
-					}
-				}
-				coroutines.RemoveAll(co => co.done);
+				StepCoroutines();
 				foreach (GameObject go in objects.ToArray())
 				{
 					foreach (Animator a in go.GetComponents<Animator>())
@@ -166,15 +155,8 @@ namespace StandIn
 					}
 				}
 				drawing = true;
-				foreach (Coroutine co in coroutines.ToArray())
-				{
-					if (!co.done && !Object.IsNull(co.owner) && co.owner.gameObject.activeInHierarchy && co.Ready)
-					{
-						co.Step();
-					}
-				}
+				StepCoroutines();
 				drawing = false;
-				coroutines.RemoveAll(co => co.done);
 				RunDestroys();
 				keysNow.Clear();
 			}
@@ -235,6 +217,23 @@ namespace StandIn
 			loading = false;
 			building = false;
 			buildFirst = int.MaxValue;
+		}
+
+		// Each routine that is ready goes on one step; one whose owner is gone or inactive ends.
+		static void StepCoroutines()
+		{
+			foreach (Coroutine co in coroutines.ToArray())
+			{
+				if (!co.done && (Object.IsNull(co.owner) || !co.owner.gameObject.activeInHierarchy))
+				{
+					co.done = true;
+				}
+				if (!co.done && co.Ready)
+				{
+					co.Step();
+				}
+			}
+			coroutines.RemoveAll(co => co.done);
 		}
 
 		/// <summary>Input.GetKeyUp(key) answers true during the next frame only.</summary>
