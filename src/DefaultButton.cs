@@ -13,27 +13,27 @@ public class DefaultButton : MonoBehaviour
 
 	private void Start()
 	{
-		SpriteRenderer component = GetComponent<SpriteRenderer>();
-		if ((bool)component)
+		SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
+		if (spriteRenderer)
 		{
 			// The colour is captured once here. Finger up always restores this value.
-			defaultColor = component.color;
+			defaultColor = spriteRenderer.color;
 		}
 	}
 
 	private void OnFingerDown(FingerDownEvent e)
 	{
-		SpriteRenderer component = GetComponent<SpriteRenderer>();
-		if ((bool)component)
+		SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
+		if (spriteRenderer)
 		{
 			// The pressed tint keeps the colour and scales alpha to 75%, e.g. 1 becomes 0.75.
 			Color color = new Color(defaultColor.r, defaultColor.g, defaultColor.b, defaultColor.a * 0.75f);
-			component.color = color;
+			spriteRenderer.color = color;
 		}
-		AudioSource component2 = GetComponent<AudioSource>();
-		if ((bool)component2)
+		AudioSource audioSource = GetComponent<AudioSource>();
+		if (audioSource)
 		{
-			component2.Play();
+			audioSource.Play();
 		}
 		// Sound and tint happen even when a UI element blocks the press event.
 		if (this.EvtOnPressDown != null && !IsPointerOverGameObject())
@@ -44,10 +44,10 @@ public class DefaultButton : MonoBehaviour
 
 	private void OnFingerUp(FingerUpEvent e)
 	{
-		SpriteRenderer component = GetComponent<SpriteRenderer>();
-		if ((bool)component)
+		SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
+		if (spriteRenderer)
 		{
-			component.color = defaultColor;
+			spriteRenderer.color = defaultColor;
 		}
 	}
 
