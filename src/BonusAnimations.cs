@@ -74,10 +74,10 @@ public class BonusAnimations : MonoBehaviour
 
 		// Stays null when there is no bonus letter or it has no TravelParticle. Only the rescue
 		// cases use it.
-		TravelParticle animation = null;
+		TravelParticle travelParticle = null;
 
 		if (letter.bonusLetter != null) {
-			animation = letter.bonusLetter.GetComponent<TravelParticle> ();
+			travelParticle = letter.bonusLetter.GetComponent<TravelParticle> ();
 		}
 
         switch (letter.type)
@@ -97,10 +97,10 @@ public class BonusAnimations : MonoBehaviour
                 break;
             case LetterType.CROSS:
                 letter.bonusLetter.transform.parent = sceneParent;
-                BonusLetter crossAnimation = letter.bonusLetter.GetComponent<BonusLetter>();
+                BonusLetter crossBonusLetter = letter.bonusLetter.GetComponent<BonusLetter>();
 
-                crossAnimation.PlayBonusAnimation();
-				crossAnimation.InstantiateParticlesInCross (letter, jellyParticlesHorizontal, jellyParticlesVertical);
+                crossBonusLetter.PlayBonusAnimation();
+				crossBonusLetter.InstantiateParticlesInCross (letter, jellyParticlesHorizontal, jellyParticlesVertical);
 
                 Messenger.Broadcast<Letter>("BonusAnimationPlayed",letter);
                 break;
@@ -121,7 +121,7 @@ public class BonusAnimations : MonoBehaviour
             case LetterType.RESCUE1:
                 letter.bonusLetter.transform.parent = sceneParent;
                 letter.bonusLetter.GetComponent<BonusLetter>().PlayBonusAnimation();
-                if (animation != null) animation.destination = rescueParticlesDestination;
+                if (travelParticle != null) travelParticle.destination = rescueParticlesDestination;
                 // On Bottle levels the bonus letter jumps to height bottleY (9.22 by default) and
                 // keeps its x and z.
                 if (LevelsManager.Instance.selectedLevel.type == LevelType.Bottle) {
@@ -132,7 +132,7 @@ public class BonusAnimations : MonoBehaviour
             case LetterType.RESCUE2:
                 letter.bonusLetter.transform.parent = sceneParent;
                 letter.bonusLetter.GetComponent<BonusLetter>().PlayBonusAnimation();
-                if (animation != null) animation.destination = rescueParticlesDestination;
+                if (travelParticle != null) travelParticle.destination = rescueParticlesDestination;
                 if (LevelsManager.Instance.selectedLevel.type == LevelType.Bottle) {
                     Vector3 letterPos = letter.bonusLetter.transform.position;
                     letter.bonusLetter.transform.position = new Vector3(letterPos.x, bottleY, letterPos.z);
@@ -145,7 +145,7 @@ public class BonusAnimations : MonoBehaviour
     void OnStarObtained(int star) {
         // Any value other than 1 or 2 goes to star3, for example 0 or 4.
         Transform destination = star == 1 ? star1 : star == 2 ? star2 : star3;
-        GameObject instance = Instantiate(starObtained) as GameObject;
+        GameObject instance = Instantiate(starObtained);
         instance.GetComponent<TravelParticle>().destination = destination;
     }
 }
