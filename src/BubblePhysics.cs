@@ -78,19 +78,19 @@ public class BubblePhysics : MonoBehaviour {
 
 			_scalationTime += Time.deltaTime;
 
-			// The timer wraps to 0 at the period, so t stays in [0,1).
+			// The timer wraps to 0 at the period, so scalePhase stays in [0,1).
 			if (_scalationTime >= bubbleScalePeriod) {
 				_scalationTime = 0;
 			}
 
-			float t = _scalationTime / bubbleScalePeriod;
+			float scalePhase = _scalationTime / bubbleScalePeriod;
 
-			float time = _animationCurve.Evaluate (t);
+			float scaleWeight = _animationCurve.Evaluate (scalePhase);
 
 			// X and Y scale move in opposite directions. With the defaults, at the curve peak x is
 			// 1.025 and y is 0.95, and at the curve's ends they swap.
-			float scaleX = (maxBubbleScale.x - minBubbleScale.x) * time + minBubbleScale.x;
-			float scaleY = (maxBubbleScale.y - minBubbleScale.y) * (1 - time) + minBubbleScale.y;
+			float scaleX = (maxBubbleScale.x - minBubbleScale.x) * scaleWeight + minBubbleScale.x;
+			float scaleY = (maxBubbleScale.y - minBubbleScale.y) * (1 - scaleWeight) + minBubbleScale.y;
 
 			objectToDeform.transform.localScale = new Vector3 (scaleX, scaleY, 1);
 
@@ -102,12 +102,12 @@ public class BubblePhysics : MonoBehaviour {
 				_rotationTime = 0;
 			}
 
-			float t2 = _rotationTime / bubbleRotationPeriod;
+			float rotationPhase = _rotationTime / bubbleRotationPeriod;
 
-			float time2 = _animationCurve.Evaluate (t2);
+			float rotationWeight = _animationCurve.Evaluate (rotationPhase);
 
 			// The angle swings from -5 to 5 degrees and back once per bubbleRotationPeriod.
-			float rotationZ = (maxBubbleRotation - minBubbleRotation) * time2 + minBubbleRotation;
+			float rotationZ = (maxBubbleRotation - minBubbleRotation) * rotationWeight + minBubbleRotation;
 
 			objectToDeform.transform.localRotation = Quaternion.Euler (new Vector3 (0, 0, rotationZ));
 		}
