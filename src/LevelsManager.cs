@@ -62,16 +62,16 @@ public class LevelsManager : Singleton<LevelsManager>
 	// One LevelData.Deserialize line a level; blank lines are skipped.
 	static List<LevelData> ReadLevels(string configName)
 	{
-		List<LevelData> list = new List<LevelData>();
+		List<LevelData> levelsRead = new List<LevelData>();
 		StringReader reader = new StringReader(Singleton<ConfigFilesManager>.Instance.GetConfig(configName));
 		for (string line = reader.ReadLine(); line != null; line = reader.ReadLine())
 		{
 			if (line.Trim().Length > 0)
 			{
-				list.Add(LevelData.Deserialize(line.Trim()));
+				levelsRead.Add(LevelData.Deserialize(line.Trim()));
 			}
 		}
-		return list;
+		return levelsRead;
 	}
 
 	// A play saves its own copy of the level: the event's levels are read again, with the progress saved.
