@@ -18,32 +18,31 @@ public class Decoration : MonoBehaviour
 	private void Start()
 	{
 		int number = Singleton<LevelsManager>.Instance.selectedLevel.number;
-		string text = string.Empty;
-		DecorationSet[] array = decorations;
+		string containerPrefabName = string.Empty;
 		// Range bounds are inclusive and the loop does not stop at a match. If ranges overlap, the
 		// last matching set wins.
-		foreach (DecorationSet decorationSet in array)
+		foreach (DecorationSet decorationSet in decorations)
 		{
 			if (number >= decorationSet.fromLevel && number <= decorationSet.toLevel)
 			{
-				text = decorationSet.ContainerPrefabName;
+				containerPrefabName = decorationSet.ContainerPrefabName;
 			}
 		}
 		// The default is used when no range covers the level, or when the matching set has an
 		// empty name.
-		if (string.IsNullOrEmpty(text))
+		if (string.IsNullOrEmpty(containerPrefabName))
 		{
-			text = DefaultContainerPrefabName;
+			containerPrefabName = DefaultContainerPrefabName;
 		}
-		string pathToContainerPrefab = getPathToContainerPrefab(text);
+		string pathToContainerPrefab = getPathToContainerPrefab(containerPrefabName);
 		// Loads Resources/DecorationsPrefabs/<name> and parents the instance under this object.
-		GameObject original = Resources.Load<GameObject>(pathToContainerPrefab);
-		GameObject gameObject = Object.Instantiate(original);
-		gameObject.transform.parent = base.transform;
+		GameObject containerPrefab = Resources.Load<GameObject>(pathToContainerPrefab);
+		GameObject container = Object.Instantiate(containerPrefab);
+		container.transform.parent = base.transform;
 	}
 
-	private string getPathToContainerPrefab(string containterPrefabName)
+	private string getPathToContainerPrefab(string containerPrefabName)
 	{
-		return "DecorationsPrefabs/" + containterPrefabName;
+		return "DecorationsPrefabs/" + containerPrefabName;
 	}
 }
