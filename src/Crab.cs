@@ -50,11 +50,11 @@ public class Crab : MonoBehaviour
 		_originalPosition = base.transform.parent.position;
 		base.transform.parent.position = bubbleTransform.position + explodeBubbleOffset;
 		GetComponentInChildren<Animator>().Play("crab_powerup");
-		GameObject gameObject = Object.Instantiate(aimParticles);
-		gameObject.transform.parent = null;
+		GameObject aim = Object.Instantiate(aimParticles);
+		aim.transform.parent = null;
 		// The parent now sits at bubble + offset, so subtracting the offset places the aim
 		// particles on the bubble itself.
-		gameObject.transform.position = base.transform.parent.position - explodeBubbleOffset;
+		aim.transform.position = base.transform.parent.position - explodeBubbleOffset;
 	}
 
 	public void CrabExplodedBubble()
@@ -65,9 +65,9 @@ public class Crab : MonoBehaviour
 		}
 		// Listeners are notified first, then the explosion particles spawn at the same bubble
 		// position.
-		GameObject gameObject = Object.Instantiate(explodeParticles);
-		gameObject.transform.parent = null;
-		gameObject.transform.position = base.transform.parent.position - explodeBubbleOffset;
+		GameObject explosion = Object.Instantiate(explodeParticles);
+		explosion.transform.parent = null;
+		explosion.transform.position = base.transform.parent.position - explodeBubbleOffset;
 	}
 
 	public void OnExplodeBubbleAnimationFinished()

@@ -6,10 +6,10 @@ public class DestroyGameObject : MonoBehaviour
 
 	public void DestroyGO(string name)
 	{
-		GameObject gameObject = GameObject.Find(name);
-		if (gameObject != null)
+		GameObject found = GameObject.Find(name);
+		if (found != null)
 		{
-			Object.Destroy(gameObject);
+			Object.Destroy(found);
 		}
 	}
 
