@@ -44,23 +44,23 @@ public class HintsPopover : Popover {
 
 	private void SetButtonEnabled(Transform button, bool enabled) {
 		for(int j=0; j<button.childCount; j++) {
-			var go = button.GetChild(j);
+			var child = button.GetChild(j);
 			
-			var spriteRenderer = go.GetComponent<SpriteRenderer>();
+			var spriteRenderer = child.GetComponent<SpriteRenderer>();
 			if(spriteRenderer != null) {
 				var c = spriteRenderer.color;
 				c.a = (enabled)? 1 : 0.6f;
 				spriteRenderer.color = c;
 			}
 			
-			var tmpText = go.GetComponent<TextMeshPro>();
+			var tmpText = child.GetComponent<TextMeshPro>();
 			if(tmpText != null) {
 				var c = tmpText.color;
 				c.a = (enabled)? 1 : 0.6f;
 				tmpText.color = c;
 			}
 			
-			var collider = go.GetComponent<Collider2D>();
+			var collider = child.GetComponent<Collider2D>();
 			if(collider != null) {
 				collider.enabled = enabled;
 			}
