@@ -29,8 +29,8 @@ public class PlayRandomAnimation : MonoBehaviour
 			
 			if (_elapsedTime >= _timeToPlay)
 			{
-				AnimationToPlay temp = GetRandomAnimationToPlay();
-				temp.animator.Play(temp.animation);
+				AnimationToPlay chosen = GetRandomAnimationToPlay();
+				chosen.animator.Play(chosen.animation);
 				// The timer stays stopped until AnimationFinished is called, so only one animation
 				// plays at a time.
 				_paused = true;
@@ -55,19 +55,19 @@ public class PlayRandomAnimation : MonoBehaviour
 	{
 		int iAnimation = Random.Range (0, animationsToPlay.Length);
 		
-		AnimationToPlay tempAnimation = animationsToPlay[iAnimation];
+		AnimationToPlay candidate = animationsToPlay[iAnimation];
 		
 		int i = 0;
 		
 		// Probes each entry at most once from a random start; a negative levelType matches any
 		// level. If none match, the last entry probed is returned anyway.
-		while (i < animationsToPlay.Length && tempAnimation.levelType >= 0 && tempAnimation.levelType != (int)Singleton<LevelsManager>.Instance.selectedLevel.type)
+		while (i < animationsToPlay.Length && candidate.levelType >= 0 && candidate.levelType != (int)Singleton<LevelsManager>.Instance.selectedLevel.type)
 		{
 			iAnimation = (iAnimation + 1) % animationsToPlay.Length;
-			tempAnimation = animationsToPlay[iAnimation];
+			candidate = animationsToPlay[iAnimation];
 			i++;
 		}
 		
-		return tempAnimation;
+		return candidate;
 	}
 }
