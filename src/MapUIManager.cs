@@ -220,9 +220,9 @@ public class MapUIManager : MonoBehaviour
                     Singleton<PowerUpsManager>.Instance.AddPowerUps(PowerUpType.PINCER, currentContent.amount, "reward", "Treasure" + data.number.ToString("D4"));
                     break;
                 case TreasureType.UNLOCK_POWERUP_2:
-                    List<string> list = new List<string>(Letter.letterScores.Keys);
-                    list.Shuffle();
-                    Singleton<PowerUpsManager>.Instance.AddExtraLetter(list.Count > 0 ? list[0] : "A", 1, "reward", "Treasure" + data.number.ToString("D4"));
+                    List<string> letters = new List<string>(Letter.letterScores.Keys);
+                    letters.Shuffle();
+                    Singleton<PowerUpsManager>.Instance.AddExtraLetter(letters.Count > 0 ? letters[0] : "A", 1, "reward", "Treasure" + data.number.ToString("D4"));
                     break;
                 case TreasureType.UNLOCK_POWERUP_3:
                     Singleton<PowerUpsManager>.Instance.AddPowerUps(PowerUpType.SHUFFLE, currentContent.amount, "reward", "Treasure" + data.number.ToString("D4"));
