@@ -62,7 +62,7 @@ public class MapManager : MonoBehaviour
 			LevelData level = levelsManager.levels[index];
 			if (_levelButtons.Count <= index)
 			{
-				GameObject levelButton = Instantiate(levelButtonPrefab) as GameObject;
+				GameObject levelButton = Instantiate(levelButtonPrefab);
 				levelButton.transform.SetParent(map, false);
 				_levelButtons.Add(levelButton.GetComponent<LevelButtonEvent>());
 			}
