@@ -24,10 +24,10 @@ public class SpecialOfferInfo
         if (data.ContainsKey("ExtraPowerUps"))
         {
             string powerups = data["ExtraPowerUps"] as string;
-            string[] ps = powerups.Split(",".ToCharArray());
-            for (int i = 0; i < ps.Length; i++)
+            string[] amounts = powerups.Split(",".ToCharArray());
+            for (int i = 0; i < amounts.Length; i++)
             {
-                extraPowerUps.Add(System.Convert.ToInt32(ps[i]));
+                extraPowerUps.Add(System.Convert.ToInt32(amounts[i]));
             }
         }
     }
