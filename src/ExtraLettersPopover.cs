@@ -91,9 +91,9 @@ public class ExtraLettersPopover : Popover
     /// during the tutorial. Failing both, it remembers the selection so the gold store can retry it
     /// after a purchase.
     /// </summary>
-    public void LetterSelected(GameObject gameObject)
+    public void LetterSelected(GameObject letterObject)
     {
-        ExtraLetter sourceExtraLetter = gameObject.GetComponent<ExtraLetter>();
+        ExtraLetter sourceExtraLetter = letterObject.GetComponent<ExtraLetter>();
 
         if (Singleton<PowerUpsManager>.Instance.ExtraLetterAvailable(sourceExtraLetter.letter) > 0)
         {
@@ -127,7 +127,7 @@ public class ExtraLettersPopover : Popover
         }
         else
         {
-            _gameObjectSelected = gameObject;
+            _gameObjectSelected = letterObject;
         }
     }
 
