@@ -14,7 +14,7 @@ public class NoLivesPopover : Popover {
 	public GameObject videoAdsButton;
 	private string _origin;
 	private Action _callback;
-	private int _goldSpent;
+	private int _failedPrice;
 	private bool _waitingForVideoRequest;
 	private bool _showingVideo;
 	// Use this for initialization
@@ -28,16 +28,16 @@ public class NoLivesPopover : Popover {
 	}
 	
 	public void Show(string origin, Action callback) {
-		_goldSpent = 0;
+		_failedPrice = 0;
 		_origin = origin;
 		// The gold store receives this wrapper. It retries whichever purchase last failed for lack
 		// of gold, then runs the caller's callback. Passing false stops the retry from running the
-		// callback a second time. _goldSpent is 0 when nothing failed.
+		// callback a second time. _failedPrice is 0 when nothing failed.
 		_callback = () => {
-			if (_goldSpent == 3) {
+			if (_failedPrice == 3) {
 				OnClickBuyRefill(false);
 			}
-			else if (_goldSpent == 24) {
+			else if (_failedPrice == 24) {
 				OnClickBuyMoreLives(false);
 			}
 			if (callback != null) {
@@ -140,7 +140,7 @@ public class NoLivesPopover : Popover {
 		else {
 			// Remember the failed price so the wrapped callback can retry this purchase after gold
 			// is bought.
-			_goldSpent = 3;
+			_failedPrice = 3;
 		}
 	}
 	
@@ -155,7 +155,7 @@ public class NoLivesPopover : Popover {
 			}
 		}
 		else {
-			_goldSpent = 24;
+			_failedPrice = 24;
 		}
 	}
 	
