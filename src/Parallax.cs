@@ -14,7 +14,7 @@ public class Parallax : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		scroll.Scrolled += new VScroll.VScrollEventDelegate(HandleScrolled);
+		scroll.Scrolled += HandleScrolled;
 		_layers = new List<ParallaxLayer>();
 		foreach (SpriteRenderer renderer in GetComponentsInChildren<SpriteRenderer>()) {
 			ParallaxLayer layer = new ParallaxLayer();
