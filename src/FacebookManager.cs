@@ -142,7 +142,7 @@ public class FacebookManager : Singleton<FacebookManager> {
 			foreach (FriendInvitation invitation in invitationsToAdd) {
 				FriendInvitation existingInvitation = null;
 				if (userProfile.friendsInvited != null) {
-					existingInvitation = userProfile.friendsInvited.Find (obj => invitation.friendId == obj.friendId);
+					existingInvitation = userProfile.friendsInvited.Find (known => invitation.friendId == known.friendId);
 				}
 				
 				if (existingInvitation == null) {
@@ -238,11 +238,11 @@ public class FacebookManager : Singleton<FacebookManager> {
 			string word = string.Empty;
 			
 			// Anything in letters that is not a Letter is treated as an ExtraLetter.
-			foreach (UnityEngine.Object obj in letters) {
-				if (obj is Letter) {
-					word += (obj as Letter).letter;
+			foreach (UnityEngine.Object letterObject in letters) {
+				if (letterObject is Letter) {
+					word += (letterObject as Letter).letter;
 				} else {
-					word += (obj as ExtraLetter).letter;
+					word += (letterObject as ExtraLetter).letter;
 				}
 			}
 			
@@ -402,13 +402,13 @@ public class FacebookManager : Singleton<FacebookManager> {
 	//PARSE CHEST MANAGEMENT
 	public int CurrentEventType()
 	{
-		int num = 1; //NORMAL CHEST
+		int eventType = 1; //NORMAL CHEST
 		// Defaults to 1 when there is no event or it has no "EventType".
 		if(currentEventObject != null && currentEventObject.ContainsKey("EventType"))
 		{
-			num = Convert.ToInt32(currentEventObject["EventType"]);
+			eventType = Convert.ToInt32(currentEventObject["EventType"]);
 		}
-		return num;
+		return eventType;
 	}
 
 	public void FindEventHandle (Action<bool, object, ParseObject> callback)
@@ -463,7 +463,7 @@ public class FacebookManager : Singleton<FacebookManager> {
 				callback (false, RTime, null);
 				callbackCalled = true;
 			} else {
-				bool first = false;
+				bool upcomingFound = false;
 				// Events are scanned in query order: the first one active now wins and ends the
 				// scan; otherwise each upcoming event earlier than the one held so far replaces
 				// it, and the callback fires again each time.
@@ -472,32 +472,32 @@ public class FacebookManager : Singleton<FacebookManager> {
 			
 						// "Duration" is read as the end date, not a length; an event is active
 						// strictly between activation and that date.
-						DateTime remActivation = Convert.ToDateTime (eventObject ["ActivationDate"]);
-						DateTime remDuration = Convert.ToDateTime (eventObject ["Duration"]);
+						DateTime activationDate = Convert.ToDateTime (eventObject ["ActivationDate"]);
+						DateTime endDate = Convert.ToDateTime (eventObject ["Duration"]);
 
-						UnityEngine.Debug.LogWarning ("Event found " + remActivation + "," + remDuration 
+						UnityEngine.Debug.LogWarning ("Event found " + activationDate + "," + endDate 
 						                              + ", Now: " + UnbiasedTime.Instance.Now ());
 						
 						// UnbiasedTime is used so changing the device clock does not open or skip
 						// an event.
-						if (UnbiasedTime.Instance.Now () > remActivation && UnbiasedTime.Instance.Now () < remDuration) {
+						if (UnbiasedTime.Instance.Now () > activationDate && UnbiasedTime.Instance.Now () < endDate) {
 							isAvtiveEvent = true;
 							currentEvent = eventObject.ObjectId;
 							currentEventObject = eventObject;
 							// Completion is checked before the callback so eventComplete is
 							// already set when callers react to an active event.
 							yield return StartCoroutine (CheckEvent ());
-							RTime = remDuration;
+							RTime = endDate;
 
 							callback (isAvtiveEvent, RTime, eventObject);
 							callbackCalled = true;
 							break;
-						} else if(UnbiasedTime.Instance.Now() < remActivation)
+						} else if(UnbiasedTime.Instance.Now() < activationDate)
 						{
-							if(!first || RTime > remActivation)
+							if(!upcomingFound || RTime > activationDate)
 							{
-								first = true;
-								RTime = remActivation; //REMAINING ACTIVATION TIME
+								upcomingFound = true;
+								RTime = activationDate; //REMAINING ACTIVATION TIME
 
 								currentEvent = eventObject.ObjectId;
 								currentEventObject = eventObject;
@@ -725,16 +725,16 @@ public class FacebookManager : Singleton<FacebookManager> {
 	{
 		// Exchanges the current social-network token for a backend session;
 		// AccessToken.CurrentAccessToken must be set.
-		Task<ParseUser> t = ParseFacebookUtils.LogInAsync (AccessToken.CurrentAccessToken.UserId, AccessToken.CurrentAccessToken.TokenString, AccessToken.CurrentAccessToken.ExpirationTime);
+		Task<ParseUser> loginTask = ParseFacebookUtils.LogInAsync (AccessToken.CurrentAccessToken.UserId, AccessToken.CurrentAccessToken.TokenString, AccessToken.CurrentAccessToken.ExpirationTime);
 		
-		while (!t.IsCompleted) {
+		while (!loginTask.IsCompleted) {
 			yield return null;
 		}
 		
-		if (t.IsFaulted || t.IsCanceled) {
+		if (loginTask.IsFaulted || loginTask.IsCanceled) {
 			// A cancelled task has no exception, so no inner errors to list.
-			Debug.LogError ("Registration failed! " + (t.IsFaulted ? t.Exception.Message : "cancelled"));
-			foreach (var e in t.IsFaulted ? t.Exception.InnerExceptions : new List<Exception> ().AsReadOnly ()) {
+			Debug.LogError ("Registration failed! " + (loginTask.IsFaulted ? loginTask.Exception.Message : "cancelled"));
+			foreach (var e in loginTask.IsFaulted ? loginTask.Exception.InnerExceptions : new List<Exception> ().AsReadOnly ()) {
 				ParseException parseException = (ParseException)e;
 				UnityEngine.Debug.Log ("Error message " + parseException.Message);
 				UnityEngine.Debug.Log ("Error code: " + parseException.Code);
@@ -817,15 +817,14 @@ public class FacebookManager : Singleton<FacebookManager> {
 		
 		if(friendsDictionary != null && friendsDictionary.ContainsKey("data")) {
 			foreach (Dictionary<string, object> friendProfile in friendsDictionary["data"] as List<object>) {
-				// This local shadows the field; the field is reached through this.userProfile.
-				FacebookProfile userProfile = new FacebookProfile ();
+				FacebookProfile friend = new FacebookProfile ();
 				friendProfile.TryGetValue ("id", out tempDataHolder);
-				userProfile.userID = (string)tempDataHolder;
+				friend.userID = (string)tempDataHolder;
 						
 				friendProfile.TryGetValue ("first_name", out tempDataHolder);
-				userProfile.userName = (string)tempDataHolder;
+				friend.userName = (string)tempDataHolder;
 						
-				this.userProfile.friends.Add (userProfile);
+				this.userProfile.friends.Add (friend);
 			}
 					
 			// Friend scores are queried only when a friends list came back, and that query sets
@@ -839,25 +838,25 @@ public class FacebookManager : Singleton<FacebookManager> {
 		if (userData.ContainsKey ("invitable_friends")) {
 			Dictionary<string, object> invitableFriendsData = userData ["invitable_friends"] as Dictionary<string, object>;
 			foreach (Dictionary<string, object> friendData in invitableFriendsData["data"] as List<object>) {
-				FacebookProfile userProfile = new FacebookProfile ();
+				FacebookProfile friend = new FacebookProfile ();
 
 				friendData.TryGetValue ("id", out tempDataHolder);
-				userProfile.userID = (string)tempDataHolder;
+				friend.userID = (string)tempDataHolder;
 
 				friendData.TryGetValue ("first_name", out tempDataHolder);
-				userProfile.userName = (string)tempDataHolder;
+				friend.userName = (string)tempDataHolder;
 			
 				if (friendData.ContainsKey ("picture")) {
 					Dictionary<string, object> pictureDictionary = friendData ["picture"] as Dictionary<string, object>;
 					if (pictureDictionary.ContainsKey ("data")) {
 						Dictionary<string, object> dataDictionary = pictureDictionary ["data"] as Dictionary<string, object>;
 						if (dataDictionary.ContainsKey ("url")) {
-							userProfile.pictureURL = dataDictionary ["url"] as string;
+							friend.pictureURL = dataDictionary ["url"] as string;
 						}
 					}
 				}
 
-				this.userProfile.invitableFriends.Add (userProfile);
+				this.userProfile.invitableFriends.Add (friend);
 			}
 		}
 
@@ -991,7 +990,7 @@ public class FacebookManager : Singleton<FacebookManager> {
 
 						levelScore.name = user.Get<string>("first_name");
 						levelScore.fbId = user.Get<string> ("fbId");
-						LevelScore existingLevelScore = levelScores [level].Find (obj => obj.fbId == levelScore.fbId);
+						LevelScore existingLevelScore = levelScores [level].Find (kept => kept.fbId == levelScore.fbId);
 						if (existingLevelScore != null) {
 							levelScores [level].Remove (existingLevelScore);
 						}
