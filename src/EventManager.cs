@@ -239,8 +239,8 @@ public class EventManager : MonoBehaviour {
                 continue;
             }
 
-            foreach (TreasureContent item in level.treasure.contents) {
-                treasures.Add (item);
+            foreach (TreasureContent content in level.treasure.contents) {
+                treasures.Add (content);
             }
         }
 
@@ -276,37 +276,37 @@ public class EventManager : MonoBehaviour {
     /// </summary>
     IEnumerator TimeR () {
 
-        System.TimeSpan _aux = RTime.Subtract (UnbiasedTime.Instance.Now ());
+        System.TimeSpan timeLeft = RTime.Subtract (UnbiasedTime.Instance.Now ());
 
         while (isAvtiveEvent) {
-            _aux = RTime.Subtract (UnbiasedTime.Instance.Now ());
+            timeLeft = RTime.Subtract (UnbiasedTime.Instance.Now ());
 
-            if (_aux.TotalSeconds <= 0) {
+            if (timeLeft.TotalSeconds <= 0) {
                 Singleton<FacebookManager>.Instance.FindEventHandle (ActiveEventChange);
                 yield break;
             }
 
             // Uses total hours so spans longer than a day still read correctly, e.g. 1 day 2 h 5
             // min 9 s shows "26:05:09".
-            timeR.text = ((int)_aux.TotalHours).ToString ("D2") + ":" + _aux.Minutes.ToString ("D2") + ":" + _aux.Seconds.ToString ("D2");
+            timeR.text = ((int)timeLeft.TotalHours).ToString ("D2") + ":" + timeLeft.Minutes.ToString ("D2") + ":" + timeLeft.Seconds.ToString ("D2");
             yield return new WaitForSeconds (1.00f);
         }
 
 
-        _aux = RTime.Subtract (UnbiasedTime.Instance.Now ());
+        timeLeft = RTime.Subtract (UnbiasedTime.Instance.Now ());
 
         // For an inactive event that starts within the next 24 hours, the same countdown runs
         // until the start time.
-        if (!isAvtiveEvent && _aux.TotalHours < 24 && _aux.TotalHours > 0) {
+        if (!isAvtiveEvent && timeLeft.TotalHours < 24 && timeLeft.TotalHours > 0) {
             while (!isAvtiveEvent) {
-                _aux = RTime.Subtract (UnbiasedTime.Instance.Now ());
+                timeLeft = RTime.Subtract (UnbiasedTime.Instance.Now ());
 
-                if (_aux.TotalSeconds <= 0) {
+                if (timeLeft.TotalSeconds <= 0) {
                     Singleton<FacebookManager>.Instance.FindEventHandle (ActiveEventChange);
                     yield break;
                 }
 
-                timeR.text = ((int)_aux.TotalHours).ToString ("D2") + ":" + _aux.Minutes.ToString ("D2") + ":" + _aux.Seconds.ToString ("D2");
+                timeR.text = ((int)timeLeft.TotalHours).ToString ("D2") + ":" + timeLeft.Minutes.ToString ("D2") + ":" + timeLeft.Seconds.ToString ("D2");
                 yield return new WaitForSeconds (1.00f);
             }
 
@@ -314,7 +314,7 @@ public class EventManager : MonoBehaviour {
         }
 
         // Otherwise shows whole days; the "00" format rounds, so 3.6 days shows "04 DIAS".
-        timeR.text = _aux.TotalDays.ToString ("00") + " DIAS";
+        timeR.text = timeLeft.TotalDays.ToString ("00") + " DIAS";
 
 
     }

@@ -56,17 +56,17 @@ public class PopUpEventController : MonoBehaviour
 
             // Time left until the next event, measured against UnbiasedTime rather than the device
             // clock.
-            System.TimeSpan aux = EventManager.Instance.RTime.Subtract(UnbiasedTime.Instance.Now());
+            System.TimeSpan timeLeft = EventManager.Instance.RTime.Subtract(UnbiasedTime.Instance.Now());
 
         // A live ticking countdown is shown only when the event is less than a day away.
-        if (!EventManager.Instance.isAvtiveEvent && aux.TotalHours < 24 && aux.TotalHours>0)
+        if (!EventManager.Instance.isAvtiveEvent && timeLeft.TotalHours < 24 && timeLeft.TotalHours>0)
         {
             while (!EventManager.Instance.isAvtiveEvent) {
-         aux = EventManager.Instance.RTime.Subtract(UnbiasedTime.Instance.Now());
+         timeLeft = EventManager.Instance.RTime.Subtract(UnbiasedTime.Instance.Now());
 
                 // Skips the update once the target has passed, so a negative time is never shown.
-                if (aux.Seconds >= 0)
-                    inactiveInfo.text = ((int)aux.TotalHours).ToString("D2") + ":" + aux.Minutes.ToString("D2") + ":" + aux.Seconds.ToString("D2");
+                if (timeLeft.Seconds >= 0)
+                    inactiveInfo.text = ((int)timeLeft.TotalHours).ToString("D2") + ":" + timeLeft.Minutes.ToString("D2") + ":" + timeLeft.Seconds.ToString("D2");
                 // Ticks once a second until the event becomes active.
                 yield return new WaitForSeconds(1);
 
@@ -76,8 +76,8 @@ public class PopUpEventController : MonoBehaviour
         else
         {
             // Beyond a day only a whole-day count is shown.
-            if (aux.TotalDays > 0)
-                inactiveInfo.text = aux.TotalDays.ToString("00")+" " + Singleton<LocalizationManager>.Instance.GetText("screen_eventdetail_text3");
+            if (timeLeft.TotalDays > 0)
+                inactiveInfo.text = timeLeft.TotalDays.ToString("00")+" " + Singleton<LocalizationManager>.Instance.GetText("screen_eventdetail_text3");
             else
                 inactiveInfo.text = "";
         }
