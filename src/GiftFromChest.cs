@@ -35,27 +35,27 @@ public class GiftFromChest : MonoBehaviour
                 this.background.SetActive(true);
             }
            
-            List<Transform> poss = null;
-            int amount = data.treasure.contents.Count;
+            List<Transform> placeHolders = null;
+            int contentCount = data.treasure.contents.Count;
             // Only two or three contents have placeholder lists; any other count above one leaves
             // the list null and the loop cannot index it.
-            if(amount == 2)
+            if(contentCount == 2)
             {
-                poss = placeHoldersX2;
+                placeHolders = placeHoldersX2;
             }
-            else if(amount == 3)
+            else if(contentCount == 3)
             {
-                poss = placeHoldersX3;
+                placeHolders = placeHoldersX3;
             }
 
             TreasureContent content = null; 
             // A single content is shown without reparenting, so it keeps its scene position.
-            if(amount > 1)
+            if(contentCount > 1)
             {
-                for(int i = 0; i < amount; i++)
+                for(int i = 0; i < contentCount; i++)
                 { 
                     content = data.treasure.contents[i];
-                    activateVisualContent(content.type, content.amount, data.number, poss[i]);
+                    activateVisualContent(content.type, content.amount, data.number, placeHolders[i]);
                 }
             }
             else
@@ -116,11 +116,11 @@ public class GiftFromChest : MonoBehaviour
     /// </summary>
     void setRankSprite(int levelNumber)
     {
-        foreach(UserProfileRank r in UserProfileRanks.Instance.ranks)
+        foreach(UserProfileRank rank in UserProfileRanks.Instance.ranks)
         {
-            if(r.minLevel == levelNumber)
+            if(rank.minLevel == levelNumber)
             {
-                this.rankVisual.rankSprite.sprite = r.image;
+                this.rankVisual.rankSprite.sprite = rank.image;
                 break;
             }
         }
