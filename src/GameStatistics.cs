@@ -33,13 +33,13 @@ public class GameStatistics
 
     public int NumWords(int length)
     {
-        int num = 0;
+        int count = 0;
 
         if(numWords.ContainsKey(length))
         {
-            num = numWords[length];
+            count = numWords[length];
         }
 
-        return num;
+        return count;
     }
 }
