@@ -144,12 +144,12 @@ public class LocalizationManager : Singleton<LocalizationManager>
         string result = debug ? "FIND_FAILED" : string.Empty;
         // Commas inside double quotes are kept, so a quoted translation may contain commas; only
         // separators become '~'.
-        string line2 = ReplaceCommas(line, '~');
+        string separatedLine = ReplaceCommas(line, '~');
         // A '~' inside a value would also split it and shift the columns.
-        var c = line2.Split("~".ToCharArray());
-        if (c.Length > index)
+        var columns = separatedLine.Split("~".ToCharArray());
+        if (columns.Length > index)
         {
-            result = c[index];
+            result = columns[index];
         }
 
         return RemoveQuotes(result);
@@ -159,15 +159,15 @@ public class LocalizationManager : Singleton<LocalizationManager>
     {
         System.Text.StringBuilder line = new System.Text.StringBuilder(str);
 
-        bool iterating = false;
+        bool insideQuotes = false;
         for (int i = 0; i < line.Length; i++)
         {
             if (line[i] == '"')
             {
-                iterating = !iterating;
+                insideQuotes = !insideQuotes;
             }
 
-            if (!iterating && line[i] == ',')
+            if (!insideQuotes && line[i] == ',')
             {
                 line[i] = replacement;
             }
