@@ -65,8 +65,8 @@ public class ConfigFilesManager : Singleton<ConfigFilesManager>
             {
                 // Resources.Load returns null when no asset exists, so a name with no stored copy
                 // and no bundled asset throws here.
-                TextAsset levelsConfigInResources = Resources.Load(configName) as TextAsset;
-                cachedFile.fileContent = levelsConfigInResources.text;
+                TextAsset configInResources = Resources.Load(configName) as TextAsset;
+                cachedFile.fileContent = configInResources.text;
             }
 
             _cache[configName] = cachedFile;

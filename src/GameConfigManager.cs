@@ -317,11 +317,11 @@ public class GameConfigManager : Singleton<GameConfigManager>
 
 		try
 		{
-			string levelConfig = Singleton<ConfigFilesManager>.Instance.GetConfig("gameConfig");
+			string gameConfigText = Singleton<ConfigFilesManager>.Instance.GetConfig("gameConfig");
 
-			if (!String.IsNullOrEmpty(levelConfig))
+			if (!String.IsNullOrEmpty(gameConfigText))
 			{
-				Dictionary<string, object> config = (Dictionary<string, object>)Json.Deserialize(levelConfig);
+				Dictionary<string, object> config = (Dictionary<string, object>)Json.Deserialize(gameConfigText);
 
 				Dictionary<string, object> defaultData = config["Default"] as Dictionary<string, object>;
 				string segment = GetUserSegment();
