@@ -368,30 +368,30 @@ public class FacebookGiftsManager : MonoBehaviour
     /// </summary>
     private void collectGiftReward()
 	{
-		TreasureContent tcontent = null;
+		TreasureContent content = null;
 		// A chest with no treasure in the config opens empty: nothing to add, the gift is still recorded.
 		for(int i = 0; _currentTreasure != null && i < _currentTreasure.contents.Count; i++)
 		{
-			tcontent = _currentTreasure.contents[i];
-			switch(tcontent.type) 
+			content = _currentTreasure.contents[i];
+			switch(content.type) 
 			{
 				case TreasureType.GOLD:
-					GoldManager.Instance.Add(tcontent.amount);
+					GoldManager.Instance.Add(content.amount);
                     // The D4 format pads the index, so chest 3 becomes "TreasureFacebook0003".
-                    Messenger.Broadcast<int, string, string>("GoldEarned", tcontent.amount, "reward", "TreasureFacebook" + _currentIndexTreasure.ToString("D4"));
+                    Messenger.Broadcast<int, string, string>("GoldEarned", content.amount, "reward", "TreasureFacebook" + _currentIndexTreasure.ToString("D4"));
 				break;
 				case TreasureType.UNLOCK_POWERUP_1:
-					PowerUpsManager.Instance.AddPowerUps(PowerUpType.PINCER, tcontent.amount, "reward", "TreasureFacebook" + _currentIndexTreasure.ToString("D4"));
+					PowerUpsManager.Instance.AddPowerUps(PowerUpType.PINCER, content.amount, "reward", "TreasureFacebook" + _currentIndexTreasure.ToString("D4"));
 				break;
 				case TreasureType.UNLOCK_POWERUP_2:
-                    // This power-up grants one random letter and ignores tcontent.amount. "A" is
+                    // This power-up grants one random letter and ignores content.amount. "A" is
                     // used if the score table is empty.
-                    List<string> lettersDict = new List<string>(Letter.letterScores.Keys);
-                    ListShuffle.Shuffle(lettersDict);
-                    PowerUpsManager.Instance.AddExtraLetter((lettersDict.Count > 0) ? lettersDict[0] : "A", 1, "reward", "TreasureFacebook" + _currentIndexTreasure.ToString("D4"));
+                    List<string> letters = new List<string>(Letter.letterScores.Keys);
+                    ListShuffle.Shuffle(letters);
+                    PowerUpsManager.Instance.AddExtraLetter((letters.Count > 0) ? letters[0] : "A", 1, "reward", "TreasureFacebook" + _currentIndexTreasure.ToString("D4"));
                     break;
 				case TreasureType.UNLOCK_POWERUP_3:
-					PowerUpsManager.Instance.AddPowerUps(PowerUpType.SHUFFLE, tcontent.amount, "reward", "TreasureFacebook" + _currentIndexTreasure.ToString("D4"));
+					PowerUpsManager.Instance.AddPowerUps(PowerUpType.SHUFFLE, content.amount, "reward", "TreasureFacebook" + _currentIndexTreasure.ToString("D4"));
 				break;
 			}
 		}
@@ -406,12 +406,12 @@ public class FacebookGiftsManager : MonoBehaviour
 			_currentFriendInvitation.givenOrder = _currentIndexTreasure;
 			
 			//save in both local and parse data
-			foreach(FriendInvitation temporal in FacebookManager.Instance.userProfile.friendsInvited)
+			foreach(FriendInvitation invitation in FacebookManager.Instance.userProfile.friendsInvited)
 			{
-				if(temporal.friendId == _currentFriendInvitation.friendId)
+				if(invitation.friendId == _currentFriendInvitation.friendId)
 				{
-					temporal.giftGiven = true;
-					temporal.givenOrder = _currentIndexTreasure;
+					invitation.giftGiven = true;
+					invitation.givenOrder = _currentIndexTreasure;
 				}
 			}
 		}
@@ -425,7 +425,7 @@ public class FacebookGiftsManager : MonoBehaviour
 		TreasureInIsland currentTreasureObject = treasuresInIsland[_currentIndexTreasure];
 
 		//send chest photo to list of opened treasures as a sample of which friend has already been rewarded
-		GameObject newChestPhoto = (GameObject)Instantiate(chestPhotoPrefab);
+		GameObject newChestPhoto = Instantiate(chestPhotoPrefab);
 		newChestPhoto.transform.position = facebookPopUpGift.photo.position;
         newChestPhoto.transform.localScale = facebookPopUpGift.photo.lossyScale;
         TravelParticle travelParticle = newChestPhoto.AddComponent<TravelParticle>();
