@@ -104,24 +104,24 @@ public class FacebookRequestsPopover : Popover {
 	
 	public void OnClickSendButton() {
 		// Invite all friends selected
-		List<string> array = new List<string>();
+		List<string> friendIds = new List<string>();
 		// Only the rows built are considered, so friends beyond the row limit are never sent a
 		// request.
 		if(_friends != null){
 			foreach(FacebookRequestsFriend friend in _friends){
 				if(friend.selected){
-					array.Add(friend.GetID());
+					friendIds.Add(friend.GetID());
 				}
 			}
 		}
 
-		if(array.Count > 0){
+		if(friendIds.Count > 0){
 			if(_type == FacebookRequestsPopoverType.INVITE){
-				FB.AppRequest(Singleton<LocalizationManager>.Instance.GetText("INVITE_MESSAGE"), array.ToArray(), null, null, null, string.Empty, Singleton<LocalizationManager>.Instance.GetText("INVITE_TITLE"), InviteCallback);
+				FB.AppRequest(Singleton<LocalizationManager>.Instance.GetText("INVITE_MESSAGE"), friendIds.ToArray(), null, null, null, string.Empty, Singleton<LocalizationManager>.Instance.GetText("INVITE_TITLE"), InviteCallback);
 			}else if(_type == FacebookRequestsPopoverType.LIVES) {
-				FB.AppRequest(Singleton<LocalizationManager>.Instance.GetText("SEND_LIVES_MESSAGE"), OGActionType.SEND, NewLifeProfile, array.ToArray(), string.Empty, Singleton<LocalizationManager>.Instance.GetText("SEND_LIVES_TITLE"), SendLivesCallback);
+				FB.AppRequest(Singleton<LocalizationManager>.Instance.GetText("SEND_LIVES_MESSAGE"), OGActionType.SEND, NewLifeProfile, friendIds.ToArray(), string.Empty, Singleton<LocalizationManager>.Instance.GetText("SEND_LIVES_TITLE"), SendLivesCallback);
 			}else{
-				FB.AppRequest(Singleton<LocalizationManager>.Instance.GetText("ASK_FOR_LIVE_MESSAGE"), OGActionType.ASKFOR, NewLifeProfile, array.ToArray(), string.Empty, Singleton<LocalizationManager>.Instance.GetText("ASK_FOR_LIVE_TITLE"), AskForLivesCallback);
+				FB.AppRequest(Singleton<LocalizationManager>.Instance.GetText("ASK_FOR_LIVE_MESSAGE"), OGActionType.ASKFOR, NewLifeProfile, friendIds.ToArray(), string.Empty, Singleton<LocalizationManager>.Instance.GetText("ASK_FOR_LIVE_TITLE"), AskForLivesCallback);
 			}
 			// Hides only when someone was ticked; with none ticked the popup stays open.
 			Hide();
