@@ -62,15 +62,15 @@ public class MessagesGiftsListener : Singleton<MessagesGiftsListener>
 
             if (host == "sendgift")
             {
-                Dictionary<string, string> dictionary = UriHelper.DecodeQueryParameters(uri);
+                Dictionary<string, string> parameters = UriHelper.DecodeQueryParameters(uri);
 
-                if (dictionary.ContainsKey("gift"))
+                if (parameters.ContainsKey("gift"))
                 {
-                    int amount = dictionary.ContainsKey("amount") ? Convert.ToInt32(dictionary["amount"]) : 1;
-                    string type = dictionary.ContainsKey("type") ? dictionary["type"] : null;
-                    string id = dictionary.ContainsKey("id") ? dictionary["id"] : null;
+                    int amount = parameters.ContainsKey("amount") ? Convert.ToInt32(parameters["amount"]) : 1;
+                    string type = parameters.ContainsKey("type") ? parameters["type"] : null;
+                    string id = parameters.ContainsKey("id") ? parameters["id"] : null;
 
-                    Gift(dictionary["gift"], amount, type, id);
+                    Gift(parameters["gift"], amount, type, id);
                 }
             }
         }
@@ -103,12 +103,12 @@ public class MessagesGiftsListener : Singleton<MessagesGiftsListener>
 			// GIFTING 1 EXTRA LETTER = GIFT 3 EXTRA LETTERS (WITH VOWELS)
 			if (powerUpType == PowerUpType.EXTRA_LETTERS)
 			{
-				List<string> list = new List<string>(Letter.letterScores.Keys);
-				list.Shuffle();
+				List<string> letters = new List<string>(Letter.letterScores.Keys);
+				letters.Shuffle();
 				
 				for (var i = 0; i < amount; i++) 
 				{
-					Singleton<PowerUpsManager>.Instance.AddExtraLetter(list.Count > i ? list[i] : "A", 1, "gift", "iMessage");
+					Singleton<PowerUpsManager>.Instance.AddExtraLetter(letters.Count > i ? letters[i] : "A", 1, "gift", "iMessage");
 				}
 			}
 			else
