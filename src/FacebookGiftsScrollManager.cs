@@ -67,7 +67,7 @@ public class FacebookGiftsScrollManager : MonoBehaviour
                 // chests instead.
                 if (!invitation.giftGiven)
                 {
-                    newElement = (ScrollContentElement)Instantiate(prefabContentElement);
+                    newElement = Instantiate(prefabContentElement);
                     newElement.profileImage.LoadUserImage(invitation.friendId, string.Empty);
                     newElement.friendID = invitation.friendId;
                     _listElements.Add(newElement);
@@ -110,16 +110,16 @@ public class FacebookGiftsScrollManager : MonoBehaviour
 	private IEnumerator Move( Vector2 destination )
 	{
 		RectTransform m_RectTransform = footer.GetComponent<RectTransform>();
-		float tiempotranscurrido = 0.0f;
+		float elapsed = 0.0f;
 		
-		while (tiempotranscurrido < 0.5f)
+		while (elapsed < 0.5f)
 		{
 			yield return null;
-			tiempotranscurrido += Time.deltaTime;
+			elapsed += Time.deltaTime;
 			// The lerp starts each frame from the current position, so it eases out and reaches
 			// the destination once elapsed time hits 0.5 s. The assignment after the loop snaps it
 			// exactly there.
-			m_RectTransform.anchoredPosition = Vector2.Lerp (m_RectTransform.anchoredPosition, destination, tiempotranscurrido/ 0.5f);
+			m_RectTransform.anchoredPosition = Vector2.Lerp (m_RectTransform.anchoredPosition, destination, elapsed/ 0.5f);
 		}
 		
 		m_RectTransform.anchoredPosition = destination;
