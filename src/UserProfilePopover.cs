@@ -69,14 +69,14 @@ public class UserProfilePopover : Popover {
 	}
 
 	IEnumerator AnimDelay(){
-		Animator a = GetComponent<Animator> ();
+		Animator animator = GetComponent<Animator> ();
 
 		// Waits a step so Hide's animation is the current state, then shows invites once it is 90%
 		// done; with no Animator they show at once.
 		yield return new WaitForFixedUpdate();
 
-		if(a != null) {
-			while(a.GetCurrentAnimatorStateInfo(0).normalizedTime < .9f)
+		if(animator != null) {
+			while(animator.GetCurrentAnimatorStateInfo(0).normalizedTime < .9f)
 			{
 				yield return null;
 			}
@@ -90,10 +90,10 @@ public class UserProfilePopover : Popover {
 
 		//Filter those who don't play the game
 		if (FacebookManager.Instance.userProfile.friends != null) {
-			foreach (FacebookProfile fp in friendsList) {
+			foreach (FacebookProfile friend in friendsList) {
 				// Friends without both words don't play and are left out.
-				if (fp.bestWord != null && fp.longuestWord != null) {
-					fullList.Add (fp);
+				if (friend.bestWord != null && friend.longuestWord != null) {
+					fullList.Add (friend);
 				}
 			}
 			if (FacebookManager.Instance.userProfile.longuestWord != null) {
@@ -122,12 +122,12 @@ public class UserProfilePopover : Popover {
 			}
 		} else if (MultiUserPlayerPrefs.HasKey("longuestWord")) {
 			//If there is no user profile
-			FacebookProfile fb = new FacebookProfile();
-			fb.longuestWord = MultiUserPlayerPrefs.GetString("longuestWord");
-			fb.bestWord = BestWord.Deserialize(MultiUserPlayerPrefs.GetString("bestWord"));
+			FacebookProfile localProfile = new FacebookProfile();
+			localProfile.longuestWord = MultiUserPlayerPrefs.GetString("longuestWord");
+			localProfile.bestWord = BestWord.Deserialize(MultiUserPlayerPrefs.GetString("bestWord"));
 			// The score comes from its own key and overrides whatever the deserialized word held.
-			fb.bestWord.score = MultiUserPlayerPrefs.GetInt ("bestWordScore");
-			fullList.Add(fb);
+			localProfile.bestWord.score = MultiUserPlayerPrefs.GetInt ("bestWordScore");
+			fullList.Add(localProfile);
 		}
 
 		// Detached so they are neither counted in childCount nor destroyed below; they are
@@ -148,7 +148,7 @@ public class UserProfilePopover : Popover {
 					wordHighScore = rankingContainer.GetChild (i).GetComponent<BestWordScore> ();
 				}
 			} else {
-				wordHighScore = ((GameObject)Instantiate (highScorePrefab)).GetComponent<BestWordScore> ();
+				wordHighScore = Instantiate (highScorePrefab).GetComponent<BestWordScore> ();
 				wordHighScore.transform.SetParent (rankingContainer);
 				wordHighScore.transform.localScale = Vector3.one;
 			}
@@ -174,13 +174,13 @@ public class UserProfilePopover : Popover {
 	}
 
 	void UpdateRank(){
-		UserProfileRank r = UserProfileRanks.Instance.Current ();
-		rankName.text = LocalizationManager.Instance.GetText (r.rankName);
+		UserProfileRank rank = UserProfileRanks.Instance.Current ();
+		rankName.text = LocalizationManager.Instance.GetText (rank.rankName);
 		// Percent through the rank's level range: levels 10 to 20 at level 15 gives 50, and the
 		// text shows the 50 left. Levels below minLevel clamp to 0.
-		int rankProgression = Mathf.Max(0, (int)(100f * (LevelsManager.Instance.currentUserLevel - r.minLevel) / (r.maxLevel - r.minLevel)));
+		int rankProgression = Mathf.Max(0, (int)(100f * (LevelsManager.Instance.currentUserLevel - rank.minLevel) / (rank.maxLevel - rank.minLevel)));
 		rankSlider.normalizedValue = rankProgression/100f;
 		rankProgressionText.text = LocalizationManager.Instance.GetFormattedText("RANK_PROGRESSION", 100 - rankProgression);
-		rankImage.sprite = r.image;
+		rankImage.sprite = rank.image;
 	}
 }
