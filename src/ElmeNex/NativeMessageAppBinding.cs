@@ -43,9 +43,9 @@ namespace ElmeNex
             {
                 if (instance == null) 
                 {
-                    GameObject _o = new GameObject("NativeMessageAppBinding");
-                    DontDestroyOnLoad(_o);
-                    instance = _o.AddComponent<NativeMessageAppBinding>();
+                    GameObject bindingObject = new GameObject("NativeMessageAppBinding");
+                    DontDestroyOnLoad(bindingObject);
+                    instance = bindingObject.AddComponent<NativeMessageAppBinding>();
                     implementation = new NativeMessageAppEditor(); // this platform's bridge
                 }
                 return instance;
@@ -79,10 +79,10 @@ namespace ElmeNex
 
 		public bool IsAvailable()
 		{
-			bool res = false;
+			bool available = false;
 			if (NativeMessageAppBinding.implementation != null)
-                res = NativeMessageAppBinding.implementation.IsAvailable();
-            return res;
+                available = NativeMessageAppBinding.implementation.IsAvailable();
+            return available;
 		}
 
 		public void GameReady()
