@@ -58,15 +58,15 @@ public class FacebookPicture : MonoBehaviour {
 	private IEnumerator LoadUserImageWithUserIDCoroutine(string userId){
 		// The size requested comes from the default sprite, so defaultSprite must be set (directly
 		// or through defaultSpriteUI) before this runs.
-		WWW url = new WWW("https://graph.facebook.com/" + userId + "/picture?redirect=false&width=" + defaultSprite.rect.width + "&height=" + defaultSprite.rect.height );
-		yield return url;
+		WWW request = new WWW("https://graph.facebook.com/" + userId + "/picture?redirect=false&width=" + defaultSprite.rect.width + "&height=" + defaultSprite.rect.height );
+		yield return request;
 		Dictionary<string,object> response = null;
 		try{
-			if(!string.IsNullOrEmpty(url.text)){
-				response = Json.Deserialize(url.text) as Dictionary<string,object>;
+			if(!string.IsNullOrEmpty(request.text)){
+				response = Json.Deserialize(request.text) as Dictionary<string,object>;
 			}
 		}catch(System.Exception e){
-			string errorMessage = "[FacebookPicture] LoadUserImageWithUserIDCoroutine: " + url.text + ", Stacktrace: " + e.ToString();
+			string errorMessage = "[FacebookPicture] LoadUserImageWithUserIDCoroutine: " + request.text + ", Stacktrace: " + e.ToString();
 			Messenger.Broadcast<string>("BugDetected", errorMessage);
 		}
 
@@ -90,14 +90,14 @@ public class FacebookPicture : MonoBehaviour {
 
 			spriteCreated = _picturesCache[pictureUrl];
 		}else{
-			WWW url = new WWW(pictureUrl);
-			yield return url;
+			WWW request = new WWW(pictureUrl);
+			yield return request;
 			// Not loaded (no network): the default picture stays, and nothing is cached, so a later load tries again.
-			if(!string.IsNullOrEmpty(url.error)){
+			if(!string.IsNullOrEmpty(request.error)){
 				yield break;
 			}
 			
-			spriteCreated = Sprite.Create(url.texture, new Rect(0f, 0f, url.texture.width, url.texture.height), new Vector2(0.5f, 0.5f));
+			spriteCreated = Sprite.Create(request.texture, new Rect(0f, 0f, request.texture.width, request.texture.height), new Vector2(0.5f, 0.5f));
 			_picturesCache[pictureUrl] = spriteCreated;
 		}
 
