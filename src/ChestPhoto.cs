@@ -44,14 +44,14 @@ public class ChestPhoto : MonoBehaviour {
     /// </summary>
     IEnumerator ScaleCheck()
     {
-        float t = 0;
-        float time = 0.35f;
+        float elapsed = 0;
+        float duration = 0.35f;
 
-        while (t < time)
+        while (elapsed < duration)
         {
             yield return null;
-            t += Time.deltaTime;
-            check.localScale = Vector3.Lerp(Vector3.zero, _scale, Mathf.Clamp01(t / time));
+            elapsed += Time.deltaTime;
+            check.localScale = Vector3.Lerp(Vector3.zero, _scale, Mathf.Clamp01(elapsed / duration));
         }
 
         check.localScale = _scale;
