@@ -5,19 +5,17 @@ public static class UtilsEvent
 {
 	public static int GetLevelNumberEvent(int currentLevel)
 	{
-		// Integer division happens before the float cast, so this is the whole number of fives;
+		// An integer division, so this is the whole number of fives;
 		// for level 12 it gives 2, and the result is 10.
-		float divide = (currentLevel / 5);
-		int newCal = currentLevel - (int)divide;
-		return newCal;
+		int fives = currentLevel / 5;
+		return currentLevel - fives;
 	}
 	
 	public static int GetLevelNumberEventinvert(int currentLevel)
 	{
 		// For 10 this adds 2 and returns 12. It inverts the other method only where no multiple of
 		// five is crossed.
-		float divide = (currentLevel / 5);
-		int newCal = currentLevel + (int)divide;
-		return newCal;
+		int fives = currentLevel / 5;
+		return currentLevel + fives;
 	}
 }
