@@ -98,7 +98,7 @@ public class MapManagerEvent : MonoBehaviour {
 			// Buttons are reused by position across calls, so a second update rebinds them rather
 			// than duplicating them.
 			if (_levelButtons.Count <= index) {
-				levelButton = Instantiate(levelButtonPrefab) as GameObject;
+				levelButton = Instantiate(levelButtonPrefab);
                 _levelButtons.Add(levelButton.GetComponent<LevelButtonEvent>());
 			} else {
 				levelButton = _levelButtons[index].gameObject;
@@ -266,13 +266,13 @@ public class MapManagerEvent : MonoBehaviour {
 		// least 1.
 		int index = UtilsEvent.GetLevelNumberEvent(Singleton<LevelsManager>.Instance.currentUserLevel) - 1;
 		_levelButtons[Singleton<LevelsManager>.Instance.currentUserLevel - 1].gameObject.SetActive(false);
-		GameObject part = null;
+		GameObject particleObject = null;
 
 		if (currentEventType != 2 && riverController != null) {
 			// The particle plays only when the zone is not already showing.
 			if (!riverController.zones [index].activeSelf) {
-				part = Instantiate(particle.gameObject, riverController.GetTransformZone(index).position, riverController.GetTransformZone(index).rotation) as GameObject;
-				part.transform.parent = transform;
+				particleObject = Instantiate(particle.gameObject, riverController.GetTransformZone(index).position, riverController.GetTransformZone(index).rotation);
+				particleObject.transform.parent = transform;
 			}
 		}
 
@@ -284,8 +284,8 @@ public class MapManagerEvent : MonoBehaviour {
         
         anim.Play("move" + (index + 1).ToString());
 
-        if(part != null) {
-			Destroy(part);
+        if(particleObject != null) {
+			Destroy(particleObject);
 		}
 	}
 
