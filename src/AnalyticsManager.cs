@@ -219,7 +219,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
 		GameAnalytics.NewDesignEvent(eventPrefix + "LevelDesign:Level" + Singleton<LevelsManager>.Instance.selectedLevel.number.ToString("D4") + ":Win:Continues", _numTimesThePlayerContinued);
 		// The value is the stored failure count for this level, not the total number of plays.
 		// Because LogOnce is used, only the first win per level per player is reported.
-		LogOnce(eventPrefix + "LevelDesign:Level" + Singleton<LevelsManager>.Instance.selectedLevel.number.ToString("D4") + ":Win:TimesPlayed", (float)TimesFailedLevel(Singleton<LevelsManager>.Instance.selectedLevel.number));
+		LogOnce(eventPrefix + "LevelDesign:Level" + Singleton<LevelsManager>.Instance.selectedLevel.number.ToString("D4") + ":Win:TimesPlayed", TimesFailedLevel(Singleton<LevelsManager>.Instance.selectedLevel.number));
 
 		if (_numTimesThePlayerContinued > 0) {
 			GameAnalytics.NewDesignEvent(eventPrefix + "LevelDesign:Continue:Win:Level" + Singleton<LevelsManager>.Instance.selectedLevel.number.ToString("D4"), _numTimesThePlayerContinued);
@@ -272,11 +272,11 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
 	void OnPowerUpsAdded(PowerUpType type, int amount, string sourceAndId)
 	{
 		string eventPrefix = Singleton<LevelsManager>.Instance.selectedLevel != null && Singleton<LevelsManager>.Instance.selectedLevel.isEvent ? "Event:" : string.Empty;
-		// sourceAndId must contain a "-". Without one, selector[1] throws. With more than one,
+		// sourceAndId must contain a "-". Without one, parts[1] throws. With more than one,
 		// only the first two pieces are used.
-		string[] selector = sourceAndId.Split("-".ToCharArray());
-		string source = selector[0];
-		string id = selector[1];
+		string[] parts = sourceAndId.Split("-".ToCharArray());
+		string source = parts[0];
+		string id = parts[1];
 		// Any type other than PINCER or EXTRA_LETTERS is reported as "shuffle".
 		string powerup = type == PowerUpType.PINCER ? "pincer" : type == PowerUpType.EXTRA_LETTERS ? "extraLetters" : "shuffle";
 
@@ -319,19 +319,19 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
 	void OnInAppPurchased(Purchase purchase)
 	{
 		// Adjust purchase event
-		string adjustPurchaseAmount;
-		// TryGetValue leaves adjustPurchaseAmount null for ids missing from the table, so unknown
+		string adjustPurchaseToken;
+		// TryGetValue leaves adjustPurchaseToken null for ids missing from the table, so unknown
 		// products skip the attribution event but still reach Facebook and GameAnalytics below.
-		adjustTokensForInAppIds.TryGetValue(purchase.inAppId, out adjustPurchaseAmount);
+		adjustTokensForInAppIds.TryGetValue(purchase.inAppId, out adjustPurchaseToken);
 
-		if (adjustPurchaseAmount != null) {
+		if (adjustPurchaseToken != null) {
 			if (Singleton<LevelsManager>.Instance.selectedLevel != null) {
 				var adjustParameters = new Dictionary<string, string>();
 				adjustParameters.Add("Level", Singleton<LevelsManager>.Instance.selectedLevel.number.ToString("D4"));
-				Adjust.trackEvent(adjustPurchaseAmount, adjustParameters);
+				Adjust.trackEvent(adjustPurchaseToken, adjustParameters);
 			} else {
 				// Without a selected level, the attribution event is sent with no Level parameter.
-				Adjust.trackEvent(adjustPurchaseAmount, null);
+				Adjust.trackEvent(adjustPurchaseToken, null);
 			}
 		}
 
@@ -339,11 +339,11 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
 		FB.LogPurchase(purchase.amount, purchase.currencyIsoCode);
 
 		// Analytics purchase event
-		string[] selector = purchase.inAppId.Split(".".ToCharArray());
+		string[] idParts = purchase.inAppId.Split(".".ToCharArray());
 		// The gold amount is taken from the last dot-separated part of the in-app id, cut at the
 		// first "x". For example "com.peltara.letters.150xgold" gives "150xgold", then "150",
 		// then 150. Any id without a leading number in that part makes int.Parse throw.
-		string[] tokens = selector [selector.Length - 1].Split("x".ToCharArray());
+		string[] tokens = idParts [idParts.Length - 1].Split("x".ToCharArray());
 		int goldBought = int.Parse(tokens[0]);
 
 		string json = null;
@@ -460,7 +460,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
 			// Facebook fans count
 			LogOnce("Social:LogIn");
 			// Lives available are recorded only on the player's first login, because of LogOnce.
-			LogOnce("Social:LogIn:UserStatus:LivesAvailable", (float)Singleton<LivesManager>.Instance.livesAvailable);
+			LogOnce("Social:LogIn:UserStatus:LivesAvailable", Singleton<LivesManager>.Instance.livesAvailable);
 		} else {
 			GameAnalytics.NewDesignEvent("Social:LogOut");
 		}
@@ -554,7 +554,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
 
 	void LogOnce(string eventName)
 	{
-		LogOnce(eventName, (string)null);
+		LogOnce(eventName, null);
 	}
 
 	void LogOnce(string eventName, float value)
