@@ -29,12 +29,12 @@ public class LocalNotificationsAndroid : ILocalNotifications
         }
 
         // Delay is relative to local time now; a past date gives a negative count of seconds.
-        TimeSpan ts = date.Subtract(DateTime.Now);
-        Debug.Log("Scheduling " + body + " after " + ts.TotalSeconds);
+        TimeSpan delay = date.Subtract(DateTime.Now);
+        Debug.Log("Scheduling " + body + " after " + delay.TotalSeconds);
 
         // The code doubles as the notification id, so a later schedule or cancel with the same
         // code targets this reminder.
-        EtceteraAndroid.scheduleNotification((long)ts.TotalSeconds, notificationsTitle, body, body, string.Empty, largeIconDrawableName, smallIconDrawableName, code);
+        EtceteraAndroid.scheduleNotification((long)delay.TotalSeconds, notificationsTitle, body, body, string.Empty, largeIconDrawableName, smallIconDrawableName, code);
     }
 
     public void CancelAllLocalNotifications()
