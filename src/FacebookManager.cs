@@ -816,12 +816,12 @@ public class FacebookManager : Singleton<FacebookManager> {
 		Dictionary<string, object> friendsDictionary = (Dictionary<string, object>)tempDataHolder;
 		
 		if(friendsDictionary != null && friendsDictionary.ContainsKey("data")) {
-			foreach (Dictionary<string, object> friendProfile in friendsDictionary["data"] as List<object>) {
+			foreach (Dictionary<string, object> friendData in friendsDictionary["data"] as List<object>) {
 				FacebookProfile friend = new FacebookProfile ();
-				friendProfile.TryGetValue ("id", out tempDataHolder);
+				friendData.TryGetValue ("id", out tempDataHolder);
 				friend.userID = (string)tempDataHolder;
 						
-				friendProfile.TryGetValue ("first_name", out tempDataHolder);
+				friendData.TryGetValue ("first_name", out tempDataHolder);
 				friend.userName = (string)tempDataHolder;
 						
 				this.userProfile.friends.Add (friend);
