@@ -210,8 +210,8 @@ public class FacebookGiftsManager : MonoBehaviour
         {
             // givenOrder is the chest index saved when the gift was collected. Reusing it keeps
             // each friend on the same chest even if Facebook returns friends in another order.
-            TreasureInIsland gift = treasuresInIsland[invitation.givenOrder];
-            gift.SetAndShowProfileImage(invitation.friendId);
+            TreasureInIsland chest = treasuresInIsland[invitation.givenOrder];
+            chest.SetAndShowProfileImage(invitation.friendId);
         }
     }
 
@@ -313,8 +313,8 @@ public class FacebookGiftsManager : MonoBehaviour
 	private void OpenChest()
 	{
 		// The list must hold more chests than the highest index reached, or this throws.
-		TreasureInIsland gift = treasuresInIsland[_currentIndexTreasure];
-		gift.GoToOpenPositionAnimationAndOpen(_currentTreasure, treasureToOpenTarget, OnTreasurePositionedAndOpened);
+		TreasureInIsland chest = treasuresInIsland[_currentIndexTreasure];
+		chest.GoToOpenPositionAnimationAndOpen(_currentTreasure, treasureToOpenTarget, OnTreasurePositionedAndOpened);
 	}
 	
     /// <summary>
@@ -330,8 +330,8 @@ public class FacebookGiftsManager : MonoBehaviour
     /// </summary>
 	void OnCollectPushed()
 	{
-		TreasureInIsland gift = treasuresInIsland[_currentIndexTreasure];
-		gift.Hide();
+		TreasureInIsland chest = treasuresInIsland[_currentIndexTreasure];
+		chest.Hide();
 		
 		bottomScrollManager.Show();
 		
