@@ -93,18 +93,18 @@ public class LevelButtonEvent : MonoBehaviour {
 	}
 
 	void ConfigureIcon(LevelType type, bool won, bool isHardLevel){
-		foreach(LevelButtonIcon item in icons){
+		foreach(LevelButtonIcon icon in icons){
 			// The first icon entry whose type matches wins. If none matches, the sprite stays as
 			// it is.
-			if(item.type == type){
+			if(icon.type == type){
 				// On a hard level the hard sprite replaces both the won and the default sprite.
 				if (isHardLevel)
 				{
-					iconRenderer.sprite = item.hardLevelSprite;
+					iconRenderer.sprite = icon.hardLevelSprite;
 				}
 				else
 				{
-					iconRenderer.sprite = won ? item.wonSprite : item.defaultSprite;
+					iconRenderer.sprite = won ? icon.wonSprite : icon.defaultSprite;
 				}	
 				break;
 			}
