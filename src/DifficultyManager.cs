@@ -28,33 +28,33 @@ public class DifficultyData
 	/// Requires the keys lettersFrequency, vocalsFrequency, blockingLettersFrequency, numVocals and
 	/// numConsonants. A missing key throws KeyNotFoundException.
 	/// </summary>
-	public static DifficultyData PopulateFromDictionary(string language, int level, Dictionary<string, object> difficultyData)
+	public static DifficultyData PopulateFromDictionary(string language, int level, Dictionary<string, object> values)
 	{
-		DifficultyData difficultyData2 = new DifficultyData();
-		difficultyData2.language = language;
-		difficultyData2.level = level;
-		difficultyData2.lettersFrequency = CreateFrequenciesDictionary(difficultyData["lettersFrequency"]);
-		difficultyData2.vocalsFrequency = CreateFrequenciesDictionary(difficultyData["vocalsFrequency"]);
-		difficultyData2.blockingLettersFrequency = CreateFrequenciesDictionary(difficultyData["blockingLettersFrequency"]);
-		difficultyData2.minVocalsInScene = Convert.ToInt32(difficultyData["numVocals"]);
-		difficultyData2.minConsonantsInScene = Convert.ToInt32(difficultyData["numConsonants"]);
+		DifficultyData difficultyData = new DifficultyData();
+		difficultyData.language = language;
+		difficultyData.level = level;
+		difficultyData.lettersFrequency = CreateFrequenciesDictionary(values["lettersFrequency"]);
+		difficultyData.vocalsFrequency = CreateFrequenciesDictionary(values["vocalsFrequency"]);
+		difficultyData.blockingLettersFrequency = CreateFrequenciesDictionary(values["blockingLettersFrequency"]);
+		difficultyData.minVocalsInScene = Convert.ToInt32(values["numVocals"]);
+		difficultyData.minConsonantsInScene = Convert.ToInt32(values["numConsonants"]);
 		// Consonant odds start from the letter odds. The five lowercase vowels are removed and
 		// their total is shared evenly among the rest. E.g. vowels summing 0.4 over 20 consonants
 		// add 0.02 each. All five vowel keys must exist.
-		difficultyData2.consonantsFrequency = new Dictionary<string, float>(difficultyData2.lettersFrequency);
-		float num = difficultyData2.consonantsFrequency["a"] + difficultyData2.consonantsFrequency["e"] + difficultyData2.consonantsFrequency["i"] + difficultyData2.consonantsFrequency["o"] + difficultyData2.consonantsFrequency["u"];
-		difficultyData2.consonantsFrequency.Remove("a");
-		difficultyData2.consonantsFrequency.Remove("e");
-		difficultyData2.consonantsFrequency.Remove("i");
-		difficultyData2.consonantsFrequency.Remove("o");
-		difficultyData2.consonantsFrequency.Remove("u");
-		float num2 = num / (float)difficultyData2.consonantsFrequency.Count;
-		List<string> list = new List<string>(difficultyData2.consonantsFrequency.Keys);
-		foreach (string item in list)
+		difficultyData.consonantsFrequency = new Dictionary<string, float>(difficultyData.lettersFrequency);
+		float vowelsTotal = difficultyData.consonantsFrequency["a"] + difficultyData.consonantsFrequency["e"] + difficultyData.consonantsFrequency["i"] + difficultyData.consonantsFrequency["o"] + difficultyData.consonantsFrequency["u"];
+		difficultyData.consonantsFrequency.Remove("a");
+		difficultyData.consonantsFrequency.Remove("e");
+		difficultyData.consonantsFrequency.Remove("i");
+		difficultyData.consonantsFrequency.Remove("o");
+		difficultyData.consonantsFrequency.Remove("u");
+		float vowelShare = vowelsTotal / difficultyData.consonantsFrequency.Count;
+		List<string> consonants = new List<string>(difficultyData.consonantsFrequency.Keys);
+		foreach (string consonant in consonants)
 		{
-			difficultyData2.consonantsFrequency[item] += num2;
+			difficultyData.consonantsFrequency[consonant] += vowelShare;
 		}
-		return difficultyData2;
+		return difficultyData;
 	}
 
 	/// <summary>
@@ -62,13 +62,13 @@ public class DifficultyData
 	/// </summary>
 	private static Dictionary<string, float> CreateFrequenciesDictionary(object raw)
 	{
-		Dictionary<string, float> dictionary = new Dictionary<string, float>();
-		Dictionary<string, object> dictionary2 = raw as Dictionary<string, object>;
-		foreach (string key in dictionary2.Keys)
+		Dictionary<string, float> frequencies = new Dictionary<string, float>();
+		Dictionary<string, object> values = raw as Dictionary<string, object>;
+		foreach (string key in values.Keys)
 		{
-			dictionary.Add(key, Convert.ToSingle(dictionary2[key]));
+			frequencies.Add(key, Convert.ToSingle(values[key]));
 		}
-		return dictionary;
+		return frequencies;
 	}
 }
 public class DifficultyManager : Singleton<DifficultyManager>
@@ -97,34 +97,34 @@ public class DifficultyManager : Singleton<DifficultyManager>
 	{
 		difficulties = new Dictionary<string, Dictionary<int, DifficultyData>>();
 		string config = Singleton<ConfigFilesManager>.Instance.GetConfig("difficulties");
-		Dictionary<string, object> dictionary = Json.Deserialize(config) as Dictionary<string, object>;
-		foreach (string key2 in dictionary.Keys)
+		Dictionary<string, object> languages = Json.Deserialize(config) as Dictionary<string, object>;
+		foreach (string language in languages.Keys)
 		{
-			Dictionary<int, DifficultyData> dictionary2 = new Dictionary<int, DifficultyData>();
-			Dictionary<string, object> dictionary3 = dictionary[key2] as Dictionary<string, object>;
-			foreach (string key3 in dictionary3.Keys)
+			Dictionary<int, DifficultyData> levels = new Dictionary<int, DifficultyData>();
+			Dictionary<string, object> levelsData = languages[language] as Dictionary<string, object>;
+			foreach (string levelKey in levelsData.Keys)
 			{
-				Dictionary<string, object> dictionary4 = dictionary3[key3] as Dictionary<string, object>;
-				if (int.Parse(key3) == 0)
+				Dictionary<string, object> levelData = levelsData[levelKey] as Dictionary<string, object>;
+				if (int.Parse(levelKey) == 0)
 				{
-					if (!(Singleton<LocalizationManager>.Instance.language == key2))
+					if (Singleton<LocalizationManager>.Instance.language != language)
 					{
 						continue;
 					}
 					Letter.letterScores = new Dictionary<string, int>();
-					foreach (KeyValuePair<string, object> item in dictionary4)
+					foreach (KeyValuePair<string, object> letterScore in levelData)
 					{
-						Letter.letterScores[item.Key.ToLower()] = Convert.ToInt32(item.Value);
+						Letter.letterScores[letterScore.Key.ToLower()] = Convert.ToInt32(letterScore.Value);
 					}
 					Letter.letterScores[" "] = 0;
 				}
 				else
 				{
-					DifficultyData value = DifficultyData.PopulateFromDictionary(key2, int.Parse(key3), dictionary4);
-					dictionary2[int.Parse(key3)] = value;
+					DifficultyData difficultyData = DifficultyData.PopulateFromDictionary(language, int.Parse(levelKey), levelData);
+					levels[int.Parse(levelKey)] = difficultyData;
 				}
 			}
-			difficulties[key2] = dictionary2;
+			difficulties[language] = levels;
 		}
 	}
 
@@ -138,11 +138,11 @@ public class DifficultyManager : Singleton<DifficultyManager>
 	/// </summary>
 	public float GetDifficultyFactor(int levelNumber)
 	{
-		int num = Singleton<AnalyticsManager>.Instance.TimesFailedLevel(levelNumber);
-		int num2 = Singleton<GameConfigManager>.Instance.MinDifficultyForLevel(levelNumber);
-		int num3 = Singleton<GameConfigManager>.Instance.MaxDifficultyForLevel(levelNumber);
-		num = Mathf.Clamp(num, num2, num3);
-		return num3 == num2 ? 0f : Mathf.Clamp01(((float)num - (float)num2) / ((float)num3 - (float)num2));
+		int timesFailed = Singleton<AnalyticsManager>.Instance.TimesFailedLevel(levelNumber);
+		int minDifficulty = Singleton<GameConfigManager>.Instance.MinDifficultyForLevel(levelNumber);
+		int maxDifficulty = Singleton<GameConfigManager>.Instance.MaxDifficultyForLevel(levelNumber);
+		timesFailed = Mathf.Clamp(timesFailed, minDifficulty, maxDifficulty);
+		return maxDifficulty == minDifficulty ? 0f : Mathf.Clamp01(((float)timesFailed - minDifficulty) / ((float)maxDifficulty - minDifficulty));
 	}
 
 	public Dictionary<string, float> LettersFrequency(int row = 0, int column = 0, int difficulty = -1)
@@ -185,42 +185,42 @@ public class DifficultyManager : Singleton<DifficultyManager>
 	private object GetData(DataParameterType type, int row, int column, int difficulty)
 	{
 		object data = null;
-		string text = Singleton<LocalizationManager>.Instance.language;
-		if (!difficulties.ContainsKey(text))
+		string language = Singleton<LocalizationManager>.Instance.language;
+		if (!difficulties.ContainsKey(language))
 		{
-			text = "EN";
+			language = "EN";
 		}
-		difficulties.TryGetValue(text, out Dictionary<int, DifficultyData> value);
-		if (value != null)
+		difficulties.TryGetValue(language, out Dictionary<int, DifficultyData> levels);
+		if (levels != null)
 		{
 			int difficultyForCell = level.GetDifficultyForCell(row, column);
 			if (difficulty != -1)
 			{
 				difficultyForCell = difficulty;
 			}
-			difficultyForCell = Mathf.Clamp(difficultyForCell, 1, MaxDifficulty(new List<int>(value.Keys)));
-			value.TryGetValue(difficultyForCell, out DifficultyData value2);
-			if (value2 != null)
+			difficultyForCell = Mathf.Clamp(difficultyForCell, 1, MaxDifficulty(new List<int>(levels.Keys)));
+			levels.TryGetValue(difficultyForCell, out DifficultyData difficultyData);
+			if (difficultyData != null)
 			{
 				switch (type)
 				{
 				case DataParameterType.LETTERS_FREQUENCY:
-					data = value2.lettersFrequency;
+					data = difficultyData.lettersFrequency;
 					break;
 				case DataParameterType.VOCALS_FREQUENCY:
-					data = value2.vocalsFrequency;
+					data = difficultyData.vocalsFrequency;
 					break;
 				case DataParameterType.CONSONANTS_FREQUENCY:
-					data = value2.consonantsFrequency;
+					data = difficultyData.consonantsFrequency;
 					break;
 				case DataParameterType.MIN_VOCALS_IN_SCENE:
-					data = value2.minVocalsInScene;
+					data = difficultyData.minVocalsInScene;
 					break;
 				case DataParameterType.MIN_CONSONANTS_IN_SCENE:
-					data = value2.minConsonantsInScene;
+					data = difficultyData.minConsonantsInScene;
 					break;
 				case DataParameterType.BLOCKING_LETTERS_FREQUENCY:
-					data = value2.blockingLettersFrequency;
+					data = difficultyData.blockingLettersFrequency;
 					break;
 				}
 			}
@@ -230,11 +230,11 @@ public class DifficultyManager : Singleton<DifficultyManager>
 
 	private int MaxDifficulty(List<int> difficulties)
 	{
-		int num = 0;
-		foreach (int item in difficulties)
+		int max = 0;
+		foreach (int difficulty in difficulties)
 		{
-			num = Mathf.Max(num, item);
+			max = Mathf.Max(max, difficulty);
 		}
-		return num;
+		return max;
 	}
 }
