@@ -70,25 +70,25 @@ public class DictionaryManager : Singleton<DictionaryManager>
 	private int AddWord(char[] characters, int characterToAddIndex, DictionaryNode node)
 	{
 		int result = 0;
-		char key = characters[characterToAddIndex];
-		DictionaryNode value = null;
-		node.hangingWords.TryGetValue(key, out value);
-		if (value == null)
+		char character = characters[characterToAddIndex];
+		DictionaryNode child = null;
+		node.hangingWords.TryGetValue(character, out child);
+		if (child == null)
 		{
-			value = new DictionaryNode();
-			value.letter = key;
-			node.hangingWords.Add(key, value);
+			child = new DictionaryNode();
+			child.letter = character;
+			node.hangingWords.Add(character, child);
 		}
 		if (characterToAddIndex == characters.Length - 1)
 		{
-			value.isWord = true;
+			child.isWord = true;
 			result = 1;
 		}
 		else
 		{
-			result = AddWord(characters, characterToAddIndex + 1, value);
+			result = AddWord(characters, characterToAddIndex + 1, child);
 		}
-		value = null;
+		child = null;
 		return result;
 	}
 
@@ -107,7 +107,7 @@ public class DictionaryManager : Singleton<DictionaryManager>
 	{
 		char[] result = null;
 		Dictionary<string, bool> words = Singleton<WordsManager>.Instance.words;
-		int count2 = 0;
+		int count = 0;
 		foreach (string key in words.Keys)
 		{
 			char[] characters = key.ToUpper().ToCharArray();
@@ -120,9 +120,9 @@ public class DictionaryManager : Singleton<DictionaryManager>
 					break;
 				}
 			}
-			count2++;
+			count++;
 			// Yields every 20000 keys. The broadcast carries null when nothing matched.
-			if (count2 % 20000 == 0)
+			if (count % 20000 == 0)
 			{
 				yield return null;
 			}
@@ -138,18 +138,18 @@ public class DictionaryManager : Singleton<DictionaryManager>
 
 	public List<char> FindWordDeprecated(char initial)
 	{
-		List<char> list = new List<char>();
-		DictionaryNode value = null;
-		rootNode.hangingWords.TryGetValue(initial, out value);
-		if (value != null)
+		List<char> word = new List<char>();
+		DictionaryNode initialNode = null;
+		rootNode.hangingWords.TryGetValue(initial, out initialNode);
+		if (initialNode != null)
 		{
 			List<char> partialResult = new List<char>
 			{
 				initial
 			};
-			list = FindWordRecursive(partialResult, value, minWordLength, int.MaxValue);
+			word = FindWordRecursive(partialResult, initialNode, minWordLength, int.MaxValue);
 		}
-		return list;
+		return word;
 	}
 
 	/// <summary>
@@ -158,32 +158,32 @@ public class DictionaryManager : Singleton<DictionaryManager>
 	/// </summary>
 	private List<char> FindWordRecursive(List<char> partialResult, DictionaryNode node, int minLength, int maxLength)
 	{
-		List<char> list = new List<char>();
-		foreach (DictionaryNode value in node.hangingWords.Values)
+		List<char> word = new List<char>();
+		foreach (DictionaryNode child in node.hangingWords.Values)
 		{
-			if (value.available)
+			if (child.available)
 			{
-				string word = new string(partialResult.ToArray()) + value.letter;
-				if (value.isWord && partialResult.Count + 1 >= minLength && partialResult.Count + 1 <= maxLength && Singleton<WordsManager>.Instance.IsValid(word))
+				string candidate = new string(partialResult.ToArray()) + child.letter;
+				if (child.isWord && partialResult.Count + 1 >= minLength && partialResult.Count + 1 <= maxLength && Singleton<WordsManager>.Instance.IsValid(candidate))
 				{
-					list.AddRange(partialResult);
-					list.Add(value.letter);
+					word.AddRange(partialResult);
+					word.Add(child.letter);
 					break;
 				}
 				if (partialResult.Count + 1 >= maxLength)
 				{
 					continue;
 				}
-				List<char> list2 = new List<char>(partialResult);
-				list2.Add(value.letter);
-				list = FindWordRecursive(list2, value, minLength, maxLength);
-				if (list.Count > 0)
+				List<char> childPartialResult = new List<char>(partialResult);
+				childPartialResult.Add(child.letter);
+				word = FindWordRecursive(childPartialResult, child, minLength, maxLength);
+				if (word.Count > 0)
 				{
 					break;
 				}
 			}
 		}
-		return list;
+		return word;
 	}
 
 	/// <summary>
@@ -193,15 +193,15 @@ public class DictionaryManager : Singleton<DictionaryManager>
 	public void SetLetters(List<char> letters)
 	{
 		availableLetters = new List<char>(letters);
-		List<char> letters2 = new List<char>(availableLetters);
-		UpdateDictionary(letters2, rootNode);
+		List<char> lettersLeft = new List<char>(availableLetters);
+		UpdateDictionary(lettersLeft, rootNode);
 	}
 
 	public void AddLetters(List<char> letters)
 	{
 		availableLetters.AddRange(letters);
-		List<char> letters2 = new List<char>(availableLetters);
-		UpdateDictionary(letters2, rootNode);
+		List<char> lettersLeft = new List<char>(availableLetters);
+		UpdateDictionary(lettersLeft, rootNode);
 	}
 
 	public void RemoveLetters(List<char> letters)
@@ -210,8 +210,8 @@ public class DictionaryManager : Singleton<DictionaryManager>
 		{
 			availableLetters.Remove(letter);
 		}
-		List<char> letters2 = new List<char>(availableLetters);
-		UpdateDictionary(letters2, rootNode);
+		List<char> lettersLeft = new List<char>(availableLetters);
+		UpdateDictionary(lettersLeft, rootNode);
 	}
 
 	/// <summary>
@@ -220,26 +220,26 @@ public class DictionaryManager : Singleton<DictionaryManager>
 	/// </summary>
 	private int UpdateDictionary(List<char> letters, DictionaryNode node)
 	{
-		int num = 0;
+		int availableWords = 0;
 		foreach (char key in node.hangingWords.Keys)
 		{
-			DictionaryNode dictionaryNode = node.hangingWords[key];
+			DictionaryNode child = node.hangingWords[key];
 			if (letters.Contains(key))
 			{
-				dictionaryNode.available = true;
-				List<char> list = new List<char>(letters);
-				list.Remove(key);
-				num += UpdateDictionary(list, dictionaryNode);
-				if (dictionaryNode.isWord)
+				child.available = true;
+				List<char> lettersLeft = new List<char>(letters);
+				lettersLeft.Remove(key);
+				availableWords += UpdateDictionary(lettersLeft, child);
+				if (child.isWord)
 				{
-					num++;
+					availableWords++;
 				}
 				continue;
 			}
-			dictionaryNode.available = false;
-			num -= dictionaryNode.availableWords;
+			child.available = false;
+			availableWords -= child.availableWords;
 		}
-		node.availableWords = num;
-		return num;
+		node.availableWords = availableWords;
+		return availableWords;
 	}
 }

@@ -30,9 +30,9 @@ public class DictionaryNode
 			if (!value)
 			{
 				availableWords = 0;
-				foreach (DictionaryNode value2 in hangingWords.Values)
+				foreach (DictionaryNode child in hangingWords.Values)
 				{
-					value2.available = false;
+					child.available = false;
 				}
 			}
 		}
