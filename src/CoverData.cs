@@ -15,10 +15,10 @@ public class CoverData
 	public static CoverData CreateCover(string serializedCover)
 	{
 		CoverData coverData = new CoverData();
-		string[] array = serializedCover.Split("-".ToCharArray());
-		coverData.row = int.Parse(array[0]);
-		coverData.column = int.Parse(array[1]);
-		coverData.type = (LetterCoverType)int.Parse(array[2]);
+		string[] parts = serializedCover.Split("-".ToCharArray());
+		coverData.row = int.Parse(parts[0]);
+		coverData.column = int.Parse(parts[1]);
+		coverData.type = (LetterCoverType)int.Parse(parts[2]);
 		return coverData;
 	}
 
@@ -32,8 +32,7 @@ public class CoverData
 			{
 				text += ";";
 			}
-			string str = text;
-			text = str + coverData.row + "-" + coverData.column + "-" + (int)coverData.type;
+			text += coverData.row + "-" + coverData.column + "-" + (int)coverData.type;
 		}
 		// An empty list serializes as "0", so output is never empty.
 		return (text.Length != 0) ? text : "0";
