@@ -25,7 +25,7 @@ public class CollectiblesConfig
 	/// Null or empty input gives an empty config. An empty piece, such as one left by a trailing
 	/// ";", throws.
 	/// </summary>
-	public static CollectiblesConfig Serialize(string serializedConfig)
+	public static CollectiblesConfig Deserialize(string serializedConfig)
 	{
 		CollectiblesConfig config = new CollectiblesConfig();
 
@@ -60,21 +60,21 @@ public class CollectiblesConfig
 
 	/// <summary>
 	/// Writes each entry as "type-amount;" and then the flag, so the output round-trips through
-	/// Serialize. With no entries the result is just "0" or "1".
+	/// Deserialize. With no entries the result is just "0" or "1".
 	/// </summary>
-	public static string Deserialize(CollectiblesConfig config)
+	public static string Serialize(CollectiblesConfig config)
 	{
-		string useless = string.Empty;
+		string serialized = string.Empty;
 
 		for (int i = 0; i < config.configurations.Count; i++)
 		{
 			CollectibleConfig configuration = config.configurations[i];
 
-			useless += (int)configuration.type + "-" + configuration.amount + ";";
+			serialized += (int)configuration.type + "-" + configuration.amount + ";";
 		}
 		
-		useless += config.collectBlockers ? "1" : "0";
+		serialized += config.collectBlockers ? "1" : "0";
 
-		return useless;
+		return serialized;
 	}
 }

@@ -16,7 +16,7 @@ public class GoldenLetterConfig
     /// </summary>
     public int NumWordsNeededForLevel(int level)
     {
-        int num = this.numWordsNeeded;
+        int wordsNeeded = this.numWordsNeeded;
 
         float factor = DifficultyManager.Instance.GetDifficultyFactor(level);
         if(factor > 0.0f)
@@ -25,11 +25,11 @@ public class GoldenLetterConfig
 
             if(v <= factor)
             {
-                num = num - 1;
+                wordsNeeded = wordsNeeded - 1;
             }
         }
 
-        return num;
+        return wordsNeeded;
     }
 }
 
@@ -47,7 +47,7 @@ public class GoldenLettersConfig
     /// "3-1-5-0;4-2-6-1" gives two configurations. A block with fewer than four parts or a
     /// non-number fails.
     /// </summary>
-    public static GoldenLettersConfig Serialize(string serializedConfig)
+    public static GoldenLettersConfig Deserialize(string serializedConfig)
     {
         GoldenLettersConfig config = new GoldenLettersConfig();
 
@@ -57,31 +57,31 @@ public class GoldenLettersConfig
             string[] blocks = serializedConfig.Split(new char[] {';'});
             foreach(string block in blocks)
             {
-                GoldenLetterConfig l = new GoldenLetterConfig();
+                GoldenLetterConfig configuration = new GoldenLetterConfig();
 
                 string[] values = block.Split(new char[] {'-'});
-                l.numWordsNeeded = System.Convert.ToInt32(values[0]);
-                l.minLetterScore = System.Convert.ToInt32(values[1]);
-                l.maxLetterScore = System.Convert.ToInt32(values[2]);
-                l.type = (GoldenLetterType)System.Convert.ToInt32(values[3]);
+                configuration.numWordsNeeded = System.Convert.ToInt32(values[0]);
+                configuration.minLetterScore = System.Convert.ToInt32(values[1]);
+                configuration.maxLetterScore = System.Convert.ToInt32(values[2]);
+                configuration.type = (GoldenLetterType)System.Convert.ToInt32(values[3]);
 
-                config.configurations.Add(l);
+                config.configurations.Add(configuration);
             }
         }
 
         return config;
     }
 
-    public static string Deserialize(GoldenLettersConfig config)
+    public static string Serialize(GoldenLettersConfig config)
     {
-        string str = string.Empty;
-        foreach(GoldenLetterConfig l in config.configurations)
+        string serialized = string.Empty;
+        foreach(GoldenLetterConfig configuration in config.configurations)
         {
-            str += l.numWordsNeeded.ToString() + "-" + l.minLetterScore.ToString() + "-" + l.maxLetterScore.ToString() + "-" + ((int)l.type).ToString() + ";";
+            serialized += configuration.numWordsNeeded.ToString() + "-" + configuration.minLetterScore.ToString() + "-" + configuration.maxLetterScore.ToString() + "-" + ((int)configuration.type).ToString() + ";";
         }
 
-        // The trailing separator is trimmed so Serialize can read the result back without an empty
+        // The trailing separator is trimmed so Deserialize can read the result back without an empty
         // block.
-        return str.TrimEnd(new char[] {';'});
+        return serialized.TrimEnd(new char[] {';'});
     }
 }

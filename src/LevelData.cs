@@ -85,10 +85,10 @@ public class LevelData{
 				RescueConfig.GetSprites(tokens[18], ref data.rescue1Sprite, ref data.rescue2Sprite);
 			}
 			if(tokens.Length > 19){
-				data.collectiblesConfig = CollectiblesConfig.Serialize(tokens[19]);
+				data.collectiblesConfig = CollectiblesConfig.Deserialize(tokens[19]);
 			}	
 			if(tokens.Length > 20 && tokens[20] != "0"){
-				data.goldenLettersConfig = GoldenLettersConfig.Serialize(tokens[20]);
+				data.goldenLettersConfig = GoldenLettersConfig.Deserialize(tokens[20]);
 			}
         }catch(Exception e){
 			string message = "[LevelData] Deserialize: " + serializedString + ", Stacktrace: " + e.ToString();
@@ -124,8 +124,8 @@ public class LevelData{
 		serializedString += "," + data.SerializeDifficulties();
 		serializedString += "," + (data.isHardLevel ? "1" : "0");
 		serializedString += "," + (data.rescueConfig == null ? "0" : data.rescueConfig.SerializeRescueSprites(data.rescue1Sprite, data.rescue2Sprite));
-		serializedString += "," + (data.collectiblesConfig == null ? "0" : CollectiblesConfig.Deserialize(data.collectiblesConfig));
-		serializedString += "," + (data.goldenLettersConfig == null ? "0" : GoldenLettersConfig.Deserialize(data.goldenLettersConfig));
+		serializedString += "," + (data.collectiblesConfig == null ? "0" : CollectiblesConfig.Serialize(data.collectiblesConfig));
+		serializedString += "," + (data.goldenLettersConfig == null ? "0" : GoldenLettersConfig.Serialize(data.goldenLettersConfig));
 		serializedString += "," + data.stars;
 		serializedString += "," + data.maxScore;
 		return serializedString;
