@@ -165,8 +165,8 @@ public class LevelData{
 		// factor. Mathf.Lerp clamps that factor to 0..1. For example, difficulty 5 with factor 0.5
 		// becomes 3, and with factor 1 it becomes 1.
 		if(difficultyFounded > 1 && !isEvent){
-			float numGrids = DifficultyManager.Instance.GetDifficultyFactor(number);
-			difficultyFounded = Mathf.RoundToInt(Mathf.Lerp(difficultyFounded, 1, numGrids));
+			float difficultyFactor = DifficultyManager.Instance.GetDifficultyFactor(number);
+			difficultyFounded = Mathf.RoundToInt(Mathf.Lerp(difficultyFounded, 1, difficultyFactor));
 		}
 		return difficultyFounded;
 	}
