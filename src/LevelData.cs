@@ -54,7 +54,7 @@ public class LevelData{
 				string[] specialLetterTokens = tokens[10].Split(";".ToCharArray());
 				for(int i = 0; i < specialLetterTokens.Length; i++){
 					if(!string.IsNullOrEmpty(specialLetterTokens[i])){
-						data.specialLetters.Add(SpecialLetter.CreateRock(specialLetterTokens[i]));
+						data.specialLetters.Add(SpecialLetter.CreateSpecialLetter(specialLetterTokens[i]));
 					}
 				}
 			}

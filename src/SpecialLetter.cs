@@ -10,7 +10,7 @@ public class SpecialLetter
 	/// <summary>
 	/// Reads one "row-column-type" piece, e.g. "2-3-8".
 	/// </summary>
-	public static SpecialLetter CreateRock(string serializedLetter)
+	public static SpecialLetter CreateSpecialLetter(string serializedLetter)
 	{
 		SpecialLetter letter = new SpecialLetter();
 		string[] values = serializedLetter.Split("-".ToCharArray());
