@@ -15,15 +15,15 @@ public class DictionaryParser : MonoBehaviour
 	{
 		StreamReader streamReader = new StreamReader(originPath);
 		StreamWriter streamWriter = new StreamWriter(destinationPath);
-		string text = streamReader.ReadLine();
-		while (text != null)
+		string line = streamReader.ReadLine();
+		while (line != null)
 		{
-			string[] array = text.Split(",".ToCharArray());
-			for (int i = 0; i < array.Length; i++)
+			string[] entries = line.Split(",".ToCharArray());
+			for (int i = 0; i < entries.Length; i++)
 			{
-				streamWriter.WriteLine(array[i]);
+				streamWriter.WriteLine(entries[i]);
 			}
-			text = streamReader.ReadLine();
+			line = streamReader.ReadLine();
 		}
 		streamReader.Close();
 		streamWriter.Close();
