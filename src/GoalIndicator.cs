@@ -207,13 +207,13 @@ public class GoalIndicator : MonoBehaviour
         float total = 0.0f;
         foreach(int value in _totals.Values)
         {
-            total += (float)value;
+            total += value;
         }
 
         float remaining = 0.0f;
         foreach(int value in _remaining.Values)
         {
-            remaining += (float)value;
+            remaining += value;
         }
 
         return (total - remaining) / total;
@@ -258,9 +258,9 @@ public class GoalIndicator : MonoBehaviour
             || level.type == LevelType.GoldenLetters;
         foreach(string key in _remainingByGrid.Keys)
         {
-            string[] nums = key.Split('_');
+            string[] parts = key.Split('_');
             // Reads the grid from the part after "_" written by KeyString.
-            int gridFromKey = Int32.Parse(nums[1]);
+            int gridFromKey = Int32.Parse(parts[1]);
             if (grid == gridFromKey)
             {
                 completed = completed && _remainingByGrid[key] <= 0;
