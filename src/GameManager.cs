@@ -643,7 +643,7 @@ public class GameManager : MonoBehaviour {
     protected float GetCompletionPercentage() {
         float completionPercentage = 0;
         if(level.type == LevelType.Score || level.type == LevelType.Countdown) {
-            completionPercentage = (float) scoreContainer.score / (float) level.scoreGoal;
+            completionPercentage = (float) scoreContainer.score / level.scoreGoal;
         }
         else if(level.type == LevelType.Ice || level.type == LevelType.Ink || level.type == LevelType.Breaker
             || level.type == LevelType.Collectibles || level.type == LevelType.GoldenLetters) {
@@ -657,7 +657,7 @@ public class GameManager : MonoBehaviour {
         else if(level.type == LevelType.Bottle) {
             // Bottle progress is grids cleared over total. With 3 grids at index 1 this is (3-1)/3
             // ≈ 0.67.
-            completionPercentage = (float) level.numGrids - (float) _currentLettersSpawnerIndex;
+            completionPercentage = level.numGrids - _currentLettersSpawnerIndex;
             completionPercentage /= level.numGrids;
         }
         return completionPercentage;
