@@ -367,7 +367,7 @@ public class GameManager : MonoBehaviour {
         int score = ScoreManager.Instance.CalculateWordScore(letters, out localExtraLetters).Total();
         scoreContainer.Add(score, true);
 
-        GetWords(statistics.score,orderedLetters, localExtraLetters);
+        UpdateBestWord(statistics.score,orderedLetters, localExtraLetters);
         FacebookManager.Instance.SaveWordScore(score, orderedLetters, localExtraLetters);
 
         if(!_levelFinishedAnimationsActive && rewardPhrases.ShowPhrase(score)) {
@@ -405,7 +405,7 @@ public class GameManager : MonoBehaviour {
 
     }
 
-    void GetWords(int score ,List<UnityEngine.Object> letters, List<Letter> extraLetters) 
+    void UpdateBestWord(int score ,List<UnityEngine.Object> letters, List<Letter> extraLetters) 
     {
         if (letters != null)
         {
@@ -414,47 +414,47 @@ public class GameManager : MonoBehaviour {
             if (letters.Count >= bestW.Length)
             {
                 bestW = string.Empty;
-                foreach (UnityEngine.Object l in letters)
+                foreach (UnityEngine.Object letter in letters)
                 {
-                    if (l is Letter)
+                    if (letter is Letter)
                     {
-                        bestW += (l as Letter).letter;
+                        bestW += (letter as Letter).letter;
                     }
                     else
                     {
-                        bestW += (l as ExtraLetter).letter;
+                        bestW += (letter as ExtraLetter).letter;
                     }
                 }
 
-                BestWord bW = new BestWord();
+                BestWord bestWord = new BestWord();
                 // Indices past letters.Count point into extraLetters. With 4 letters and 2 extras, i =
                 // 4 and 5 read extraLetters[0] and [1].
                 for (int i = 0; i < letters.Count + extraLetters.Count; i++) 
                 {
-                    UnityEngine.Object l = (i >= letters.Count) ? extraLetters[i - letters.Count] : letters[i];
-                    BestWordLetter bWL = new BestWordLetter();
-                    if (l is Letter) 
+                    UnityEngine.Object letter = (i >= letters.Count) ? extraLetters[i - letters.Count] : letters[i];
+                    BestWordLetter bestWordLetter = new BestWordLetter();
+                    if (letter is Letter) 
                     {
-                        Letter ll = (Letter)l;
-                        bWL.position = new Vector2(ll.transform.position.x, ll.transform.position.y);
-                        bWL.type = ll.type;
-                        bWL.letter = ll.letter;
-                        bWL.score = ll.score;
+                        Letter gridLetter = (Letter)letter;
+                        bestWordLetter.position = new Vector2(gridLetter.transform.position.x, gridLetter.transform.position.y);
+                        bestWordLetter.type = gridLetter.type;
+                        bestWordLetter.letter = gridLetter.letter;
+                        bestWordLetter.score = gridLetter.score;
                     }
                     else 
                     {
-                        ExtraLetter ll = (ExtraLetter)l;
-                        bWL.position = new Vector2(ll.transform.position.x, ll.transform.position.y);
-                        bWL.type = LetterType.DEFAULT;
-                        bWL.letter = ll.letter;
-                        bWL.score = 0;
+                        ExtraLetter extraLetter = (ExtraLetter)letter;
+                        bestWordLetter.position = new Vector2(extraLetter.transform.position.x, extraLetter.transform.position.y);
+                        bestWordLetter.type = LetterType.DEFAULT;
+                        bestWordLetter.letter = extraLetter.letter;
+                        bestWordLetter.score = 0;
                     }
                     if (i >= letters.Count)
-                        bW.extraLetters.Add(bWL);
+                        bestWord.extraLetters.Add(bestWordLetter);
                     else
-                        bW.letters.Add(bWL);
+                        bestWord.letters.Add(bestWordLetter);
                 }
-                BestWS = bW.Serialize();
+                BestWS = bestWord.Serialize();
             }
         }
     }
