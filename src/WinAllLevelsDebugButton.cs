@@ -12,14 +12,14 @@ public class WinAllLevelsDebugButton : MonoBehaviour {
 	private void HandleEvtOnPressUp (DefaultButton button)
 	{
 		int levelsCount = Singleton<LevelsManager>.Instance.levels.Count;
-		LevelData aux;
+		LevelData level;
 		// Every level except the last gets full marks. currentUserLevel is then set to the level
 		// count.
 		for (int i=0; i < (levelsCount-1); i++) {
-			aux = Singleton<LevelsManager>.Instance.levels[i];
-			aux.maxScore = 512;
-			aux.stars = 3;
-			Singleton<LevelsManager>.Instance.SaveLevel(aux);
+			level = Singleton<LevelsManager>.Instance.levels[i];
+			level.maxScore = 512;
+			level.stars = 3;
+			Singleton<LevelsManager>.Instance.SaveLevel(level);
 		}
 		Singleton<LevelsManager>.Instance.currentUserLevel = levelsCount;
 	}

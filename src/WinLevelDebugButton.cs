@@ -20,13 +20,13 @@ public class WinLevelDebugButton : MonoBehaviour {
 		LevelData level = Singleton<LevelsManager>.Instance.levels[Singleton<LevelsManager>.Instance.currentUserLevel];
 		level.maxScore = 512;
 		level.stars = 3;
-		MapManagerEvent temp = FindObjectOfType<MapManagerEvent>();
+		MapManagerEvent eventMap = FindObjectOfType<MapManagerEvent>();
 		// If an event map is present, the event save path is used and the map is refreshed. The
 		// level counter is left alone there.
-		if(temp != null)
+		if(eventMap != null)
 		{
 			Singleton<LevelsManager>.Instance.SaveLevelEvent(level);
-			temp.UpdateMapInExe();
+			eventMap.UpdateMapInExe();
 		}
 		else
 		{
