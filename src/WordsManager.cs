@@ -29,18 +29,18 @@ public class WordsManager : Singleton<WordsManager>
 	{
 		yield return null;
 		TextAsset asset = Resources.Load("rawDictionary" + Singleton<LocalizationManager>.Instance.language) as TextAsset;
-		Dictionary<string, bool> list = new Dictionary<string, bool>();
+		Dictionary<string, bool> loaded = new Dictionary<string, bool>();
 		StringReader reader = new StringReader(asset.text);
 		for (string line = reader.ReadLine(); line != null; line = reader.ReadLine())
 		{
 			line = line.Trim();
 			if (line.Length > 0)
 			{
-				list[line] = true;
+				loaded[line] = true;
 			}
 		}
 		Resources.UnloadAsset(asset);
-		words = list;
+		words = loaded;
 		Messenger.Broadcast("WordsLoaded");
 	}
 
