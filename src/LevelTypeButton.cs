@@ -44,7 +44,7 @@ public class LevelTypeButton : MonoBehaviour
 	/// <summary>
 	/// Returns Score when no configuration is selected.
 	/// </summary>
-	public LevelType GetType()
+	public LevelType GetLevelType()
 	{
 		LevelType type = LevelType.Score;
 		if (configurations != null && _currentIndex >= 0 && _currentIndex < configurations.Length)
