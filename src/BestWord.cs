@@ -20,9 +20,9 @@ public class BestWord
   public static BestWord Deserialize( string serialized )
   {
     BestWord bestWord = new BestWord();
-    string[] words = serialized.Split( ";".ToCharArray() );
+    string[] parts = serialized.Split( ";".ToCharArray() );
 
-    string[] regularLetters = words[ 0 ].Split(",".ToCharArray());
+    string[] regularLetters = parts[ 0 ].Split(",".ToCharArray());
     string[] magicLetters = null;
     string regularString = string.Empty;
 
@@ -34,9 +34,9 @@ public class BestWord
     }
     bestWord.word = regularString;
 
-    if (words.Length > 1)
+    if (parts.Length > 1)
     {
-      magicLetters = words[1].Split( ",".ToCharArray() );
+      magicLetters = parts[1].Split( ",".ToCharArray() );
       foreach (string serializedLetter in magicLetters)
       {
         BestWordLetter letter = BestWordLetter.Deserialize( serializedLetter );

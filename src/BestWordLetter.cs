@@ -15,12 +15,12 @@ public class BestWordLetter
   public static BestWordLetter Deserialize( string serialized )
   {
     BestWordLetter bestWordLetter = new BestWordLetter();
-    string[] words = serialized.Split( ":".ToCharArray() );
+    string[] fields = serialized.Split( ":".ToCharArray() );
 
-    bestWordLetter.position = new Vector2( float.Parse( words[ 0 ], CultureInfo.InvariantCulture ), float.Parse( words[ 1 ], CultureInfo.InvariantCulture ) );
-    bestWordLetter.type = (LetterType)int.Parse( words[ 2 ] );
-    bestWordLetter.letter = words[ 3 ];
-    bestWordLetter.score = int.Parse( words[ 4 ] );
+    bestWordLetter.position = new Vector2( float.Parse( fields[ 0 ], CultureInfo.InvariantCulture ), float.Parse( fields[ 1 ], CultureInfo.InvariantCulture ) );
+    bestWordLetter.type = (LetterType)int.Parse( fields[ 2 ] );
+    bestWordLetter.letter = fields[ 3 ];
+    bestWordLetter.score = int.Parse( fields[ 4 ] );
 
     return bestWordLetter;
   }
