@@ -75,31 +75,31 @@ public class BestWordScore : MonoBehaviour
     GameObject letterInstance = LettersPool.Instance.GetLetter();
     letterInstance.transform.parent = lettersContainer;
 
-    Letter l = letterInstance.GetComponent<Letter>();
-    l.SetScale( 0.65f );
+    Letter pooledLetter = letterInstance.GetComponent<Letter>();
+    pooledLetter.SetScale( 0.65f );
 
     // Strings longer than one character leave the pooled letter's previous value in place.
     if( letter.Length == 1 )
     {
-      l.letter = letter;
+      pooledLetter.letter = letter;
     }
-    l.type = LetterType.DEFAULT;
+    pooledLetter.type = LetterType.DEFAULT;
 
     // Text and score draw above the background (order 2 over 1) on this renderer's sorting layer.
-    l.text.sortingOrder = 2;
-    l.text.sortingLayerID = thisSpriteRenderer.sortingLayerID;
+    pooledLetter.text.sortingOrder = 2;
+    pooledLetter.text.sortingLayerID = thisSpriteRenderer.sortingLayerID;
 
-    l.scoreText.sortingOrder = 2;
-    l.scoreText.sortingLayerID = thisSpriteRenderer.sortingLayerID;
+    pooledLetter.scoreText.sortingOrder = 2;
+    pooledLetter.scoreText.sortingLayerID = thisSpriteRenderer.sortingLayerID;
 
-    SpriteRenderer backgroundSpriteRenderer = l.background.GetComponent<SpriteRenderer>();
+    SpriteRenderer backgroundSpriteRenderer = pooledLetter.background.GetComponent<SpriteRenderer>();
     backgroundSpriteRenderer.sortingOrder = 1;
     backgroundSpriteRenderer.sortingLayerID = thisSpriteRenderer.sortingLayerID;
 
     if (_lettersInScene == null)
       _lettersInScene = new List<GameObject>();
     _lettersInScene.Add( letterInstance );
-    l.Show();
+    pooledLetter.Show();
 
     LayoutWord();
   }
