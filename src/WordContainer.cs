@@ -52,9 +52,9 @@ public class WordContainer : MonoBehaviour {
 			
 			_isValid = value;
 			
-			foreach (GameObject o in _lettersInScene) {
-				TMPro.TextMeshPro text = o.GetComponent<Letter>().text;
-				text.fontSharedMaterial = isValid? validWordMaterial: invalidWordMaterial;
+			foreach (GameObject letter in _lettersInScene) {
+				TMPro.TextMeshPro letterText = letter.GetComponent<Letter>().text;
+				letterText.fontSharedMaterial = isValid? validWordMaterial: invalidWordMaterial;
 			}
 			
 			Messenger.Broadcast<bool>("IsValidWordChanged", value);
@@ -149,11 +149,11 @@ public class WordContainer : MonoBehaviour {
 			letterInGame.Select();
 		}
 		else {
-			ExtraLetter extralLetterInGame = null;
-			_associatedExtraLetterInGame.TryGetValue(letter, out extralLetterInGame);
-			if (extralLetterInGame != null) {
+			ExtraLetter extraLetterInGame = null;
+			_associatedExtraLetterInGame.TryGetValue(letter, out extraLetterInGame);
+			if (extraLetterInGame != null) {
 				_associatedExtraLetterInGame.Remove(letter);
-				Singleton<WordsManager>.Instance.LetterUnselected(extralLetterInGame);
+				Singleton<WordsManager>.Instance.LetterUnselected(extraLetterInGame);
 			}
 		}
 	}
