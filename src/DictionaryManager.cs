@@ -72,12 +72,12 @@ public class DictionaryManager : Singleton<DictionaryManager>
 		int result = 0;
 		char character = characters[characterToAddIndex];
 		DictionaryNode child = null;
-		node.hangingWords.TryGetValue(character, out child);
+		node.children.TryGetValue(character, out child);
 		if (child == null)
 		{
 			child = new DictionaryNode();
 			child.letter = character;
-			node.hangingWords.Add(character, child);
+			node.children.Add(character, child);
 		}
 		if (characterToAddIndex == characters.Length - 1)
 		{
@@ -140,7 +140,7 @@ public class DictionaryManager : Singleton<DictionaryManager>
 	{
 		List<char> word = new List<char>();
 		DictionaryNode initialNode = null;
-		rootNode.hangingWords.TryGetValue(initial, out initialNode);
+		rootNode.children.TryGetValue(initial, out initialNode);
 		if (initialNode != null)
 		{
 			List<char> partialResult = new List<char>
@@ -159,7 +159,7 @@ public class DictionaryManager : Singleton<DictionaryManager>
 	private List<char> FindWordRecursive(List<char> partialResult, DictionaryNode node, int minLength, int maxLength)
 	{
 		List<char> word = new List<char>();
-		foreach (DictionaryNode child in node.hangingWords.Values)
+		foreach (DictionaryNode child in node.children.Values)
 		{
 			if (child.available)
 			{
@@ -221,9 +221,9 @@ public class DictionaryManager : Singleton<DictionaryManager>
 	private int UpdateDictionary(List<char> letters, DictionaryNode node)
 	{
 		int availableWords = 0;
-		foreach (char key in node.hangingWords.Keys)
+		foreach (char key in node.children.Keys)
 		{
-			DictionaryNode child = node.hangingWords[key];
+			DictionaryNode child = node.children[key];
 			if (letters.Contains(key))
 			{
 				child.available = true;

@@ -12,7 +12,7 @@ public class DictionaryNode
 
 	private bool _available;
 
-	public Dictionary<char, DictionaryNode> hangingWords;
+	public Dictionary<char, DictionaryNode> children;
 
 	/// <summary>
 	/// Clearing availability cascades through the whole subtree and zeroes availableWords. Setting
@@ -30,7 +30,7 @@ public class DictionaryNode
 			if (!value)
 			{
 				availableWords = 0;
-				foreach (DictionaryNode child in hangingWords.Values)
+				foreach (DictionaryNode child in children.Values)
 				{
 					child.available = false;
 				}
@@ -40,6 +40,6 @@ public class DictionaryNode
 
 	public DictionaryNode()
 	{
-		hangingWords = new Dictionary<char, DictionaryNode>();
+		children = new Dictionary<char, DictionaryNode>();
 	}
 }
