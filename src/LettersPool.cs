@@ -25,7 +25,7 @@ public class LettersPool : MonoBehaviour
 		}
 		else
 		{
-			letter = (GameObject)Instantiate(letterPrefab);
+			letter = Instantiate(letterPrefab);
 			letter.name = letterPrefab.name;
 		}
 		letter.SetActive(true);

@@ -150,7 +150,7 @@ public class LettersSpawner : MonoBehaviour
 		{
 			if (data.type == type)
 			{
-				letter.bonusLetter = (GameObject)Instantiate(data.prefab);
+				letter.bonusLetter = Instantiate(data.prefab);
 				letter.bonusLetter.name = type.ToString();
 				letter.bonusLetter.transform.SetParent(letter.transform, false);
 				letter.breakable = letter.bonusLetter.GetComponent<BreakableLetter>();

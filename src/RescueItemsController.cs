@@ -65,7 +65,7 @@ public class RescueItemsController : MonoBehaviour {
 	}
 
 	RescueItemController InstantiateItem(){
-		GameObject itemGO = Instantiate(firstItem.gameObject) as GameObject;
+		GameObject itemGO = Instantiate(firstItem.gameObject);
 		itemGO.transform.SetParent(firstItem.transform.parent);
 		// Index before adding, so each clone sits right after the previous item and hierarchy
 		// order matches _items.

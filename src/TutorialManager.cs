@@ -240,7 +240,7 @@ public class TutorialManager : MonoBehaviour
 			var sourceTile = GameObject.Find(arrow.tile.name);
 			if (arrow.showAnimation)
 			{
-				var arrowPrefabInstance       = (GameObject)Instantiate(arrowPrefab, sourceTile.transform.position, Quaternion.identity);
+				var arrowPrefabInstance       = Instantiate(arrowPrefab, sourceTile.transform.position, Quaternion.identity);
 				arrowPrefabInstance.transform.parent   = arrowsContainer.transform;
 			}
 

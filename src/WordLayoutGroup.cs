@@ -33,7 +33,7 @@ public class WordLayoutGroup : MonoBehaviour {
 					letterView = transform.GetChild(i).GetComponent<BestWordLetterView>();
 			}
 			else {
-				letterView = (Instantiate(bestWordScoreViewPrefab) as GameObject).GetComponent<BestWordLetterView>();
+				letterView = Instantiate(bestWordScoreViewPrefab).GetComponent<BestWordLetterView>();
 				letterView.transform.SetParent(transform);
 			}
 			
