@@ -23,6 +23,6 @@ public class CongratsMessage : MonoBehaviour
 	public void OnHide()
 	{
 		Messenger.Broadcast("CongratsMessageHidden");
-		Object.Destroy(base.gameObject);
+		Object.Destroy(gameObject);
 	}
 }

@@ -11,7 +11,7 @@ public class Cover : MonoBehaviour
 		{
 			particles.transform.parent = null;
 			particles.SetActive(true);
-			Object.Destroy(base.gameObject);
+			Object.Destroy(gameObject);
 		}
 	}
 }

@@ -47,14 +47,14 @@ public class Crab : MonoBehaviour
 		GetComponentInChildren<PlayRandomAnimation>().enabled = false;
 		// The saved position lets OnExplodeBubbleAnimationFinished put the crab back after it
 		// moves to the bubble.
-		_originalPosition = base.transform.parent.position;
-		base.transform.parent.position = bubbleTransform.position + explodeBubbleOffset;
+		_originalPosition = transform.parent.position;
+		transform.parent.position = bubbleTransform.position + explodeBubbleOffset;
 		GetComponentInChildren<Animator>().Play("crab_powerup");
 		GameObject aim = Object.Instantiate(aimParticles);
 		aim.transform.parent = null;
 		// The parent now sits at bubble + offset, so subtracting the offset places the aim
 		// particles on the bubble itself.
-		aim.transform.position = base.transform.parent.position - explodeBubbleOffset;
+		aim.transform.position = transform.parent.position - explodeBubbleOffset;
 	}
 
 	public void CrabExplodedBubble()
@@ -67,13 +67,13 @@ public class Crab : MonoBehaviour
 		// position.
 		GameObject explosion = Object.Instantiate(explodeParticles);
 		explosion.transform.parent = null;
-		explosion.transform.position = base.transform.parent.position - explodeBubbleOffset;
+		explosion.transform.position = transform.parent.position - explodeBubbleOffset;
 	}
 
 	public void OnExplodeBubbleAnimationFinished()
 	{
 		// The position is restored before listeners run, so they see the crab back in place.
-		base.transform.parent.position = _originalPosition;
+		transform.parent.position = _originalPosition;
 		GetComponentInChildren<PlayRandomAnimation>().enabled = true;
 		if (this.EvtOnCrabExplodeBubbleAnimationFinished != null)
 		{

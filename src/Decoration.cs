@@ -38,7 +38,7 @@ public class Decoration : MonoBehaviour
 		// Loads Resources/DecorationsPrefabs/<name> and parents the instance under this object.
 		GameObject containerPrefab = Resources.Load<GameObject>(pathToContainerPrefab);
 		GameObject container = Object.Instantiate(containerPrefab);
-		container.transform.parent = base.transform;
+		container.transform.parent = transform;
 	}
 
 	private string getPathToContainerPrefab(string containerPrefabName)

@@ -55,7 +55,7 @@ public class DefaultButton : MonoBehaviour
 	{
 		// Fires only when this object was the tap's selection and no selected UI element is under
 		// the pointer.
-		if (gesture.Selection == base.gameObject && this.EvtOnPressUp != null && !IsPointerOverGameObject())
+		if (gesture.Selection == gameObject && this.EvtOnPressUp != null && !IsPointerOverGameObject())
 		{
 			this.EvtOnPressUp(this);
 		}

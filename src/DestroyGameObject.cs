@@ -17,7 +17,7 @@ public class DestroyGameObject : MonoBehaviour
 	{
 		// Walks up to the hierarchy root and destroys that whole tree. Without a parent it
 		// destroys its own object.
-		Transform parent = base.transform.parent;
+		Transform parent = transform.parent;
 		while (parent != null && parent.parent != null)
 		{
 			parent = parent.parent;
@@ -28,7 +28,7 @@ public class DestroyGameObject : MonoBehaviour
 		}
 		else
 		{
-			Object.Destroy(base.gameObject);
+			Object.Destroy(gameObject);
 		}
 	}
 
@@ -41,7 +41,7 @@ public class DestroyGameObject : MonoBehaviour
 		}
 		else
 		{
-			Object.Destroy(base.gameObject);
+			Object.Destroy(gameObject);
 		}
 	}
 }
